@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VirtualStudio3.MotionAi3
+{
+    public class MotionViewTarget3 : MonoBehaviour
+    {
+        public GameObject[] targets;
+    }
+}

@@ -1,0 +1,67 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using TMPro;
+using VirtualStudio3.Base3;
+
+namespace VirtualStudio3.Ui3.Timeline
+{
+    public class UiDurationSlider3 : MonoBehaviour
+    {
+        private RectTransform _rect;
+
+        [SerializeField]
+        private TMP_Text _textInfo;
+
+        /// <summary>
+        /// The duration shown after a project loads, in frames.
+        /// </summary>
+        private int _initDuration = 300;
+
+        private float _position;
+        private int _frame;
+
+        private void Awake()
+        {
+            _rect = GetComponent<RectTransform>();
+
+            ApiEvents3.onTimelineZoom.AddListener(() => SetToFrame(_frame));
+            ApiEvents3.onProjectLoaded.AddListener(() => {
+                SetToFrame(_initDuration);
+                // Resets the pixel position used for dragging to the initial duration at the
+                // current zoom.
+                _position = _initDuration * UiTimeline3.pixelsPerFrame;
+            });
+        }
+
+        public void SetToFrame(int frame)
+        {
+            _frame = frame;
+            // Negative frames are shown as 0.
+            if(_frame < 0)
+                _frame = 0;
+            
+            _textInfo.text = _frame.ToString();
+            float pp = _frame * UiTimeline3.pixelsPerFrame;
+            Vector2 p = _rect.anchoredPosition;
+            p.x = pp;
+            _rect.anchoredPosition = p;
+        }
+
+        /// <summary>
+        /// Not a drag handler itself; UiDurationSliderHandle3 forwards these events.
+        /// </summary>
+        public void OnDrag(PointerEventData eventData)
+        {
+            _position += eventData.delta.x;
+            // Raw pixel deltas accumulate, so small moves add up. At 2 px per frame, 301 px is
+            // 150.5 frames, which rounds up to 151.
+            int frame = Mathf.CeilToInt(_position / UiTimeline3.pixelsPerFrame);
+
+            SetToFrame(frame);
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+        }
+    }
+}
