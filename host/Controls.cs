@@ -60,6 +60,11 @@ namespace VirtualStudio3.Host
             if (target == null) return "No active control at " + path;
             var button = target.GetComponent<Button>();
             var toggle = target.GetComponent<Toggle>();
+            for (Transform parent = target.transform; parent != null; parent = parent.parent)
+            {
+                var group = parent.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable) return "Not interactable: " + path;
+            }
             if (button != null && button.enabled && button.interactable)
             {
                 Guard(button.onClick.Invoke);
@@ -120,7 +125,7 @@ namespace VirtualStudio3.Host
 
             foreach (Transform child in ChildrenOf(go))
             {
-                if (child.gameObject.activeSelf) Describe(child.gameObject, path + "/" + child.name, text);
+                if (child.gameObject.activeSelf) Describe(child.gameObject, path + "/" + NameOf(child), text);
             }
         }
 
@@ -144,7 +149,16 @@ namespace VirtualStudio3.Host
         {
             if (!go.activeInHierarchy) return;
             if (goPath.EndsWith("/" + suffix)) matches.Add(go);
-            foreach (Transform child in ChildrenOf(go)) Collect(child.gameObject, goPath + "/" + child.name, suffix, matches);
+            foreach (Transform child in ChildrenOf(go)) Collect(child.gameObject, goPath + "/" + NameOf(child), suffix, matches);
+        }
+
+        /// <summary>
+        /// The child's name, with "#2", "#3"... for the later ones of siblings that share it (as list items do).
+        /// </summary>
+        private static string NameOf(Transform child)
+        {
+            int same = ChildrenOf(child.parent.gameObject).TakeWhile(sibling => sibling != child).Count(sibling => sibling.name == child.name);
+            return same == 0 ? child.name : child.name + "#" + (same + 1);
         }
 
         private static IEnumerable<Transform> ChildrenOf(GameObject go)

@@ -1,7 +1,8 @@
 // Stand-in for the maker's servers (not available here): a small HTTP server on 127.0.0.1 that serves a data folder.
 // - POST /app/index_dev.php with form field option: "getConfig" answers "valid_json_" + data/config.json, with
 //   "version" set to this server's version setting and "login" pointing at this server's /login; another option
-//   answers "valid_json_" + data/lists/<option>.json (a list of project bundles); an unknown option answers
+//   answers "valid_json_" + data/lists/<option>.json (a list of project bundles, whose icon and bundle paths become
+//   URLs of this server); an unknown option answers
 //   "invalid_option", a missing config "invalid_file", a request without an option "invalid_request".
 //   A GET of that URL answers 200 (the reachability check).
 // - POST /login always refuses: HTTP 403 with {"message": "..."}. It holds no key and accepts none.
@@ -118,7 +119,13 @@ namespace VirtualStudio3.ServerStandIn
 
             string listFile = Path.Combine(_dataFolder, "lists", option + ".json");
             if (option.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || !File.Exists(listFile)) return "invalid_option";
-            return "valid_json_" + File.ReadAllText(listFile);
+            JsonNode bundles = JsonNode.Parse(File.ReadAllText(listFile));
+            foreach (JsonNode bundle in bundles.AsArray())
+            {
+                bundle["iconUrl"] = Address + bundle["iconUrl"];
+                bundle["bundleUrl"] = Address + bundle["bundleUrl"];
+            }
+            return "valid_json_" + bundles.ToJsonString();
         }
 
         private bool TryGetDataFile(string path, out string file)

@@ -19,28 +19,32 @@ namespace VirtualStudio3.Tests
     {
         public readonly string DataFolder = Path.Combine(Path.GetTempPath(), "vs3-test-" + Guid.NewGuid().ToString("N"));
         private readonly StandInServer _server;
+        private readonly string _scene;
 
-        public StartupSession(string serverVersion = "1.0.0", string serverData = null)
+        public string HomeFolder => Path.Combine(DataFolder, "home");
+        public string ProjectsFolder => Path.Combine(HomeFolder, "Documents", "VirtualStudio1", "Projects");
+
+        public StartupSession(string serverVersion = "1.0.0", string serverData = null, string scene = Scenes.Startup)
         {
+            _scene = scene;
             Engine.Reset();
             int port = FreePort();
             _server = new StandInServer(serverData ?? Path.Combine(AppContext.BaseDirectory, "data"), port, serverVersion);
             _server.Start();
-            new HostSettings { DataFolder = DataFolder, ServerAddress = _server.Address, Version = "1.0.0" }.Apply();
-            Start();
-        }
-
-        public void Start()
-        {
-            Scenes.Register();
-            Engine.LoadSceneNow(Scenes.Startup);
+            Restart();
         }
 
         public void Restart()
         {
             Engine.Reset();
-            new HostSettings { DataFolder = DataFolder, ServerAddress = _server.Address, Version = "1.0.0" }.Apply();
-            Start();
+            new HostSettings { DataFolder = DataFolder, ServerAddress = _server.Address, Version = "1.0.0", HomeFolder = HomeFolder }.Apply();
+            Scenes.Register();
+            Engine.LoadSceneNow(_scene);
+        }
+
+        public void StopServer()
+        {
+            _server.Dispose();
         }
 
         public string Show()

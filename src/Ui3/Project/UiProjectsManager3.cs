@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Ui3.Cg3;
+using VirtualStudio3.Ui3.Overlays;
 
 namespace VirtualStudio3.Ui3.Project {
     public class UiProjectsManager3 : MonoBehaviour {
@@ -67,6 +68,14 @@ namespace VirtualStudio3.Ui3.Project {
             _panelTutorials.SetActive(state == PMState3.Tutorials);
             _panelProjectTemplates.SetActive(state == PMState3.ProjectTemplates);
             _panelUserTemplates.SetActive(state == PMState3.UserTemplates);
+
+            if (state == PMState3.NewProject) {
+                UiEditProjectInfo3.Open(new ProjectInfo3(), projectInfo => {
+                    ProjectsFileManager3.CreateProject(projectInfo.name, projectInfo.info, 900);
+                    _selection.value = 1;
+                    OpenPanel(PMState3.UserProjects);
+                }, true);
+            }
 
             if (state == PMState3.Tutorials) {
                 _panelTutorials.GetComponent<UiServerProjectsView3>().Initialize();

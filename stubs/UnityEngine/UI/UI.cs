@@ -12,6 +12,7 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
+        public bool interactable = true;
     }
 }
 

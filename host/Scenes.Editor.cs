@@ -1,0 +1,443 @@
+using GarveTec.ImageEffects;
+using RenderHeads.Media.AVProVideo;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using VirtualStudio;
+using VirtualStudio3.Actor3;
+using VirtualStudio3.Audio3;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.Debugging;
+using VirtualStudio3.Dve3;
+using VirtualStudio3.IconRenderers;
+using VirtualStudio3.Media3;
+using VirtualStudio3.MotionAi3;
+using VirtualStudio3.Overlays3;
+using VirtualStudio3.PostProcessing3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Recording3;
+using VirtualStudio3.Scenes3;
+using VirtualStudio3.Studio3;
+using VirtualStudio3.Timing3;
+using VirtualStudio3.Ui3.Audio;
+using VirtualStudio3.Ui3.Cg3;
+using VirtualStudio3.Ui3.Inspector;
+using VirtualStudio3.Ui3.MainMenu;
+using VirtualStudio3.Ui3.MediaPool;
+using VirtualStudio3.Ui3.Overlays;
+using VirtualStudio3.Ui3.Project;
+using VirtualStudio3.Ui3.Timeline;
+using VirtualStudio3.Ui3.Transport;
+
+namespace VirtualStudio3.Host
+{
+    public static partial class Scenes
+    {
+        public const string Editor = "1-VirtualStudio-Editor";
+
+        private static void BuildEditor()
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            SceneBuilder.Add<DebugSystem3>("DebugSystem3");
+            SceneBuilder.Add<ProjectSystem3>("ProjectSystem3");
+            SceneBuilder.Add<ProjectsFileManager3>("ProjectsFileManager3");
+            SceneBuilder.Add<MakeScreenshot>("MakeScreenshot");
+            SceneBuilder.Add<KeyboardInput3>("KeyboardInput3");
+            SceneBuilder.Add<MenuCommandsHandler3>("MenuCommandsHandler3", handler => handler.popups = MenuPopups());
+            SceneBuilder.Add<TimeBase3>("TimeBase3");
+            SceneBuilder.Add<UpdateTimer3>("UpdateTimer3");
+
+            Camera camera = AddStudio();
+            AddComposition();
+            AddMainMenu();
+            AddTimeline();
+            AddInspector(camera);
+            AddOverlays();
+
+            SceneBuilder.Add<SceneInit_Editor3>("SceneInit_Editor3");
+            SceneBuilder.Add<ApplicationQuitHandler3>("ApplicationQuitHandler3");
+        }
+
+        private static MenuPopupDescription3[] MenuPopups()
+        {
+            return new[]
+            {
+                Popup("Project", MenuGroup3.Project,
+                    Command("Projects Manager", MenuCommand3.Project_Manager),
+                    Command("Save", MenuCommand3.Project_Save, KeyCode.S, true, false, true),
+                    Command("Save As ...", MenuCommand3.Project_Save_As),
+                    Command("Edit Project Info ...", MenuCommand3.Project_EditInfo),
+                    Command("Export Video ...", MenuCommand3.Project_Export_Video, KeyCode.E, true, false, true),
+                    Command("Export Image ...", MenuCommand3.Project_Export_Image, KeyCode.P, true),
+                    Command("Quit", MenuCommand3.Project_Quit, KeyCode.Q, true, false, true)),
+                Popup("Edit", MenuGroup3.Edit,
+                    Command("Undo", MenuCommand3.Edit_Undo, KeyCode.Z, true),
+                    Command("Redo", MenuCommand3.Edit_Redo, KeyCode.Y, true),
+                    Command("Add View Marker", MenuCommand3.Edit_Add_View_Marker, KeyCode.M, false, false, true),
+                    Command("Add Event Marker", MenuCommand3.Edit_Add_Event_Marker, KeyCode.N, false, true),
+                    Command("Deselect All", MenuCommand3.Edit_Deselect_All, KeyCode.D, true, false, true),
+                    Command("Delete Selected Clips", MenuCommand3.Edit_Delete_Selected_Clips, KeyCode.Delete)),
+                Popup("Import", MenuGroup3.Import,
+                    Command("Import Image ...", MenuCommand3.Import_Image, KeyCode.I, true, true),
+                    Command("Import Video ...", MenuCommand3.Import_Video, KeyCode.V, true, true),
+                    Command("Import Audio ...", MenuCommand3.Import_Audio, KeyCode.A, true, true)),
+                Popup("Settings", MenuGroup3.Settings,
+                    Command("Studio", MenuCommand3.Settings_Edit_Studio, KeyCode.Alpha1, true),
+                    Command("Lighting", MenuCommand3.Settings_Edit_Lighting, KeyCode.Alpha2, true),
+                    Command("Post Processing", MenuCommand3.Settings_Post_Processing, KeyCode.Alpha3, true),
+                    Command("Project Settings", MenuCommand3.Settings_Project_Settings, KeyCode.Alpha4, true)),
+                Popup("Help", MenuGroup3.Help,
+                    Command("User Manual", MenuCommand3.Help_Open_UserManual, KeyCode.F1),
+                    Command("Quick Start", MenuCommand3.Help_Open_QuickStart),
+                    Command("Send Feedback ...", MenuCommand3.Info_Open_Feedback, KeyCode.None, false, false, true),
+                    Command("About", MenuCommand3.Info_Open_About))
+            };
+        }
+
+        private static MenuPopupDescription3 Popup(string name, MenuGroup3 group, params MenuCommandDescription3[] commands)
+        {
+            return new MenuPopupDescription3 { name = name, menuGroup = group, menuCommands = commands };
+        }
+
+        private static MenuCommandDescription3 Command(string label, MenuCommand3 command, KeyCode key = KeyCode.None,
+            bool useCommandKey = false, bool useOptionKey = false, bool insertSpaceBefore = false)
+        {
+            return new MenuCommandDescription3
+            {
+                label = label, command = command, key = key, useCommandKey = useCommandKey, useOptionKey = useOptionKey,
+                insertSpaceBefore = insertSpaceBefore
+            };
+        }
+
+        private static Camera AddStudio()
+        {
+            Camera camera = new GameObject("Main Camera").AddComponent<Camera>();
+            camera.gameObject.AddComponent<PostProcessLayer>();
+            camera.gameObject.AddComponent<SharpenFilter>();
+            Engine.Fill(camera.gameObject.AddComponent<OverlaysImageEffect3>());
+            SceneBuilder.Add<MotionAiCamera3>("MotionAiCamera3", motionCamera =>
+            {
+                Engine.Set(motionCamera, "_camera", camera);
+                Engine.Set(motionCamera, "_cameraTransform", camera.transform);
+            });
+
+            SceneBuilder.Add<PostProcessingSystem3>("PostProcessingSystem3");
+
+            StudioLight3[] lights = new StudioLight3[5];
+            for (int i = 0; i < lights.Length; i++) lights[i] = SceneBuilder.Add<StudioLight3>("StudioLight3 " + (LightGroup3)i);
+            SceneBuilder.Add<LightingSystem3>("LightingSystem3", lighting => Engine.Set(lighting, "_studioLights", lights));
+
+            StudioCounter3 counter = SceneBuilder.Add<StudioCounter3>("Counter_Desk");
+            SceneBuilder.Add<ReflectionFrustumSave3>("reflection", reflection => reflection.gameObject.AddComponent<Renderer>(), counter.transform);
+            BendPlane3 bendPlane = SceneBuilder.Add<BendPlane3>("BendPlane3", plane =>
+            {
+                MeshFilter filter = plane.gameObject.AddComponent<MeshFilter>();
+                filter.mesh = BendMesh(50);
+                Engine.Set(plane, "_meshFilter", filter);
+            });
+            StudioBackgroundImage3 background = SceneBuilder.Add<StudioBackgroundImage3>("StudioBackgroundImage3", image => Engine.Set(image, "_bendPlane", bendPlane));
+            SceneBuilder.Add<StudioSystem3>("StudioSystem3", studio =>
+            {
+                Engine.Set(studio, "_counterTypes", new[] { counter });
+                Engine.Set(studio, "_counterMaterials", new[] { Asset("Counter_White"), Asset("Counter_Wood") });
+                Engine.Set(studio, "_floorMaterials", new[] { Asset("Floor_Concrete"), Asset("Floor_Parquet") });
+                Engine.Set(studio, "_backgroundImage", background);
+            });
+
+            SceneBuilder.Add<MotionAiBase3>("MotionAiBase3", motion =>
+            {
+                Engine.Set(motion, "_curveNone", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
+                Engine.Set(motion, "_curveSmoothInOut", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+                Engine.Set(motion, "_curveSmoothIn", new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f), new Keyframe(1f, 1f, 2f, 2f)));
+                Engine.Set(motion, "_curveSmoothOut", new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(1f, 1f, 0f, 0f)));
+                Engine.Set(motion, "_curveLinear", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            });
+            SceneBuilder.Add<MotionAiHelper3>("MotionAiHelper3");
+            MotionAiRig3 rig = SceneBuilder.Add<MotionAiRig3>("MotionAiRig3");
+            SceneBuilder.Add<MotionAiSystem3>("MotionAiSystem3", system =>
+            {
+                system.viewTargets = new[] { ViewTarget("Actor", 0f), ViewTarget("Studio", 1.5f), ViewTarget("InfiniteFocus", 6f) };
+                Engine.Set(system, "_camera", camera);
+                Engine.Set(system, "_motionAiRig", rig);
+            });
+            SceneBuilder.Add<MotionAiCompute3>("MotionAiCompute3");
+            return camera;
+        }
+
+        private static Mesh BendMesh(int subDivisions)
+        {
+            var vertices = new Vector3[subDivisions * 2];
+            for (int i = 0; i < subDivisions; i++)
+            {
+                float x = (float)i / (subDivisions - 1) - 0.5f;
+                vertices[i] = new Vector3(x, 0f, 0f);
+                vertices[i + subDivisions] = new Vector3(x, 1f, 0f);
+            }
+            return new Mesh { name = "BendPlane", vertices = vertices };
+        }
+
+        private static MotionViewTarget3 ViewTarget(string name, float depth)
+        {
+            var target = new GameObject("ViewTarget " + name).AddComponent<MotionViewTarget3>();
+            target.transform.position = new Vector3(0f, 1.2f, depth);
+            target.targets = new GameObject[6];
+            for (int size = 0; size < target.targets.Length; size++)
+            {
+                float height = 4f / (size + 1);
+                MeshFilter quad = SceneBuilder.Child<MeshFilter>(((ViewSize3)size).ToString(), target.transform);
+                quad.mesh = new Mesh
+                {
+                    name = "Quad",
+                    vertices = new[]
+                    {
+                        new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f),
+                        new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f)
+                    }
+                };
+                quad.transform.localScale = new Vector3(height * 16f / 9f, height, 1f);
+                quad.gameObject.AddComponent<Renderer>().enabled = false;
+                target.targets[size] = quad.gameObject;
+            }
+            return target;
+        }
+
+        private static Material Asset(string name)
+        {
+            return new Material((Shader)null) { name = name };
+        }
+
+        private static void AddComposition()
+        {
+            SceneBuilder.Add<ClipUpdater3>("ClipUpdater3");
+            SceneBuilder.Add<DveSystem3>("DveSystem3");
+            ActorRenderer3 actor = SceneBuilder.Add<ActorRenderer3>("ActorRenderer3", renderer =>
+            {
+                MeshFilter image = SceneBuilder.Child<MeshFilter>("imageMesh", renderer.transform);
+                image.mesh = new Mesh { name = "Quad", uv = new Vector2[4] };
+                Engine.Set(renderer, "_imageMesh", image);
+            });
+            SceneBuilder.Add<ActorSystem3>("ActorSystem3", system => Engine.Set(system, "_actors", new[] { actor }));
+            SceneBuilder.Add<OverlaySystem3>("OverlaySystem3");
+
+            SceneBuilder.Add<MediaImporter3>("MediaImporter3", importer =>
+            {
+                MediaPlayer3 template = SceneBuilder.Child<MediaPlayer3>("MediaPlayer3", importer.transform);
+                Engine.Set(template, "_mediaPlayer", template.gameObject.AddComponent<MediaPlayer>());
+                Engine.Set(template, "_audioSource", template.gameObject.AddComponent<AudioSource>());
+                Engine.Fill(template);
+                template.gameObject.SetActive(false);
+                Engine.Set(importer, "_mediaPlayerTemplate", template.gameObject);
+            });
+            SceneBuilder.Add<MediaPlayerTmp3>("MediaPlayerTmp3", tmp =>
+            {
+                MediaPlayer player = SceneBuilder.Child<MediaPlayer>("Media Player", tmp.transform);
+                player.gameObject.AddComponent<AudioSource>();
+            });
+            SceneBuilder.Add<MediaPlayerHandler3>("MediaPlayerHandler3");
+            SceneBuilder.Add<MediaFileBrowser3>("MediaFileBrowser3");
+            SceneBuilder.Add<AudioSystem3>("AudioSystem3");
+            SceneBuilder.Add<SoundtrackPlayer3>("SoundtrackPlayer3", player => player.gameObject.AddComponent<AudioSource>());
+            SceneBuilder.Add<RmsMeter3>("RmsMeter3", meter => meter.curve = AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            SceneBuilder.Add<VideoCapture3>("VideoCapture3");
+        }
+
+        private static void AddMainMenu()
+        {
+            SceneBuilder.Add<UiMainMenu3>("UiMainMenu3", menu =>
+            {
+                Transform block = Node("uiBlock", menu.transform);
+                Engine.Set(menu, "_uiBlock", block.gameObject);
+                Engine.Set(menu, "_buttonClose", SceneBuilder.Child<Button>("buttonClose", block));
+                Transform entries = Node("entries", menu.transform);
+                Engine.Set(menu, "_menuEntryTemplate", Item<UiMainMenuEntry3>("menuEntryTemplate", entries).gameObject);
+
+                UiPopup3 popup = SceneBuilder.Child<UiPopup3>("popupTemplate", menu.transform);
+                Engine.Set(popup, "_rect", popup.transform);
+                Transform popupEntries = Node("entries", popup.transform);
+                UiPopupEntry3 entry = Item<UiPopupEntry3>("entryTemplate", popupEntries);
+                entry.gameObject.AddComponent<LayoutElement>().preferredHeight = 24f;
+                Engine.Set(popup, "_entryTemplate", entry.gameObject);
+                LayoutElement space = SceneBuilder.Child<LayoutElement>("spaceTemplate", popupEntries);
+                space.preferredHeight = 8f;
+                Engine.Set(popup, "_spaceTemplate", space.gameObject);
+                Engine.Fill(popup);
+                Engine.Set(menu, "_popupTemplate", popup.gameObject);
+            });
+            SceneBuilder.Panel<UIMainMenuPopups3>("UIMainMenuPopups3", "_blockUi");
+            SceneBuilder.Panel<UiMaximizeView3>("UiMaximizeView3", "_viewport", (view, viewport) => Engine.Set(view, "_buttonOpen", SceneBuilder.Child<Button>("buttonOpen", view.transform)));
+            SceneBuilder.Panel<UiExportVideo3>("UiExportVideo3", "_uiPanelCaptureProgress");
+            SceneBuilder.Add<UiTransport3>("UiTransport3");
+        }
+
+        private static void AddTimeline()
+        {
+            SceneBuilder.Add<UiTimeline3>("UiTimeline3", timeline =>
+            {
+                Engine.Set(timeline, "_sliderZoomCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+                var compositionArea = Node("compositionArea", timeline.transform);
+                Engine.Set(timeline, "_compositionArea", compositionArea);
+                Engine.Set(timeline, "_markerTemplate", Clip("markerTemplate", compositionArea));
+                Engine.Set(timeline, "_actorClipTemplate", Clip("actorClipTemplate", compositionArea));
+                Engine.Set(timeline, "_displayClipTemplate", Clip("displayClipTemplate", compositionArea));
+                Engine.Set(timeline, "_overlayClipTemplate", Clip("overlayClipTemplate", compositionArea));
+            });
+            SceneBuilder.Add<UiTimelineGrid3>("UiTimelineGrid3", grid =>
+            {
+                Transform line = Node("lineTemplate", grid.transform);
+                SceneBuilder.Child<TMP_Text>("Text", line);
+                Engine.Set(grid, "_lineTemplate", line.gameObject);
+            });
+            SceneBuilder.Add<UiTimeSlider>("UiTimeSlider");
+            SceneBuilder.Add<UiDurationSlider3>("UiDurationSlider3", slider =>
+                Engine.Set(SceneBuilder.Child<UiDurationSliderHandle3>("handle", slider.transform), "_durationSlider", slider));
+            foreach (CompositionClipType3 clipType in new[] { CompositionClipType3.Actor, CompositionClipType3.Display, CompositionClipType3.Overlay })
+            {
+                SceneBuilder.Add<UiDrawTransitions>("UiDrawTransitions " + clipType, draw =>
+                {
+                    Engine.Set(draw, "_clipType", clipType);
+                    UiTransitionClip transition = Item<UiTransitionClip>("transitionTemplate", draw.transform);
+                    Engine.Set(draw, "_transitionTemplate", transition.gameObject);
+                });
+            }
+            SceneBuilder.Add<UiDrawMotions3>("UiDrawMotions3", draw => Engine.Set(draw, "_template", Item<UiMotionAiClip3>("template", draw.transform).gameObject));
+
+            SceneBuilder.Add<UiMediaPool3>("UiMediaPool3", pool =>
+            {
+                UiMediaPoolItem3 item = SceneBuilder.Child<UiMediaPoolItem3>("mediaItemTemplate", pool.transform);
+                item.gameObject.AddComponent<Button>();
+                Engine.Fill(item);
+                Engine.Set(pool, "_mediaItemTemplate", item.gameObject);
+            });
+            SceneBuilder.Add<UiAudioMixer3>("UiAudioMixer3");
+        }
+
+        private static GameObject Clip(string name, Transform parent)
+        {
+            UiTimelineClip3 clip = SceneBuilder.Child<UiTimelineClip3>(name, parent);
+            Engine.Set(clip, "_rect", clip.transform);
+            Engine.Set(clip, "_events", clip.gameObject.AddComponent<UiTimelineClipEvents3>());
+            Engine.Fill(clip.GetComponent<UiTimelineClipEvents3>());
+            Engine.Fill(clip);
+            return clip.gameObject;
+        }
+
+        private static RectTransform Node(string name, Transform parent)
+        {
+            var node = new GameObject(name);
+            node.transform.SetParent(parent, false);
+            return (RectTransform)node.transform;
+        }
+
+        private static T Item<T>(string name, Transform parent) where T : Component
+        {
+            T item = SceneBuilder.Child<T>(name, parent);
+            Engine.Fill(item);
+            return item;
+        }
+
+        private static void AddInspector(Camera camera)
+        {
+            SceneBuilder.Add<UiInspector3>("UiInspector3", inspector =>
+            {
+                inspector._editNone = InspectorPanel<UiEditNone3>(inspector, "editNone");
+                inspector._blockMultiEdit = InspectorPanel<UiEditNone3>(inspector, "blockMultiEdit");
+                inspector._editMediaPoolItem = InspectorPanel<UiEditMediaPoolItem3>(inspector, "editMediaPoolItem");
+                inspector._editActorClip = InspectorPanel<UiEditActorClip3>(inspector, "editActorClip");
+                inspector._editDisplayClip = InspectorPanel<UiEditDisplayClip3>(inspector, "editDisplayClip");
+                inspector._editOverlayClip = InspectorPanel<UiEditOverlayClip3>(inspector, "editOverlayClip");
+                inspector._editMarker = InspectorPanel<UiEditMarker3>(inspector, "editMarker");
+                inspector._editTransition = InspectorPanel<UiEditTransition3>(inspector, "editTransition");
+                inspector._editPostProcessing = InspectorPanel<UiEditPostProcessing3>(inspector, "editPostProcessing", (panel, viewport) => Engine.Set(panel, "_camera", camera));
+                inspector._editLighting = InspectorPanel<UiEditLighting3>(inspector, "editLighting", (panel, viewport) =>
+                {
+                    Engine.Set(panel, "_cgSetPreview", Selection(viewport, "cgSetPreview", 8));
+                    CgButtonSelection3 lights = Selection(viewport, "cgSetLight", 5);
+                    Engine.Set(panel, "_cgSetLight", lights);
+                    Engine.Set(panel, "_imagesButtonColor", lights.GetComponentsInChildren<Image>());
+                });
+                inspector._editStudio = InspectorPanel<UiEditStudio3>(inspector, "editStudio");
+                inspector._editProjectSettings = InspectorPanel<UiEditProjectSettings3>(inspector, "editProjectSettings");
+            });
+            SceneBuilder.Add<UiColorGrading>("UiColorGrading", grading => Engine.Set(grading, "_camera", camera));
+            SceneBuilder.Add<MaterialIconRenderer3>("MaterialIconRenderer3");
+            SceneBuilder.Add<CounterIconRenderer3>("CounterIconRenderer3");
+        }
+
+        private static UiInspectorPanel3 InspectorPanel<T>(UiInspector3 inspector, string name, System.Action<T, Transform> setScene = null) where T : Component
+        {
+            UiInspectorPanel3 panel = SceneBuilder.Child<UiInspectorPanel3>(name, inspector.transform);
+            T edit = panel.gameObject.AddComponent<T>();
+            Engine.Fill(panel);
+            Transform viewport = panel.transform.Find("viewport");
+            setScene?.Invoke(edit, viewport);
+            Engine.Fill(edit, viewport);
+            return panel;
+        }
+
+        private static CgButtonSelection3 Selection(Transform parent, string name, int count)
+        {
+            CgButtonSelection3 selection = SceneBuilder.Child<CgButtonSelection3>(name, parent);
+            var buttons = new Button[count];
+            for (int i = 0; i < count; i++)
+            {
+                buttons[i] = SceneBuilder.Child<Button>("button" + i, selection.transform);
+                buttons[i].gameObject.AddComponent<Image>();
+            }
+            Engine.Set(selection, "_buttons", buttons);
+            return selection;
+        }
+
+        private static void AddOverlays()
+        {
+            AddDialog();
+            SceneBuilder.Panel<UiBlockMessage3>("UiBlockMessage3", "_viewport");
+            SceneBuilder.Panel<UiEditProjectInfo3>("UiEditProjectInfo3", "_viewport");
+            SceneBuilder.Panel<UiSpinner3>("UiSpinner3", "_viewport");
+            SceneBuilder.Panel<UiNewProject3>("UiNewProject3", "_viewport", (newProject, viewport) =>
+                Engine.Set(newProject, "_template", ListItem(viewport, "Icon", "Button Delete").gameObject));
+            SceneBuilder.Panel<UiFeedback3>("UiFeedback3", "_viewport", (feedback, viewport) =>
+            {
+                Engine.Set(feedback, "_selectType", Selection(viewport, "selectType", 3));
+                var infos = new GameObject[3];
+                for (int i = 0; i < infos.Length; i++) infos[i] = SceneBuilder.Child<TMP_Text>("textInfo" + i, viewport).gameObject;
+                Engine.Set(feedback, "_textInfos", infos);
+            });
+            SceneBuilder.Panel<UIMaterialsBrowser3>("UIMaterialsBrowser3", "_viewport", (browser, viewport) =>
+                Engine.Set(browser, "_template", ListItem(viewport, "Icon/Checkmark", "Icon/Preview").gameObject));
+            SceneBuilder.Panel<UICounterBrowser3>("UICounterBrowser3", "_viewport", (browser, viewport) =>
+                Engine.Set(browser, "_template", ListItem(viewport, "Icon/Checkmark", "Icon/Preview").gameObject));
+            SceneBuilder.Panel<UiOverlay_DragClipItem3>("UiOverlay_DragClipItem3", "_viewport", (drag, viewport) =>
+            {
+                var tracks = new RectTransform[3];
+                for (int i = 0; i < tracks.Length; i++)
+                {
+                    tracks[i] = Node("targetTrack" + (CompositionClipType3)(i + 2), viewport);
+                    Node("Checkmark", tracks[i]);
+                }
+                Engine.Set(drag, "_targetTracks", tracks);
+            });
+            SceneBuilder.Panel<UiEditCrop>("UiEditCrop", "_viewport");
+        }
+
+        private static Button ListItem(Transform parent, params string[] children)
+        {
+            Button item = SceneBuilder.Child<Button>("template", parent);
+            SceneBuilder.Child<TMP_Text>("Label", item.transform);
+            foreach (string path in children)
+            {
+                Transform at = item.transform;
+                foreach (string part in path.Split('/'))
+                {
+                    at = at.Find(part) ?? Node(part, at);
+                }
+                if (path.EndsWith("Icon") || path.EndsWith("Preview")) at.gameObject.AddComponent<RawImage>();
+                if (path.StartsWith("Button")) at.gameObject.AddComponent<Button>();
+            }
+            return item;
+        }
+    }
+}

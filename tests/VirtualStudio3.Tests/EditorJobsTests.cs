@@ -1,0 +1,28 @@
+using System.IO;
+using UnityEngine.StandIn;
+using VirtualStudio3.Host;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Scenes3;
+using Xunit;
+
+namespace VirtualStudio3.Tests
+{
+    public class EditorJobsTests
+    {
+        [Fact]
+        public void OpeningAProjectLoadsItIntoTheEditor()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectsFileManager3.CreateProject("Studio Test", "info", 900);
+            string path = Directory.GetDirectories(session.ProjectsFolder)[0];
+
+            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = path, uid = Path.GetFileName(path) });
+            session.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            for (int i = 0; i < 30; i++) session.Frame();
+
+            Assert.Equal(Scenes.Editor, Engine.ActiveScene);
+            Assert.Contains("UiMainMenu3/textProjectName: Studio Test", session.Show());
+            Assert.DoesNotContain("Loading project", session.Show());
+        }
+    }
+}
