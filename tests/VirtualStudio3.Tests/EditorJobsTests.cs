@@ -13,11 +13,7 @@ namespace VirtualStudio3.Tests
         public void OpeningAProjectLoadsItIntoTheEditor()
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
-            ProjectsFileManager3.CreateProject("Studio Test", "info", 900);
-            string path = Directory.GetDirectories(session.ProjectsFolder)[0];
-
-            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = path, uid = Path.GetFileName(path) });
-            session.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            session.OpenInEditor("Studio Test");
             for (int i = 0; i < 30; i++) session.Frame();
 
             Assert.Equal(Scenes.Editor, Engine.ActiveScene);

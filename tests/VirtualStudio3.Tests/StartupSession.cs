@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using UnityEngine.StandIn;
 using VirtualStudio3.Host;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Scenes3;
 using VirtualStudio3.ServerStandIn;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -40,6 +42,19 @@ namespace VirtualStudio3.Tests
             new HostSettings { DataFolder = DataFolder, ServerAddress = _server.Address, Version = "1.0.0", HomeFolder = HomeFolder }.Apply();
             Scenes.Register();
             Engine.LoadSceneNow(_scene);
+        }
+
+        /// <summary>
+        /// Creates a project as the New Project tab does and opens it in the editor, as the projects manager's Open does.
+        /// </summary>
+        public ProjectInfo3 OpenInEditor(string name)
+        {
+            ProjectsFileManager3.CreateProject(name, name + " info", 900);
+            ProjectInfo3 project = ProjectsFileManager3.ReadProjects().Find(info => info.name == name);
+            ProjectSystem3.loadFinished = false;
+            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
+            RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            return project;
         }
 
         public void StopServer()
