@@ -148,7 +148,7 @@ namespace VirtualStudio3.Host
         private static void Collect(GameObject go, string goPath, string suffix, List<GameObject> matches)
         {
             if (!go.activeInHierarchy) return;
-            if (goPath.EndsWith("/" + suffix)) matches.Add(go);
+            if (("/" + goPath).EndsWith("/" + suffix)) matches.Add(go);
             foreach (Transform child in ChildrenOf(go)) Collect(child.gameObject, goPath + "/" + NameOf(child), suffix, matches);
         }
 

@@ -25,6 +25,7 @@ namespace VirtualStudio3.Base3
         Help_Open_UserManual,
         Help_Open_QuickStart,
         Info_Open_About,
-        Info_Open_Feedback
+        Info_Open_Feedback,
+        Project_New_From_Template
     }
 }

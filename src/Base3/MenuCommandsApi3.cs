@@ -5,6 +5,7 @@ using VirtualStudio3.Project3;
 using VirtualStudio3.Scenes3;
 using VirtualStudio3.Ui3.Inspector;
 using VirtualStudio3.Ui3.Overlays;
+using VirtualStudio3.Ui3.Project;
 
 namespace VirtualStudio3.Base3
 {
@@ -16,6 +17,10 @@ namespace VirtualStudio3.Base3
             {
                 // ----------------------------------------------------
                 // project
+                
+                case MenuCommand3.Project_New_From_Template:
+                    UiNewProject3.Open();
+                    break;
                 
                 case MenuCommand3.Project_Manager:
                     ScenesHandler3.OpenProjectsManager(true);
@@ -65,6 +70,7 @@ namespace VirtualStudio3.Base3
                     break;
                 
                 case MenuCommand3.Edit_Delete_Selected_Clips:
+                    Api3.DeleteSelectedMediaPoolItem();
                     Api3.DeleteSelectedClips();
                     break;
                 

@@ -17,12 +17,32 @@ namespace VirtualStudio3.Base3
 
         public static void RecordUndo()
         {
+            _undoList.Add(Serializer.Serialize(typeof(Project3.Project3), ProjectSystem3.currentProject, false));
+            if (_undoList.Count > _maxUndo)
+            {
+                _undoList.RemoveAt(0);
+            }
+            _redoList.Clear();
+            
             Api3.AutoSave();
         }
 
 
         public static void Undo()
         {
+            if (_undoList.Count < 2)
+            {
+                return;
+            }
+
+            string currentJson = _undoList[_undoList.Count - 1];
+            _undoList.RemoveAt(_undoList.Count - 1);
+            _redoList.Add(currentJson);
+            
+            SetCurrentProject(_undoList[_undoList.Count - 1]);
+            ApiEvents3.OnUndoOrRedo();
+            
+            UnityEngine.Debug.Log("<color=#ff6600><b>Undo: " + _undoList.Count + " -> " + _redoList.Count + "</b></color>");
         }
 
         public static void Redo()
@@ -48,7 +68,7 @@ namespace VirtualStudio3.Base3
             
             RebuildSelection();
             
-            ViewportsHandler3.UpdateTimeline();
+            ViewportsHandler3.DrawNewTimeline();
             ViewportsHandler3.UpdateInspector();
             ViewportsHandler3.UpdateAudioMixer();
             ViewportsHandler3.UpdateMediaPool();

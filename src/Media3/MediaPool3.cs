@@ -57,6 +57,8 @@ namespace VirtualStudio3.Media3
 
         public static void Initialize(UnityAction onFinish)
         {
+            MediaFileHandler3.Initialize();
+            onFinish.Invoke();
         }
 
         public static void ImportImageDialog()

@@ -136,6 +136,7 @@ namespace VirtualStudio3.Project3 {
                 ApiEvents3.OnProjectLoaded();
                 Debug.Log("Project loaded: " + path);
                 UiBlockMessage3.Close();
+                UndoHandler.Clear();
                 UndoHandler.RecordUndo();
                 loadFinished = true;
             });
@@ -233,6 +234,20 @@ namespace VirtualStudio3.Project3 {
         #region Templates
 
         public static void SaveCurrentProjectAsTemplate(string templateName) {
+            string templateUid = Helpers3.CreateUid();
+            string templatePath = Path.Combine(templatesPath, templateUid);
+            Directory.CreateDirectory(templatePath);
+            File.WriteAllText(Path.Combine(templatePath, templateUid), Serializer.Serialize(typeof(Project3), currentProject, true));
+
+            _templates.templates[templateUid] = templateName;
+            SaveTemplateList();
+
+            MakeScreenshot.Capture(screenshot => {
+                Texture2D icon = MediaImporter3.CreateThumbnail(screenshot, MediaPool3.thumbnailSize);
+                File.WriteAllBytes(Path.Combine(templatePath, "icon.png"), icon.EncodeToPNG());
+                Destroy(screenshot);
+                ApiEvents3.onTemplatesChanged.Invoke();
+            });
         }
         
         /// <summary>

@@ -34,12 +34,14 @@ namespace VirtualStudio3.Scenes3
                 }
                 else
                 {
+                    enabled = false;
                     ScenesHandler3.OpenProjectsManager(true);
                     return;
                 }
             }
             else
             {
+                enabled = false;
                 ScenesHandler3.OpenProjectsManager(true);
             }
         }

@@ -3,7 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using UnityEngine.StandIn;
+using VirtualStudio3.Base3;
 using VirtualStudio3.Host;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Scenes3;
@@ -39,6 +41,7 @@ namespace VirtualStudio3.Tests
         public void Restart()
         {
             Engine.Reset();
+            typeof(ApplicationQuitHandler3).GetField("_canQuit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             new HostSettings { DataFolder = DataFolder, ServerAddress = _server.Address, Version = "1.0.0", HomeFolder = HomeFolder }.Apply();
             Scenes.Register();
             Engine.LoadSceneNow(_scene);

@@ -40,6 +40,10 @@ namespace VirtualStudio3.Ui3.Project {
             Close();
         }
 
+        private void OnDestroy() {
+            ApiEvents3.onTemplatesChanged.RemoveListener(BuildTemplatesList);
+        }
+
         public static void Open() {
             _instance._viewport.SetActive(true);
             _instance.BuildTemplatesList();
