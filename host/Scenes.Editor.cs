@@ -57,6 +57,11 @@ namespace VirtualStudio3.Host
             AddTimeline();
             AddInspector(camera);
             AddOverlays();
+            Transform debuggers = new GameObject("DevDebuggers").transform;
+            debuggers.gameObject.SetActive(false);
+            SceneBuilder.Add<DevClipDebugger>("DevClipDebugger", null, debuggers);
+            SceneBuilder.Add<DevSelectionDebugger>("DevSelectionDebugger", null, debuggers);
+            SceneBuilder.Add<DevMotionAiDebugger>("DevMotionAiDebugger", null, debuggers);
 
             SceneBuilder.Add<SceneInit_Editor3>("SceneInit_Editor3");
             SceneBuilder.Add<ApplicationQuitHandler3>("ApplicationQuitHandler3");
@@ -68,6 +73,7 @@ namespace VirtualStudio3.Host
             {
                 Popup("Project", MenuGroup3.Project,
                     Command("Projects Manager", MenuCommand3.Project_Manager),
+                    Command("New Project from Template ...", MenuCommand3.Project_New_From_Template),
                     Command("Save", MenuCommand3.Project_Save, KeyCode.S, true, false, true),
                     Command("Save As ...", MenuCommand3.Project_Save_As),
                     Command("Edit Project Info ...", MenuCommand3.Project_EditInfo),
@@ -214,13 +220,19 @@ namespace VirtualStudio3.Host
         {
             SceneBuilder.Add<ClipUpdater3>("ClipUpdater3");
             SceneBuilder.Add<DveSystem3>("DveSystem3");
-            ActorRenderer3 actor = SceneBuilder.Add<ActorRenderer3>("ActorRenderer3", renderer =>
+            var actors = new ActorRenderer3[2];
+            for (int i = 0; i < actors.Length; i++)
             {
-                MeshFilter image = SceneBuilder.Child<MeshFilter>("imageMesh", renderer.transform);
-                image.mesh = new Mesh { name = "Quad", uv = new Vector2[4] };
-                Engine.Set(renderer, "_imageMesh", image);
-            });
-            SceneBuilder.Add<ActorSystem3>("ActorSystem3", system => Engine.Set(system, "_actors", new[] { actor }));
+                int index = i;
+                actors[i] = SceneBuilder.Add<ActorRenderer3>("ActorRenderer3 " + (i + 1), renderer =>
+                {
+                    MeshFilter image = SceneBuilder.Child<MeshFilter>("imageMesh", renderer.transform);
+                    image.mesh = new Mesh { name = "Quad", uv = new Vector2[4] };
+                    Engine.Set(renderer, "_imageMesh", image);
+                    Engine.Set(renderer, "_actorIndex", index);
+                });
+            }
+            SceneBuilder.Add<ActorSystem3>("ActorSystem3", system => Engine.Set(system, "_actors", actors));
             SceneBuilder.Add<OverlaySystem3>("OverlaySystem3");
 
             SceneBuilder.Add<MediaImporter3>("MediaImporter3", importer =>
@@ -267,7 +279,20 @@ namespace VirtualStudio3.Host
                 Engine.Fill(popup);
                 Engine.Set(menu, "_popupTemplate", popup.gameObject);
             });
-            SceneBuilder.Panel<UIMainMenuPopups3>("UIMainMenuPopups3", "_blockUi");
+            SceneBuilder.Panel<UIMainMenuPopups3>("UIMainMenuPopups3", "_blockUi", (popups, blockUi) =>
+            {
+                string[] infos = { "Space: play / stop\nEsc: deselect and stop\nBackspace: delete the selection", "F1: user manual" };
+                var buttons = new Button[infos.Length];
+                var popUps = new GameObject[infos.Length];
+                for (int i = 0; i < infos.Length; i++)
+                {
+                    buttons[i] = SceneBuilder.Child<Button>("buttonInfo" + i, popups.transform);
+                    popUps[i] = Node("popupInfo" + i, popups.transform).gameObject;
+                    SceneBuilder.Child<TMP_Text>("textInfo", popUps[i].transform).text = infos[i];
+                }
+                Engine.Set(popups, "_buttons", buttons);
+                Engine.Set(popups, "_popUps", popUps);
+            });
             SceneBuilder.Panel<UiMaximizeView3>("UiMaximizeView3", "_viewport", (view, viewport) => Engine.Set(view, "_buttonOpen", SceneBuilder.Child<Button>("buttonOpen", view.transform)));
             SceneBuilder.Panel<UiExportVideo3>("UiExportVideo3", "_uiPanelCaptureProgress");
             SceneBuilder.Add<UiTransport3>("UiTransport3");
@@ -375,7 +400,37 @@ namespace VirtualStudio3.Host
             Transform viewport = panel.transform.Find("viewport");
             setScene?.Invoke(edit, viewport);
             Engine.Fill(edit, viewport);
+            ControlsData(viewport);
             return panel;
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<string, int> _labelSelections =
+            new System.Collections.Generic.Dictionary<string, int> { { "cgVideoLayout", 4 }, { "cgBackgroundType", 2 }, { "cgSelectCurve", 5 }, { "cgCurve", 4 }, { "cgCenterOfInterest", 3 } };
+
+        private static void ControlsData(Transform viewport)
+        {
+            foreach (CgArrowSelection3 arrows in viewport.GetComponentsInChildren<CgArrowSelection3>(true))
+            {
+                arrows.transform.Find("dotTemplate").gameObject.AddComponent<Image>();
+            }
+            foreach (MonoBehaviour selection in viewport.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                if (!(selection is CgButtonSelectionLabel3 || selection is CgButtonSelection3) || !_labelSelections.TryGetValue(selection.name, out int count)) continue;
+                var buttons = new Button[count];
+                for (int i = 0; i < buttons.Length; i++)
+                {
+                    buttons[i] = SceneBuilder.Child<Button>("button" + i, selection.transform);
+                    buttons[i].gameObject.AddComponent<Image>();
+                }
+                Engine.Set(selection, "_buttons", buttons);
+            }
+            foreach (CgSelectTransition3 transitions in viewport.GetComponentsInChildren<CgSelectTransition3>(true))
+            {
+                Transform template = transitions.transform.Find("dveButtonTemplate");
+                template.gameObject.AddComponent<Button>();
+                template.gameObject.AddComponent<Image>();
+                SceneBuilder.Child<RawImage>("Icon", template);
+            }
         }
 
         private static CgButtonSelection3 Selection(Transform parent, string name, int count)
@@ -416,6 +471,8 @@ namespace VirtualStudio3.Host
                 for (int i = 0; i < tracks.Length; i++)
                 {
                     tracks[i] = Node("targetTrack" + (CompositionClipType3)(i + 2), viewport);
+                    tracks[i].anchoredPosition = new Vector2(0f, -100f * i);
+                    tracks[i].sizeDelta = new Vector2(20000f, 100f);
                     Node("Checkmark", tracks[i]);
                 }
                 Engine.Set(drag, "_targetTracks", tracks);

@@ -13,6 +13,11 @@ namespace UnityEngine.Audio
             _parameters[name] = value;
             return true;
         }
+
+        public bool GetFloat(string name, out float value)
+        {
+            return _parameters.TryGetValue(name, out value);
+        }
     }
 
     public class AudioMixerGroup : Object

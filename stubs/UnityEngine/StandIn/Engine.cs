@@ -2,8 +2,8 @@
 // settings below, registers a builder per scene, loads the first scene and calls Frame() thirty times a second.
 // Awake/OnEnable when an active object gets a component (for a scene being built: after the whole scene is built, in
 // creation order), Start before the first Update, Update, coroutines, LateUpdate, end-of-frame coroutines, then
-// Destroy and scene loads queued during the frame. An exception in a callback is logged as an error and the frame
-// goes on.
+// Destroy and scene loads queued during the frame. A scene that ends (and Reset) destroys its roots last-created
+// first. An exception in a callback is logged as an error and the frame goes on.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -61,7 +61,9 @@ namespace UnityEngine.StandIn
         public static void LoadSceneNow(string name)
         {
             SynchronizationContext.SetSynchronizationContext(_context);
-            foreach (GameObject go in _objects.ToArray())
+            GameObject[] leaving = _objects.ToArray();
+            Array.Reverse(leaving);
+            foreach (GameObject go in leaving)
             {
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
             }
@@ -99,6 +101,7 @@ namespace UnityEngine.StandIn
             {
                 if (component.started && IsRunning(component)) Call(component, "LateUpdate");
             }
+            AudioSource.Mix(Time.deltaTime);
             StepCoroutines(true);
 
             while (_destroyQueue.Count > 0)
@@ -119,6 +122,9 @@ namespace UnityEngine.StandIn
 
         public static void Reset()
         {
+            var roots = new List<GameObject>(RootObjects());
+            roots.Reverse();
+            foreach (GameObject go in roots) DestroyNow(go);
             foreach (GameObject go in _objects) go.destroyed = true;
             foreach (Component component in _components) component.destroyed = true;
             _objects.Clear();

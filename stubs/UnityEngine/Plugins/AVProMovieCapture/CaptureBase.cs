@@ -81,7 +81,7 @@ namespace RenderHeads.Media.AVProMovieCapture
 
         public void StopCapture(bool skipPendingFrames, bool ignorePendingFileWrites, bool invokeFinishedEvent)
         {
-            if (!_capturing) return;
+            if (_outputPath == null) return;
             _capturing = false;
             LastFileSaved = _outputPath;
             _outputPath = null;
