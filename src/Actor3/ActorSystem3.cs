@@ -29,7 +29,7 @@ namespace VirtualStudio3.Actor3
                 return;
             }
             
-            _instance._actors[0].UpdateActorFromClip(clip);
+            foreach (ActorRenderer3 actor in _instance._actors) actor.UpdateActorFromClip(clip);
         }
     }
 }

@@ -40,6 +40,15 @@ namespace VirtualStudio3.Audio3
 			ApiEvents3.onProjectLoaded.AddListener(LoadAudioClip);
 		}
 
+		private void OnDestroy()
+		{
+			ApiEvents3.onBeginPlay.RemoveListener(OnPlay);
+			ApiEvents3.onStop.RemoveListener(OnStop);
+			ApiEvents3.onFrameChanged.RemoveListener(SetFrame);
+			ApiEvents3.onDurationChanged.RemoveListener(OnDurationChanged);
+			ApiEvents3.onProjectLoaded.RemoveListener(LoadAudioClip);
+		}
+
 		private void OnDurationChanged(int duration)
 		{
 			LoadAudioClip();

@@ -231,6 +231,7 @@ namespace VirtualStudio3.Media3 {
                     File.Delete(iconPath);
                     _mediaPoolInfo.mediaItems.Remove(mediaPoolItem);
                     SaveMediaPoolInfo();
+                    Api3.selectedMediaPoolItem = null;
                     UiInspector3.OpenPanel(InspectorPanel.None, null);
                     ApiEvents3.Do_UpdateMediaPool();
                 },

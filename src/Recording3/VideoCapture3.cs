@@ -1,3 +1,4 @@
+using System.IO;
 using RenderHeads.Media.AVProMovieCapture;
 using UnityEngine;
 using UnityEngine.Events;
@@ -77,7 +78,7 @@ namespace VirtualStudio3.Recording3
 
         public static void DeleteCaptureFiles()
         {
-            Debug.Log($"<color=red>DeleteCaptureFiles ::::: check implementation! -> </color>" + CaptureBase.LastFileSaved);
+            if (File.Exists(CaptureBase.LastFileSaved)) File.Delete(CaptureBase.LastFileSaved);
         }
     }
 }

@@ -95,9 +95,8 @@ namespace VirtualStudio3.Timing3
             currentFrame++;
             if (currentFrame > timeRangeEndFrame)
             {
-                currentFrame--;
-                onEndReached.Invoke(currentFrame);
-                currentFrame--;
+                currentFrame -= 2;
+                onEndReached.Invoke(currentFrame + 1);
                 Base3.Api3.Stop();
             }
         }

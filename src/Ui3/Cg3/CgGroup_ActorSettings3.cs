@@ -147,6 +147,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             Api3.Set_ActorClip_Base_FitHorizontal(_actorIndex, setting.baseSettings.fitHorizontal);
             Api3.Set_ActorClip_Base_FitVertical(_actorIndex, setting.baseSettings.fitVertical);
 
+            Api3.Set_ActorClip_Keyer_Hue(_actorIndex, setting.keyerSettings.keyHue);
             Api3.Set_ActorClip_Keyer_BackgroundType(_actorIndex, setting.keyerSettings.backgroundType);
             Api3.Set_ActorClip_Keyer_Background(_actorIndex, setting.keyerSettings.background);
             Api3.Set_ActorClip_Keyer_Foreground(_actorIndex, setting.keyerSettings.foreground);
@@ -158,6 +159,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             Api3.Set_ActorClip_Color_Contrast(_actorIndex, setting.colorSettings.contrast);
             Api3.Set_ActorClip_Color_Saturation(_actorIndex, setting.colorSettings.saturation);
             Api3.Set_ActorClip_Color_Temperature(_actorIndex, setting.colorSettings.colorTemperature);
+            Api3.Set_ActorClip_Color_Sharpen(_actorIndex, setting.colorSettings.sharpen);
 
             InitializeControls();
         }
@@ -169,6 +171,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             Api3.Set_ActorClip_Base_FitHorizontal(_actorIndex, 0.0f);
             Api3.Set_ActorClip_Base_FitVertical(_actorIndex, 0.0f);
 
+            Api3.Set_ActorClip_Keyer_Hue(_actorIndex, 0.33f);
             Api3.Set_ActorClip_Keyer_BackgroundType(_actorIndex, ActorBackgroundType3.GreenScreen);
             Api3.Set_ActorClip_Keyer_Background(_actorIndex, 0.4f);
             Api3.Set_ActorClip_Keyer_Foreground(_actorIndex, 0.2f);
@@ -180,6 +183,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             Api3.Set_ActorClip_Color_Contrast(_actorIndex, 1.0f);
             Api3.Set_ActorClip_Color_Saturation(_actorIndex, 1.0f);
             Api3.Set_ActorClip_Color_Temperature(_actorIndex, 0.0f);
+            Api3.Set_ActorClip_Color_Sharpen(_actorIndex, 1.5f);
 
             InitializeControls();
         }

@@ -17,7 +17,12 @@ namespace VirtualStudio3.Ui3.Cg3
             _value = value;
 
             _buttonReset.onClick.RemoveAllListeners();
-            _buttonReset.onClick.AddListener(() => { onChange.Invoke(resetValue); });
+            _buttonReset.onClick.AddListener(() =>
+            {
+                _value = resetValue;
+                _inputField.text = _value.ToString();
+                onChange.Invoke(resetValue);
+            });
 
             _inputField.onEndEdit.RemoveAllListeners();
             _inputField.text = _value.ToString();

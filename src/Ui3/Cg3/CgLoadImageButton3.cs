@@ -65,8 +65,8 @@ namespace VirtualStudio3.Ui3.Cg3
             PlayerPrefs.SetString(_prefsKey, directoryName);
             
             ConvertToPngAndSave(path);
-            AutoSave();
             _onChange.Invoke();
+            AutoSave();
         }
 
         private void ConvertToPngAndSave(string sourceFileName)

@@ -18,6 +18,7 @@ namespace VirtualStudio3.Ui3.Cg3
             _onChange = onChange;
             _value = value;
 
+            _buttonOpenBrowser.onClick.RemoveAllListeners();
             _buttonOpenBrowser.onClick.AddListener(() => { OpenMaterialBrowser(category); });
         }
 
@@ -26,8 +27,8 @@ namespace VirtualStudio3.Ui3.Cg3
             UIMaterialsBrowser3.Open(category, _value, value =>
             {
                 _value = value;
-                AutoSave();
                 _onChange.Invoke(_value);
+                AutoSave();
             });
         }
     }

@@ -44,6 +44,8 @@ namespace VirtualStudio3.Ui3.Inspector
             if (clip.mediaParams.type == MediaType3.Video)
             {
                 _cgInOutEditor.gameObject.SetActive(true);
+                _cgGroupAudio.gameObject.SetActive(true);
+                _cgGroupAudio.Initialize(_clip.mediaAudioParams);
                 _cgInOutEditor.Configure(_clip, delegate
                 {
                     UiTimeline3.timelineClips[clip.uid].ApplyChanges();

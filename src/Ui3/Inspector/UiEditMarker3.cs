@@ -24,6 +24,11 @@ namespace VirtualStudio3.Ui3.Inspector
             ApiEvents3.onMarkerCenterOfInterestChanged.AddListener(Refresh);
         }
 
+        void OnDestroy()
+        {
+            ApiEvents3.onMarkerCenterOfInterestChanged.RemoveListener(Refresh);
+        }
+
         public void OnOpen(InspectorArgs args)
         {
             Initialize(args.clip);

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using TMPro;
 using VirtualStudio3.Base3;
+using VirtualStudio3.Project3;
 
 namespace VirtualStudio3.Ui3.Timeline
 {
@@ -24,8 +25,12 @@ namespace VirtualStudio3.Ui3.Timeline
         {
             _rect = GetComponent<RectTransform>();
 
-            ApiEvents3.onTimelineZoom.AddListener(() => SetToFrame(_frame));
+            ApiEvents3.onTimelineZoom.AddListener(() => {
+                SetToFrame(_frame);
+                _position = _frame * UiTimeline3.pixelsPerFrame;
+            });
             ApiEvents3.onProjectLoaded.AddListener(() => {
+                _initDuration = ProjectSystem3.currentProject.projectSettings.projectDurationFrames;
                 SetToFrame(_initDuration);
                 // Resets the pixel position used for dragging to the initial duration at the
                 // current zoom.
@@ -62,6 +67,8 @@ namespace VirtualStudio3.Ui3.Timeline
 
         public void OnEndDrag(PointerEventData eventData)
         {
+            ProjectSystem3.currentProject.projectSettings.projectDurationFrames = _frame;
+            ApiEvents3.Do_ChangeProjectDuration();
         }
     }
 }

@@ -1,0 +1,443 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using VirtualStudio3.Actor3;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.Dve3;
+using VirtualStudio3.Host;
+using VirtualStudio3.Media3;
+using VirtualStudio3.MotionAi3;
+using VirtualStudio3.Overlays3;
+using VirtualStudio3.PostProcessing3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Scenes3;
+using VirtualStudio3.Studio3;
+using VirtualStudio3.Ui3.Cg3;
+using VirtualStudio3.Ui3.Inspector;
+using Xunit;
+using static VirtualStudio3.Composition3.CompositionClipType3;
+
+namespace VirtualStudio3.Tests
+{
+    public class InspectorJobsTests : System.IDisposable
+    {
+        private readonly StartupSession S = new StartupSession(scene: Scenes.ProjectsManager);
+        private const string I = "UiInspector3/";
+        private const string A = I + "editActorClip/viewport/";
+
+        [Fact]
+        public void ActorClipLayoutBaseKeyerAndColourReachTheClipAndTheRenderers()
+        {
+            S.OpenInEditor("Actor");
+            CompositionClip3 clip = AddClip(Actor);
+            ActorRenderer3[] renderers = Object.FindObjectsOfType<ActorRenderer3>();
+
+            Click(A + "cgVideoLayout/cgVideoLayout/button1");
+            Assert.Equal((ActorVideoLayout3.TwoUpperBody, true), (clip.actorParams.videoLayout, clip.actorParams.split));
+            Click(A + "buttonSetActor2");
+            Slide(A + "cgGroupActor/cgBodySize", 2f);
+            Click(A + "cgGroupActor/cgActorPosition/buttonDecrease");
+            ActorBaseSettings3 base2 = clip.actorParams.actorSettings[1].baseSettings;
+            Assert.Equal((2f, ActorPosition3.Center, 1.75f), (base2.bodySize, base2.actorPosition, clip.actorParams.actorSettings[0].baseSettings.bodySize));
+            ActorRenderer3 second = System.Array.Find(renderers, r => Get<int>(r, "_actorIndex") == 1);
+            Assert.Equal(Vector3.one * 2f, Get<Transform>(second, "_sizeTransform").localScale);
+
+            Click(A + "cgGroupActor/cgBackgroundType/button1");
+            Slide(A + "cgGroupActor/cgKeyForeground", 0.4f);
+            Slide(A + "cgGroupActor/cgColorBrightness", 2f);
+            Slide(A + "cgGroupActor/cgSharpen", 3f);
+            Click(A + "cgGroupActor/cgCropEdges/buttonOpenCropEditor");
+            Slide("UiEditCrop/viewport/sliderLeft", 0.2f);
+            KeyerSettings3 keyer = clip.actorParams.actorSettings[1].keyerSettings;
+            Assert.Equal((ActorBackgroundType3.BlueScreen, 0.2f), (keyer.backgroundType, keyer.edgeCrop.left));
+            Material key = Get<Material>(second, "_keyMaterial");
+            Assert.Equal((0.4f, 2f, 3f, 0.2f), (F(key, "_KeyForeground"), F(key, "_Brightness"), F(key, "_Sharpen"), F(key, "_CropLeft")));
+            Click(A + "cgGroupActor/cgCropEdges/buttonCloseCropEditor");
+
+            Click(A + "cgGroupActor/cgGroupMenu/buttonCopy");
+            Click(A + "buttonSetActor1");
+            Click(A + "cgGroupActor/cgGroupMenu/buttonPaste");
+            Assert.Equal((3f, 3f), (clip.actorParams.actorSettings[0].colorSettings.sharpen, F(Get<Material>(renderers[0] == second ? renderers[1] : renderers[0], "_keyMaterial"), "_Sharpen")));
+        }
+
+        [Fact]
+        public void AudioGroupsOfActorAndMediaClipsReachTheClipParams()
+        {
+            S.OpenInEditor("Audio");
+            CompositionClip3 actor = AddClip(Actor, "actor.mp4");
+            Slide(A + "cgGroupAudio/cgVolume", -6f);
+            Slide(A + "cgGroupAudio/cgEqLow", 2f);
+            Slide(A + "cgGroupAudio/cgCompThreshold", -20f);
+            Slide(A + "cgGroupAudio/cgDelay", 2f);
+            var audio = actor.actorAudioParams;
+            Assert.Equal((-6f, 2f, -20f, 2), (audio.volume, audio.eqLow, audio.compressorThreshold, audio.syncDelayFrames));
+
+            CompositionClip3 display = AddClip(Display, "display.mp4");
+            Slide(I + "editDisplayClip/viewport/cgGroupAudio/cgVolume", -12f);
+            CompositionClip3 overlay = AddClip(Overlay, "overlay.mp4");
+            Slide(I + "editOverlayClip/viewport/cgGroupAudio/cgDelay", -1f);
+            Assert.Equal((-12f, -1), (display.mediaAudioParams.volume, overlay.mediaAudioParams.syncDelayFrames));
+        }
+
+        [Fact]
+        public void OverlayClipParamsInOutAndKeyReachTheClipAndTheOverlayMaterialDuringPlayback()
+        {
+            S.OpenInEditor("Overlay");
+            CompositionClip3 clip = AddClip(Overlay, "overlay.mp4");
+            const string panel = I + "editOverlayClip/viewport/";
+            Assert.Contains(panel + "cgMediaInfo/textInfo: overlay.mp4", S.Show());
+            S.Do("type " + panel + "cgClipParams/inputName Lower third");
+            Slide(panel + "cgOpacity", 0.5f);
+            Slide(panel + "cgRemoveBlack", 0.3f);
+            Press(panel + "cgKeyActive");
+            for (int i = 0; i < 3; i++) Click(panel + "cgInOutEditor/transport/buttonNextFrame");
+            Click(panel + "cgInOutEditor/buttonMarkIn");
+            Press(panel + "cgClipParams/toggleLocked");
+            Assert.Equal(("Lower third", true, 3), (clip.clipParams.name, clip.clipParams.isLocked, clip.mediaParams.inFrame));
+            Assert.Equal((0.5f, 0.3f, true), (clip.overlayParams.opacity, clip.overlayParams.removeBlack, clip.overlayParams.keyActive));
+
+            S.Do("key Space");
+            S.Frame();
+            Material overlay = Get<Material>(One<OverlaySystem3>(), "_overlayMaterial");
+            Assert.Equal((0.5f, 0.3f, 1f), (F(overlay, "_OverlayOpacity"), F(overlay, "_OverlayRemoveBlack"), F(overlay, "_OverlayKey")));
+        }
+
+        [Fact]
+        public void TransitionEffectSoftnessInvertAndFlipReachTheClipAndTheDve()
+        {
+            S.OpenInEditor("Transition");
+            CompositionClip3 clip = AddClip(Display);
+            Click("UiDrawTransitions Display/transitionTemplate(Clone)/button");
+            const string panel = I + "editTransition/viewport/";
+            Click("editTransition/viewport/cgSelectTransition/dveButtonTemplate(Clone)#2");
+            Slide(panel + "cgSoftness", 0.4f);
+            Press(panel + "cgInvert");
+            Press(panel + "cgFlipH");
+            Press(panel + "cgFlipV");
+            TransitionParams3 start = clip.mediaParams.startTransition;
+            Assert.Equal((DveTransitionEffect3.Static, 0.4f, true, true, true), (start.effect, start.softness, start.invert, start.flipH, start.flipV));
+            Assert.Equal(DveTransitionEffect3.Crossfade, clip.mediaParams.endTransition.effect);
+
+            Api3.SetCurrentFrame(15);
+            S.Frame();
+            Material dve = Get<Material>(One<DveSystem3>(), "_blitMaterialDve");
+            Assert.Equal(1f, F(dve, "_Transition"));
+        }
+
+        [Fact]
+        public void ViewMarkerSettingOffsetMotionAiAndCurveChangeTheMarkerAndTheCameraPath()
+        {
+            S.OpenInEditor("Marker");
+            Api3.AddViewMarkerAtCurrentFrame();
+            S.Frame();
+            MotionAiParams3 marker = ClipSelection3.GetLastClipInSelection().motionAiParams;
+            const string panel = I + "editMarker/viewport/";
+            Vector3 before = MotionAiCompute3.motionFrames[0].cameraPosition;
+
+            Click(panel + "cgViewSetting/cgCenterOfInterest/button0");
+            Click(panel + "cgViewSetting/cgViewSize/buttonIncrease");
+            Click(panel + "cgViewSetting/cgViewAlignment/buttonDecrease");
+            Click(panel + "cgViewSetting/cgViewDirection/buttonIncrease");
+            Assert.Equal((CenterOfInterest3.Actor, ViewSize3.FullView, ViewAlignment3.GoldenRatioLeft, ViewDirection3.MediumRight),
+                (marker.viewSetting.centerOfInterest, marker.viewSetting.viewSize, marker.viewSetting.viewAlignment, marker.viewSetting.viewDirection));
+            Vector3 moved = MotionAiCompute3.motionFrames[0].cameraPosition;
+            Assert.NotEqual(before, moved);
+
+            Slide(panel + "cgViewOffset/cgSliderHeight", 0.5f);
+            Slide(panel + "cgMotionAi/cgSliderStrength", 0.8f);
+            Click(panel + "cgSelectCurve/button4");
+            Assert.Equal((0.5f, 0.8f, MotionCurveType3.Linear), (marker.viewOffset.height, marker.motionAi.strength, marker.motionCurveType));
+            Assert.NotEqual(moved, MotionAiCompute3.motionFrames[0].cameraPosition);
+        }
+
+        [Fact]
+        public void ControlGroupsCopyPasteAndResetAndAMixedSelectionBlocksTheInspector()
+        {
+            S.OpenInEditor("Groups");
+            const string group = I + "editMarker/viewport/cgViewSetting/";
+            Api3.AddViewMarkerAtCurrentFrame();
+            S.Frame();
+            Click(group + "cgViewSize/buttonIncrease");
+            Click(group + "cgGroupMenu/buttonCopy");
+            Api3.SetCurrentFrame(30);
+            Api3.AddViewMarkerAtCurrentFrame();
+            S.Frame();
+            ViewSetting3 second = ClipSelection3.GetLastClipInSelection().motionAiParams.viewSetting;
+            Assert.Equal(ViewSize3.LargeView, second.viewSize);
+            Click(group + "cgGroupMenu/buttonPaste");
+            Assert.Equal(ViewSize3.FullView, second.viewSize);
+            Assert.Contains(group + "cgViewSize/textValue: Full View", S.Show());
+            Click(group + "cgGroupMenu/buttonReset");
+            Assert.Equal(ViewSize3.WideAngleView, second.viewSize);
+
+            CompositionClip3 actor = AddClip(Actor);
+            Engine.PressKeys(KeyCode.LeftShift);
+            One<UiInspector3>().StartCoroutine(NextFrame(() => ClipSelection3.Select(ProjectSystem3.currentProject.clips[Marker][0])));
+            S.Frame();
+            Assert.Equal(2, ClipSelection3.selection.Count);
+            Assert.True(Find(I + "blockMultiEdit/viewport").activeInHierarchy);
+            Assert.False(Find(I + "editActorClip/viewport").activeInHierarchy);
+        }
+
+        [Fact]
+        public void StudioFloorCounterLogoBackdropAndBackgroundReachTheStudio()
+        {
+            S.OpenInEditor("Studio");
+            S.Do("key LeftControl+Alpha1");
+            const string panel = I + "editStudio/viewport/";
+            StudioSetting3 studio = ProjectSystem3.currentProject.studioSetting;
+            Click(panel + "cgFloorSettings/cgFloorMaterial/buttonOpenBrowser");
+            Click("viewport/template(Clone)#2");
+            Slide(panel + "cgFloorSettings/cgFloorReflectivity", 0.5f);
+            string image = Path.Combine(S.DataFolder, "floor.png");
+            File.WriteAllBytes(image, new Texture2D(4, 3).EncodeToPNG());
+            Click(panel + "cgFloorSettings/cgLoadImage/buttonLoad");
+            S.Do("file " + image);
+            Assert.Equal((1, 0.5f, true), (studio.floorSettings.materialIndex, studio.floorSettings.reflectivity, studio.floorSettings.useImage));
+            Renderer floor = Get<Renderer>(Get<StudioFloor3>(One<StudioSystem3>(), "_floor"), "_renderer");
+            Assert.Equal(("Floor_Parquet (Instance)", 0.5f), (floor.material.name, F(floor.material, "_Reflectivity")));
+            Assert.Equal(4, Get<Dictionary<int, Texture>>(floor.material, "_textures")[Shader.PropertyToID("_ImageTex")].width);
+
+            Slide(panel + "cgCounterSettings/cgCounterHeight", 1.2f);
+            Slide(panel + "cgCounterSettings/cgCounterAccentHue", 0.6f);
+            Press(panel + "cgCounterSettings/cgCounterEnabled");
+            StudioCounter3 counter = One<StudioCounter3>();
+            Assert.Equal((1.2f, 0.6f, false), (studio.counterSettings.heightScale, studio.counterSettings.accentHue, studio.counterSettings.isActive));
+            Assert.Equal((1.2f, 0.6f), (Get<Transform>(counter, "_sizeGroup").localScale.y, F(Get<Material>(counter, "_accentMaterial"), "_Hue")));
+
+            Slide(panel + "cgCounterLogoSettings/cgEmission", 0.7f);
+            Slide(panel + "cgbBackdropSettings/cgEmission", 0.3f);
+            Slide(panel + "cgbBackgroundSettings/cgBend", 0.5f);
+            Assert.Equal((0.7f, 0.3f, 0.5f), (studio.logoSettings.emission, studio.backdropSettings.emission, studio.backgroundImageSettings.bend));
+        }
+
+        [Fact]
+        public void LightingPresetsBlendLightsEditCopyPasteShadowsAndRigReachTheLights()
+        {
+            S.OpenInEditor("Lighting");
+            S.Do("key LeftControl+Alpha2");
+            const string panel = I + "editLighting/viewport/";
+            Project3.Project3 project = ProjectSystem3.currentProject;
+            StudioLight3[] lights = Get<StudioLight3[]>(One<LightingSystem3>(), "_studioLights");
+            Light center = Get<Light>(lights[0], "_light");
+            Click(panel + "cgSetPreview/button2");
+            for (int i = 0; i < 65; i++) S.Frame();
+            Slide(panel + "cgBrightness", 1.2f);
+            Slide(panel + "cgTurn", 45f);
+            Assert.Equal((2, 1.2f), (project.lightGroupIndex, project.lightParams[2].groupLightParams[LightGroup3.Center].intensity));
+            Assert.Equal((1.2f, 45f), (center.intensity, Get<Transform>(lights[0], "_turn").localEulerAngles.y));
+
+            Click(panel + "buttonCopyLightSettings");
+            Click(panel + "cgSetLight/button1");
+            Click(panel + "buttonPasteLightSettings");
+            Assert.Equal(1.2f, project.lightParams[2].groupLightParams[LightGroup3.FrontLeft].intensity);
+            Click(panel + "buttonCopyLightGroup");
+
+            Click(panel + "cgSetPreview/button0");
+            float start = project.lightParams[0].groupLightParams[LightGroup3.Center].intensity;
+            Assert.InRange(center.intensity, System.Math.Min(start, 1.2f) + 0.001f, System.Math.Max(start, 1.2f) - 0.001f);
+            for (int i = 0; i < 65; i++) S.Frame();
+            Assert.Equal(start, center.intensity, 4);
+            Click(panel + "buttonPasteLightGroup");
+            Assert.Equal(1.2f, project.lightParams[0].groupLightParams[LightGroup3.FrontLeft].intensity);
+
+            Press(panel + "cgCastShadows");
+            Press(panel + "cgShowRig");
+            Assert.Equal((false, false), (project.projectSettings.castShadows, project.projectSettings.showLightRig));
+            Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+        }
+
+        [Fact]
+        public void PostProcessingReachesTheVolumeProfileAndTheScopesRunWhileThePanelIsOpen()
+        {
+            S.OpenInEditor("Post");
+            S.Do("key LeftControl+Alpha3");
+            const string panel = I + "editPostProcessing/viewport/";
+            Press(panel + "cgGradingEnabled");
+            Slide(panel + "cgExposure", 1.5f);
+            Slide(panel + "cgHueShift", 90f);
+            Slide(panel + "cgVignetteIntensity", 0.4f);
+            Slide(panel + "cgBloomIntensity", 3f);
+            var setting = ProjectSystem3.currentProject.postProcessSetting;
+            Assert.Equal((1.5f, 90f, 0.4f, 3f), (setting.exposure, setting.hueShift, setting.vignetteIntensity, setting.bloomIntensity));
+            PostProcessProfile profile = Get<PostProcessVolume>(One<PostProcessingSystem3>(), "postProcessVolume").profile;
+            ColorGrading grading = profile.GetSetting<ColorGrading>();
+            Assert.Equal((setting.colorGradingEnabled, 1.5f, 90f), (grading.enabled.value, grading.postExposure.value, grading.hueShift.value));
+            Assert.Equal((0.4f, 3f), (profile.GetSetting<Vignette>().intensity.value, profile.GetSetting<Bloom>().intensity.value));
+
+            VideoDebug scopes = One<UiEditPostProcessing3>().GetComponentInChildren<VideoDebug>(true);
+            Assert.True(scopes.enabled && scopes.imageWaveForm != null);
+            S.Do("key LeftControl+Alpha1");
+            Assert.False(scopes.enabled);
+        }
+
+        [Fact]
+        public void ProjectLengthAndOverlayLogoReachTheProjectAndTheOverlayMaterial()
+        {
+            S.OpenInEditor("Settings");
+            S.Do("key LeftControl+Alpha4");
+            const string panel = I + "editProjectSettings/viewport/";
+            ProjectSettings3 settings = ProjectSystem3.currentProject.projectSettings;
+            S.Do("type " + panel + "cgProjectDuration/inputField 600");
+            Assert.Equal(600, settings.projectDurationFrames);
+            Click(panel + "cgProjectDuration/buttonReset");
+            Assert.Equal(30, settings.projectDurationFrames);
+            Assert.Contains(panel + "cgProjectDuration/inputField: 30", S.Show());
+
+            string logo = Path.Combine(S.DataFolder, "logo.png");
+            File.WriteAllBytes(logo, new Texture2D(5, 2).EncodeToPNG());
+            Click(panel + "cgLogoLoad/buttonLoad");
+            S.Do("file " + logo);
+            Press(panel + "cgLogoLoad/toggleUseImage");
+            Slide(panel + "cgLogoOpacity", 0.8f);
+            Assert.True(File.Exists(Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, settings.overlayLogoFileName)));
+            Assert.Equal((true, 0.8f), (settings.useOverlayLogo, settings.overlayLogoOpacity));
+            Material overlay = Get<Material>(One<OverlaySystem3>(), "_overlayMaterial");
+            Assert.Equal((0.8f, 5), (F(overlay, "_LogoOpacity"), Get<Dictionary<int, Texture>>(overlay, "_textures")[Shader.PropertyToID("_LogoOverlay")].width));
+        }
+
+        [Fact]
+        public void InspectorChangesAreKeptWhenTheProjectIsSavedAndReopened()
+        {
+            S.OpenInEditor("Kept");
+            ProjectInfo3 info = ProjectSystem3.currentProjectInfo;
+            AddClip(Actor);
+            Slide(A + "cgGroupActor/cgColorContrast", 1.5f);
+            AddClip(Overlay, "overlay.mp4");
+            Slide(I + "editOverlayClip/viewport/cgGroupAudio/cgVolume", -9f);
+            S.Do("key LeftControl+Alpha1");
+            Slide(I + "editStudio/viewport/cgbBackgroundSettings/cgBend", 0.5f);
+            S.Do("key LeftControl+Alpha2");
+            Click(I + "editLighting/viewport/cgSetPreview/button3");
+            S.Do("key LeftControl+Alpha3");
+            Slide(I + "editPostProcessing/viewport/cgExposure", 2f);
+            S.Do("key LeftControl+Alpha4");
+            S.Do("type " + I + "editProjectSettings/viewport/cgProjectDuration/inputField 450");
+            S.Do("key LeftControl+S");
+            string image = Path.Combine(S.DataFolder, "floor.png");
+            File.WriteAllBytes(image, new Texture2D(4, 3).EncodeToPNG());
+            S.Do("key LeftControl+Alpha1");
+            Click(I + "editStudio/viewport/cgFloorSettings/cgLoadImage/buttonLoad");
+            S.Do("file " + image);
+
+            ProjectSystem3.loadFinished = false;
+            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = info.path });
+            S.RunUntil(() => ProjectSystem3.loadFinished, "the project to load again");
+            Project3.Project3 project = ProjectSystem3.currentProject;
+            Assert.Equal(1.5f, project.clips[Actor][0].actorParams.actorSettings[0].colorSettings.contrast);
+            Assert.Equal(-9f, project.clips[Overlay][0].mediaAudioParams.volume);
+            Assert.Equal((0.5f, true), (project.studioSetting.backgroundImageSettings.bend, project.studioSetting.floorSettings.useImage));
+            Assert.Equal((3, 2f, 450), (project.lightGroupIndex, project.postProcessSetting.exposure, project.projectSettings.projectDurationFrames));
+            PostProcessProfile profile = Get<PostProcessVolume>(One<PostProcessingSystem3>(), "postProcessVolume").profile;
+            Assert.Equal(2f, profile.GetSetting<ColorGrading>().postExposure.value);
+        }
+
+        public void Dispose()
+        {
+            S.Dispose();
+        }
+
+        private void Click(string path)
+        {
+            S.Do("click " + path);
+        }
+
+        private static T One<T>() where T : Object
+        {
+            return Object.FindObjectsOfType<T>()[0];
+        }
+
+        private static float F(Material material, string property)
+        {
+            return material.GetFloat(Shader.PropertyToID(property));
+        }
+
+        private CompositionClip3 AddClip(CompositionClipType3 type, string name = "clip.png")
+        {
+            var image = new Texture2D(8, 8);
+            bool video = name.EndsWith(".mp4");
+            File.WriteAllBytes(Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, name), video ? Mp4(90, 30) : image.EncodeToPNG());
+            var item = new MediaPoolItem3 { type = video ? MediaType3.Video : MediaType3.Image, uid = name, customName = name, fileName = name, icon = image, durationFrames = 90 };
+            Api3.CreateClipFromMediaPoolItemAtFrame(type, item, 0);
+            S.Frame();
+            return ClipSelection3.GetLastClipInSelection();
+        }
+
+        // A video of only its header: one track of 64x36.
+        private static byte[] Mp4(uint frames, uint fps)
+        {
+            byte[] tkhd = Put(new byte[84], 76, 64 << 16, 36 << 16);
+            byte[] hdlr = new byte[8].Concat(Encoding.ASCII.GetBytes("vide")).ToArray();
+            return Atom("moov", Atom("trak", Atom("tkhd", tkhd), Atom("mdia", Atom("hdlr", hdlr), Atom("mdhd", Put(new byte[20], 12, fps, frames)),
+                Atom("minf", Atom("stbl", Atom("stts", Put(new byte[16], 4, 1, frames, 1)))))));
+        }
+
+        private static byte[] Atom(string type, params byte[][] parts)
+        {
+            var body = new MemoryStream();
+            foreach (byte[] part in parts) body.Write(part);
+            byte[] atom = Put(new byte[body.Length + 8], 0, (uint)body.Length + 8);
+            Encoding.ASCII.GetBytes(type).CopyTo(atom, 4);
+            body.ToArray().CopyTo(atom, 8);
+            return atom;
+        }
+
+        private static byte[] Put(byte[] data, int at, params uint[] values)
+        {
+            foreach (uint value in values)
+            {
+                for (int i = 0; i < 4; i++) data[at++] = (byte)(value >> (24 - 8 * i));
+            }
+            return data;
+        }
+
+        private static GameObject Find(string path)
+        {
+            string[] parts = path.Split('/', 2);
+            foreach (GameObject root in Engine.RootObjects())
+            {
+                if (root.name == parts[0]) return root.transform.Find(parts[1]).gameObject;
+            }
+            return null;
+        }
+
+        // Drags a slider to the value and lets go.
+        private void Slide(string path, float value)
+        {
+            GameObject control = Find(path);
+            (control.GetComponent<Slider>() ?? control.GetComponentInChildren<Slider>()).value = value;
+            control.GetComponent<CgSlider3>()?.OnEndEdit();
+            S.Frame();
+        }
+
+        private void Press(string path)
+        {
+            Find(path).GetComponent<CgToggle3>().OnPointerDown(null);
+            S.Frame();
+        }
+
+        // Runs the action inside the next frame, while the keys pressed for it are held.
+        private static System.Collections.IEnumerator NextFrame(System.Action action)
+        {
+            yield return null;
+            action();
+        }
+
+        private static T Get<T>(object target, string field)
+        {
+            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null) return (T)info.GetValue(target);
+            }
+            throw new System.MissingFieldException(field);
+        }
+    }
+}

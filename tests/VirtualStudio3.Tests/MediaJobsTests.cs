@@ -1,0 +1,330 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using Newtonsoft.Json;
+using RenderHeads.Media.AVProVideo;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using VirtualStudio3.Audio3;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.Host;
+using VirtualStudio3.Media3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Scenes3;
+using VirtualStudio3.Timing3;
+using VirtualStudio3.Ui3.Cg3;
+using VirtualStudio3.Ui3.MediaPool;
+using Xunit;
+
+namespace VirtualStudio3.Tests
+{
+    public class MediaJobsTests
+    {
+        private const string Panel = "UiInspector3/editMediaPoolItem/viewport/";
+        private const string Dialog = "UiDialog3/viewport/";
+
+        /// <summary>Drags a slider to the value and lets go, as the mouse would.</summary>
+        private static void Slide(StartupSession session, string path, float value)
+        {
+            GameObject control = Engine.RootObjects().Single(root => root.name == path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).gameObject;
+            control.GetComponent<Slider>().value = value;
+            control.transform.parent.GetComponent<CgSlider3>()?.OnEndEdit();
+            session.Frame();
+        }
+
+        private static string SavedProject(StartupSession session, ProjectInfo3 project)
+        {
+            session.Do("key LeftControl+S");
+            return File.ReadAllText(Path.Combine(project.versionsPath, project.projectVersions[0].fileName));
+        }
+
+        // A 48 kHz stereo 16-bit WAV of one second: the first half at one level, the second half at another.
+        private static string Wav(StartupSession session, string name, float first, float second)
+        {
+            var samples = new MemoryStream();
+            var writer = new BinaryWriter(samples);
+            for (int i = 0; i < 48000 * 2; i++) writer.Write((short)((i < 48000 ? first : second) * short.MaxValue));
+            var file = new MemoryStream();
+            var wav = new BinaryWriter(file);
+            wav.Write(Encoding.ASCII.GetBytes("RIFF"));
+            wav.Write(36 + (int)samples.Length);
+            wav.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            wav.Write(16);
+            wav.Write((short)1);
+            wav.Write((short)2);
+            wav.Write(48000);
+            wav.Write(48000 * 4);
+            wav.Write((short)4);
+            wav.Write((short)16);
+            wav.Write(Encoding.ASCII.GetBytes("data"));
+            wav.Write((int)samples.Length);
+            wav.Write(samples.ToArray());
+            string path = Path.Combine(session.DataFolder, name);
+            File.WriteAllBytes(path, file.ToArray());
+            return path;
+        }
+
+        private static string Png(StartupSession session, string name, int width, int height)
+        {
+            string path = Path.Combine(session.DataFolder, name);
+            File.WriteAllBytes(path, new Texture2D(width, height).EncodeToPNG());
+            return path;
+        }
+
+        // An MP4 of only its header: ftyp, then moov with one video track of the given size, frames and frame rate.
+        private static string Mp4(StartupSession session, string name, int width, int height, int frames, int fps)
+        {
+            byte[] mvhd = Atom("mvhd", U32(0, 0, 0, (uint)fps, (uint)frames, 0x10000, 0x1000000), new byte[10], Matrix(), new byte[24], U32(2));
+            byte[] tkhd = Atom("tkhd", U32(3, 0, 0, 1, 0, (uint)frames, 0, 0, 0, 0), Matrix(), U32((uint)width << 16, (uint)height << 16));
+            byte[] mdia = Atom("mdia", Atom("mdhd", U32(0, 0, 0, (uint)fps, (uint)frames, 0)),
+                Atom("hdlr", U32(0, 0), Encoding.ASCII.GetBytes("vide"), new byte[13]),
+                Atom("minf", Atom("stbl", Atom("stts", U32(0, 1, (uint)frames, 1)))));
+            string path = Path.Combine(session.DataFolder, name);
+            File.WriteAllBytes(path, Atom("ftyp", Encoding.ASCII.GetBytes("isom"), U32(0)).Concat(Atom("moov", mvhd, Atom("trak", tkhd, mdia))).ToArray());
+            return path;
+        }
+
+        private static byte[] Atom(string type, params byte[][] parts)
+        {
+            byte[] body = parts.SelectMany(part => part).ToArray();
+            return U32((uint)body.Length + 8).Concat(Encoding.ASCII.GetBytes(type)).Concat(body).ToArray();
+        }
+
+        private static byte[] U32(params uint[] values)
+        {
+            return values.SelectMany(value => new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value }).ToArray();
+        }
+
+        private static byte[] Matrix()
+        {
+            return U32(0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000);
+        }
+
+        private static MediaPoolItem3 Import(StartupSession session, string keys, string file)
+        {
+            int count = MediaFileHandler3.GetMediaItems().Count;
+            session.Do("key " + keys);
+            session.Do("file " + file);
+            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count > count, "the import of " + file);
+            session.Frame();
+            return MediaFileHandler3.GetMediaItems()[count];
+        }
+
+        [Fact]
+        public void ImportingAVideoReadsItsSizeFrameRateAndDuration()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+
+            MediaPoolItem3 item = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 50, 25));
+
+            Assert.Equal((MediaType3.Video, 640, 360, 25f, 2f, 50, 0, 50), (item.type, item.width, item.height, item.fps, item.durationSeconds, item.durationFrames, item.inFrame, item.outFrame));
+            Assert.True(File.Exists(Path.Combine(project.mediaPath, "clip.mp4")));
+            Assert.True(File.Exists(Path.Combine(project.iconsPath, "clip.mp4.jpg")));
+            Assert.Contains("\"durationFrames\": 50", File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
+            Assert.Contains("mediaItemTemplate(Clone)/textLabel: clip.mp4", session.Show());
+            Assert.DoesNotContain("Importing video", session.Show());
+        }
+
+        [Fact]
+        public void ImportingAnImageCopiesItMakesItsIconAndListsItInThePool()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+            Import(session, "LeftControl+LeftAlt+I", Png(session, "logo.png", 64, 32));
+
+            Assert.True(File.Exists(Path.Combine(project.mediaPath, "logo.png")));
+            var icon = new Texture2D(2, 2);
+            icon.LoadImage(File.ReadAllBytes(Path.Combine(project.iconsPath, "logo.png.jpg")));
+            Assert.Equal((310, 174), (icon.width, icon.height));
+            Assert.Contains("\"width\": 64", File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
+            Assert.Contains("mediaItemTemplate(Clone)/textLabel: logo.png", session.Show());
+        }
+
+        [Fact]
+        public void SelectingAVideoOpensItsPanelToPreviewItAndSetItsInOutAndVolume()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            session.OpenInEditor("Media");
+            MediaPoolItem3 item = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
+
+            session.Do("click UiMediaPool3/mediaItemTemplate(Clone)");
+            session.Frame();
+            Assert.Same(item, Api3.selectedMediaPoolItem);
+            Assert.Contains(Panel + "inOutEditor/textName: clip.mp4", session.Show());
+            session.Do("click " + Panel + "inOutEditor/transport/buttonPlay");
+            for (int i = 0; i < 10; i++) session.Frame();
+            Assert.True(MediaPlayerTmp3.GetCurrentFrame() >= 8);
+            session.Do("click " + Panel + "inOutEditor/transport/buttonPause");
+            Slide(session, Panel + "inOutEditor/transport/sliderFrame", 12);
+            Assert.Contains(Panel + "inOutEditor/transport/textTime: 12", session.Show());
+            session.Do("click " + Panel + "inOutEditor/buttonMarkIn");
+            session.Do("click " + Panel + "inOutEditor/transport/buttonNextFrame");
+            session.Do("click " + Panel + "inOutEditor/buttonMarkOut");
+            Slide(session, Panel + "sliderAudioVolume/slider", 0.5f);
+
+            Assert.Equal((12, 13, 0.5f), (item.inFrame, item.outFrame, item.audioVolume));
+            Assert.Contains(Panel + "sliderAudioVolume/textValue: 50.0 %", session.Show());
+            Assert.Equal(0.5f, Engine.RootObjects().Single(root => root.name == "MediaPlayerTmp3").GetComponentInChildren<AudioSource>(true).volume);
+        }
+
+        [Fact]
+        public void BackspaceAndThePanelsDeleteButtonRemoveTheSelectedItemAfterOneDialog()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+            Import(session, "LeftControl+LeftAlt+I", Png(session, "a.png", 8, 8));
+            Import(session, "LeftControl+LeftAlt+I", Png(session, "b.png", 8, 8));
+
+            foreach (string delete in new[] { "key Backspace", "click " + Panel + "buttonDeleteMediaItem" })
+            {
+                session.Do("click UiMediaPool3/mediaItemTemplate(Clone)");
+                string file = Api3.selectedMediaPoolItem.fileName;
+                session.Do(delete);
+                Assert.Contains("Do you really want to remove \"" + file + "\"", session.Show());
+                session.Do("click " + Dialog + "buttonSubmit");
+                session.Frame();
+
+                Assert.False(File.Exists(Path.Combine(project.mediaPath, file)));
+                Assert.False(File.Exists(Path.Combine(project.iconsPath, file + ".jpg")));
+                Assert.DoesNotContain(file, File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
+                Assert.DoesNotContain("textLabel: " + file, session.Show());
+                session.Do("key Backspace");
+                Assert.DoesNotContain(Dialog, session.Show());
+            }
+            Assert.Empty(MediaFileHandler3.GetMediaItems());
+        }
+
+        [Fact]
+        public void ASoundtrackIsKeptInTheProjectAndPlaysFromTheCurrentFrameUntilStop()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+            string wav = Wav(session, "music.wav", 0.1f, 0.3f);
+
+            session.Do("key LeftControl+LeftAlt+A");
+            session.Do("file " + wav);
+            Assert.Equal(wav, ProjectSystem3.currentProject.soundTrackParams.filePath);
+            Assert.Contains(JsonConvert.ToString(wav), SavedProject(session, project));
+
+            Slide(session, "UiTimeSlider/sliderFrame", 20);
+            RmsMeter3 meter = Engine.RootObjects().Single(root => root.name == "RmsMeter3").GetComponent<RmsMeter3>();
+            session.Do("key Space");
+            for (int i = 0; i < 5; i++) session.Frame();
+            Assert.True(TimeBase3.isPlaying);
+            Assert.InRange(meter.fillLeft.fillAmount, 0.55f, 0.65f);
+
+            session.Do("key Space");
+            for (int i = 0; i < 30; i++) session.Frame();
+            Assert.False(TimeBase3.isPlaying);
+            Assert.InRange(meter.fillLeft.fillAmount, 0f, 0.01f);
+        }
+
+        [Fact]
+        public void MixerVolumesSetTheExposedParametersAndAreKeptInTheProject()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+            AudioMixer mixer = AudioSystem3.Instance.mixer;
+
+            string[] groups = { "Master", "Actor", "Display", "Overlay", "Soundtrack" };
+            for (int i = 0; i < groups.Length; i++)
+            {
+                Slide(session, "UiAudioMixer3/cg" + (groups[i] == "Soundtrack" ? "SoundTrack" : groups[i]) + "/slider", -10 - i);
+                Assert.True(mixer.GetFloat("Main-" + groups[i] + "-Volume", out float volume));
+                Assert.Equal(-10 - i, volume);
+            }
+            AudioMixerParams3 kept = ProjectSystem3.currentProject.audioMixerParams;
+            Assert.Equal((-10f, -11f, -12f, -13f, -14f), (kept.masterVolume, kept.actorVolume, kept.displayVolume, kept.overlayVolume, kept.soundtrackVolume));
+            Assert.Contains("UiAudioMixer3/cgOverlay/textValue: -13.0 dB", session.Show());
+            Assert.Contains("\"soundtrackVolume\": -14.0", SavedProject(session, project));
+        }
+
+        private static CompositionClip3 DropOnDisplayTrack(StartupSession session, MediaPoolItem3 item)
+        {
+            CgDragClipItem3 drag = Object.FindObjectsOfType<UiMediaPoolItem3>().Single(ui => ui.gameObject.activeInHierarchy
+                && ui.GetComponentsInChildren<TMP_Text>().Any(text => text.text == item.customName)).GetComponentInChildren<CgDragClipItem3>();
+            var at = new PointerEventData(EventSystem.current) { position = new Vector2(150f, -100f) };
+            drag.OnBeginDrag(at);
+            drag.OnDrag(at);
+            drag.OnEndDrag(at);
+            for (int i = 0; i < 3; i++) session.Frame();
+            return ProjectSystem3.currentProject.clips[CompositionClipType3.Display].Single(clip => clip.mediaParams.mediaPoolFileName == item.fileName);
+        }
+
+        [Fact]
+        public void ClipsMadeFromPoolItemsShowTheImageOrSeekTheVideoPastItsInFrame()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            session.OpenInEditor("Media");
+            MediaPoolItem3 image = Import(session, "LeftControl+LeftAlt+I", Png(session, "logo.png", 64, 32));
+            MediaPoolItem3 video = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
+            video.inFrame = 12;
+
+            CompositionClip3 imageClip = DropOnDisplayTrack(session, image);
+            Texture texture = MediaPlayerHandler3.mediaPlayers[imageClip.uid].texture;
+            Assert.Equal((64, 32), (texture.width, texture.height));
+
+            CompositionClip3 videoClip = DropOnDisplayTrack(session, video);
+            Slide(session, "UiTimeSlider/sliderFrame", videoClip.clipParams.startFrame + 5);
+            session.Frame();
+            MediaPlayer player = MediaPlayerHandler3.mediaPlayers[videoClip.uid].GetComponent<MediaPlayer>();
+            Assert.Equal(17, player.Control.GetCurrentTimeFrames());
+        }
+
+        [Fact]
+        public void AFileOfTheSameNameAsksToOverwriteAndACancelledDialogChangesNothing()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+            string png = Png(session, "logo.png", 64, 32);
+            string first = Import(session, "LeftControl+LeftAlt+I", png).uid;
+            string info = File.ReadAllText(Path.Combine(project.path, "_MediaInfo"));
+
+            session.Do("key LeftControl+LeftAlt+I");
+            Assert.Equal(session.DataFolder, Crosstales.FB.FileBrowser.Pending.Directory);
+            session.Do("file");
+            session.Do("key LeftControl+LeftAlt+I");
+            session.Do("file " + png);
+            Assert.Contains("File \"logo.png\" already exists in the media pool.", session.Show());
+            session.Do("click " + Dialog + "buttonCancel");
+            session.Frame();
+            Assert.Equal(info, File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
+
+            Png(session, "logo.png", 40, 20);
+            session.Do("key LeftControl+LeftAlt+I");
+            session.Do("file " + png);
+            session.Do("click " + Dialog + "buttonSubmit");
+            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Any(item => item.uid != first), "the overwrite");
+            session.Frame();
+            Assert.Equal(40, MediaFileHandler3.GetMediaItems().Single().width);
+            Assert.Contains("\"width\": 40", File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
+        }
+
+        [Fact]
+        public void AVideoWhoseFileIsMissingOpensTheMediaOfflinePlaceholder()
+        {
+            using var session = new StartupSession(scene: Scenes.ProjectsManager);
+            ProjectInfo3 project = session.OpenInEditor("Media");
+            MediaPoolItem3 video = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
+            string uid = DropOnDisplayTrack(session, video).uid;
+            session.Do("key LeftControl+S");
+            File.Delete(Path.Combine(project.mediaPath, "clip.mp4"));
+
+            ProjectSystem3.loadFinished = false;
+            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
+            session.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            session.Do("click UiMediaPool3/mediaItemTemplate(Clone)");
+            session.RunUntil(() => MediaPlayerTmp3.MediaOpened, "the preview");
+
+            Assert.True(Api3.hasMediaLoadErrors);
+            Assert.Equal(1920, MediaPlayerHandler3.mediaPlayers[uid].GetComponent<MediaPlayer>().Info.GetVideoWidth());
+            Assert.Equal(new Vector2Int(1920, 1080), MediaPlayerTmp3.GetVideoSize());
+        }
+    }
+}

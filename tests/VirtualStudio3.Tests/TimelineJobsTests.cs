@@ -1,0 +1,382 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.Dve3;
+using VirtualStudio3.Host;
+using VirtualStudio3.Media3;
+using VirtualStudio3.MotionAi3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Timing3;
+using VirtualStudio3.Ui3.Cg3;
+using VirtualStudio3.Ui3.Timeline;
+using Xunit;
+
+namespace VirtualStudio3.Tests
+{
+    public class TimelineJobsTests
+    {
+        private const string Marker = "compositionArea/markerTemplate(Clone)";
+        private const string MarkerPanel = "UiInspector3/editMarker/viewport/";
+
+        private static StartupSession Editor()
+        {
+            var session = new StartupSession(scene: Scenes.ProjectsManager);
+            session.OpenInEditor("Timeline Test");
+            session.Frame();
+            return session;
+        }
+
+        private static System.Collections.Generic.List<CompositionClip3> Clips(CompositionClipType3 type)
+        {
+            return ProjectSystem3.currentProject.clips[type];
+        }
+
+        private static T Find<T>(string name) where T : Component
+        {
+            return Object.FindObjectsOfType<T>().Single(component => component.name == name);
+        }
+
+        [Fact]
+        public void MarkersAreAddedAtTheCurrentFrameByButtonAndMenuKeys()
+        {
+            using StartupSession session = Editor();
+            session.Do("click buttonAddMarker");
+            session.Do("click buttonNextFrame");
+            Assert.Equal(1, TimeBase3.currentFrame);
+            session.Do("key LeftAlt+N");
+
+            Assert.Equal(new[] { 0, 1 }, Clips(CompositionClipType3.Marker).Select(clip => clip.clipParams.startFrame));
+            Assert.Equal(new[] { "View Marker", "Event Marker" }, Clips(CompositionClipType3.Marker).Select(clip => clip.clipParams.name));
+            Assert.Contains(Marker + "#2/textName: Event Marker", session.Show());
+            Assert.Equal(2, MotionAiCompute3._sequenceParts.Count);
+        }
+
+        [Fact]
+        public void TheMotionCameraRestsWithoutMarkersAndFollowsTheRigOfAViewMarker()
+        {
+            using StartupSession session = Editor();
+            Transform camera = Camera.main.transform;
+            Assert.Equal(new Vector3(0f, 1f, -10f), camera.position);
+
+            session.Do("click buttonAddMarker");
+            session.Do("click " + MarkerPanel + "cgViewSetting/cgViewDirection/buttonDecrease");
+            session.Do("click " + MarkerPanel + "cgViewSetting/cgViewDirection/buttonDecrease");
+            Assert.Contains("cgViewDirection/textValue: Far Left", session.Show());
+            Find<CgSlider3>("cgSliderLineOfSight").GetComponentInChildren<Slider>().value = 1f;
+            session.Frame();
+            for (int i = 0; i < 10; i++) session.Do("click buttonNextFrame");
+
+            // Actor target at (0, 1.2, 0), large view quad 2 high, field of view 35: boom b = 1 / tan 17.5°;
+            // far left turns 30° (t), a full line of sight tilts 5° (a): the camera sits at
+            // (-b sin t, 1.2 + b cos t sin a, -b cos t cos a), turned by Rx(a) Ry(t).
+            float b = 1f / System.MathF.Tan(17.5f * Mathf.Deg2Rad), t = 30f * Mathf.Deg2Rad, a = 5f * Mathf.Deg2Rad;
+            var position = new Vector3(-b * System.MathF.Sin(t), 1.2f + b * System.MathF.Cos(t) * System.MathF.Sin(a), -b * System.MathF.Cos(t) * System.MathF.Cos(a));
+            float x = System.MathF.Asin(System.MathF.Cos(t) * System.MathF.Sin(a));
+            float y = System.MathF.Atan(System.MathF.Tan(t) / System.MathF.Cos(a));
+            float z = System.MathF.Atan(System.MathF.Sin(x) * System.MathF.Tan(y));
+            Assert.Equal(10, TimeBase3.currentFrame);
+            Assert.True((position - camera.position).magnitude < 1e-4f, camera.position.ToString("f5"));
+            Vector3 angles = camera.eulerAngles;
+            Assert.True((new Vector3(x, y, z) * Mathf.Rad2Deg - angles).magnitude < 1e-3f, angles.ToString("f4"));
+            Assert.Equal(35f, Camera.main.fieldOfView);
+
+            session.Do("key Backspace");
+            Assert.Equal(new Vector3(0f, 1f, -10f), camera.position);
+        }
+
+        [Fact]
+        public void ClipsAreSelectedWithShiftDeselectedWithEscapeAndDeletedWithBackspace()
+        {
+            using StartupSession session = Editor();
+            session.Do("click buttonAddMarker");
+            ShiftClick(session, "buttonNextFrame");
+            session.Do("click buttonAddMarker");
+            Assert.Single(ClipSelection3.selection);
+
+            ShiftClick(session, Marker + "/buttonSelect");
+            Assert.Equal(2, ClipSelection3.selection.Count);
+            Assert.True(Clips(CompositionClipType3.Marker).All(clip => clip.isSelected));
+            var release = new PointerEventData(EventSystem.current);
+            WithShift(session, () => UiTimeline3.timelineClips[Clips(CompositionClipType3.Marker)[1].uid].GetComponent<UiTimelineClipEvents3>().OnPointerUp(release));
+            Assert.Equal(Clips(CompositionClipType3.Marker)[0], ClipSelection3.selection.Single());
+
+            session.Do("key Escape");
+            Assert.Empty(ClipSelection3.selection);
+
+            Select(session, Clips(CompositionClipType3.Marker)[0]);
+            Assert.Equal(0, TimeBase3.currentFrame);
+            session.Do("key Backspace");
+            Assert.Equal(30, Clips(CompositionClipType3.Marker).Single().clipParams.startFrame);
+            Assert.DoesNotContain(Marker + "#2", session.Show());
+            Assert.Single(MotionAiCompute3._sequenceParts);
+
+            Select(session, Clips(CompositionClipType3.Marker)[0]);
+            session.Do("key Delete");
+            Assert.Empty(Clips(CompositionClipType3.Marker));
+            Assert.DoesNotContain(Marker, session.Show());
+        }
+
+        private static void Select(StartupSession session, CompositionClip3 clip)
+        {
+            UiTimeline3.timelineClips[clip.uid].transform.Find("buttonSelect").GetComponent<Button>().onClick.Invoke();
+            session.Frame();
+        }
+
+        private static void ShiftClick(StartupSession session, string path)
+        {
+            WithShift(session, () => Assert.Equal("", Controls.Click(path)));
+        }
+
+        private static void WithShift(StartupSession session, System.Action action)
+        {
+            new GameObject("shift").AddComponent<DuringFrame>().action = action;
+            Engine.PressKeys(KeyCode.LeftShift);
+            session.Frame();
+        }
+
+        private class DuringFrame : MonoBehaviour
+        {
+            public System.Action action;
+
+            private void Update()
+            {
+                action();
+                Destroy(gameObject);
+            }
+        }
+
+        [Fact]
+        public void SpacePlaysUntilTheEndAndTheTransportStepsAndJumps()
+        {
+            using StartupSession session = Editor();
+            session.Do("click buttonNextFrame");
+            ShiftClick(session, "buttonNextFrame");
+            Assert.Equal(31, TimeBase3.currentFrame);
+            session.Do("click buttonPreviousFrame");
+            Assert.Equal(30, TimeBase3.currentFrame);
+            Assert.Contains("UiTransport3/textFrame: 30", session.Show());
+
+            Find<UiTimeSlider>("UiTimeSlider").GetComponentInChildren<Slider>().value = 880f;
+            session.Frame();
+            Assert.Equal(880, TimeBase3.currentFrame);
+
+            session.Do("key Space");
+            session.RunUntil(() => TimeBase3.isPlaying, "play");
+            int frame = TimeBase3.currentFrame;
+            session.Frame();
+            Assert.Equal(frame + 1, TimeBase3.currentFrame);
+            session.RunUntil(() => !TimeBase3.isPlaying, "the end");
+            Assert.InRange(TimeBase3.currentFrame, 898, 899);
+
+            session.Do("key Space");
+            session.RunUntil(() => TimeBase3.isPlaying, "play");
+            session.Do("click buttonStop");
+            Assert.False(TimeBase3.isPlaying);
+            session.Do("click buttonStartFrame");
+            Assert.Equal(0, TimeBase3.currentFrame);
+        }
+
+        [Fact]
+        public void TheMaximizedViewOpensAndClosesWithEscape()
+        {
+            using StartupSession session = Editor();
+            session.Do("click UiMaximizeView3/buttonOpen");
+            Assert.Contains("UiMaximizeView3/viewport", session.Show());
+            session.Do("key Escape");
+            Assert.DoesNotContain("UiMaximizeView3/viewport", session.Show());
+        }
+
+        [Fact]
+        public void ZoomAndTheEndHandleRedrawTheTimelineAndSetTheProjectLength()
+        {
+            using StartupSession session = Editor();
+            session.Do("click buttonAddMarker");
+            Assert.Contains("UiDurationSlider3/textInfo: 900", session.Show());
+
+            Find<UiTimeline3>("UiTimeline3").transform.Find("sliderZoom").GetComponent<Slider>().value = 0.5f;
+            session.Frame();
+            Assert.Equal(15.5f, UiTimeline3.pixelsPerFrame);
+            Assert.Equal(900 * 15.5f, ((RectTransform)Find<UiTimeline3>("UiTimeline3").transform.Find("compositionArea")).sizeDelta.x);
+
+            var handle = Find<UiDurationSliderHandle3>("handle");
+            handle.OnDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(-15.5f * 300f, 0f) });
+            handle.OnEndDrag(new PointerEventData(EventSystem.current));
+            session.Frame();
+            Assert.Equal(600, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
+            Assert.Equal(600, MotionAiCompute3._sequenceParts.Single().durationFrames);
+            Assert.Contains("UiDurationSlider3/textInfo: 600", session.Show());
+        }
+
+        private static void DropImage(StartupSession session, int track, float x)
+        {
+            string png = Path.Combine(session.DataFolder, "image" + track + "-" + x + ".png");
+            File.WriteAllBytes(png, new Texture2D(8, 8).EncodeToPNG());
+            int count = MediaFileHandler3.GetMediaItems().Count;
+            session.Do("key LeftControl+LeftAlt+I");
+            session.Do("file " + png);
+            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count > count, "the import");
+            session.Frame();
+            CgDragClipItem3 item = Object.FindObjectsOfType<CgDragClipItem3>().Where(drag => drag.gameObject.activeInHierarchy).Last();
+            var at = new PointerEventData(EventSystem.current) { position = new Vector2(x, -100f * track) };
+            item.OnBeginDrag(at);
+            item.OnDrag(at);
+            item.OnEndDrag(at);
+            session.Frame();
+        }
+
+        [Fact]
+        public void DroppedMediaItemsBecomeClipsWhoseOverlapsGiveTransitions()
+        {
+            using StartupSession session = Editor();
+            DropImage(session, 1, 150f + 100f * UiTimeline3.pixelsPerFrame);
+            CompositionClip3 first = Clips(CompositionClipType3.Display).Single();
+            Assert.Equal(100, first.clipParams.startFrame);
+            Assert.True(MediaPlayerHandler3.mediaPlayers.ContainsKey(first.uid));
+            Assert.Contains("displayClipTemplate(Clone)/textName: image", session.Show());
+
+            DropImage(session, 1, 150f + 150f * UiTimeline3.pixelsPerFrame);
+            Assert.Equal(new[] { DveTransitionType3.Start, DveTransitionType3.Cross, DveTransitionType3.End },
+                TransitionsSystem3.transitions[CompositionClipType3.Display].Select(transition => transition.type));
+            Assert.Equal((150, 200), (TransitionsSystem3.transitions[CompositionClipType3.Display][1].startFrame, TransitionsSystem3.transitions[CompositionClipType3.Display][1].endFrame));
+
+            session.Do("click transitionTemplate(Clone)#2/button");
+            Assert.Empty(ClipSelection3.selection);
+            Assert.True(Find<Transform>("editTransition").Find("viewport").gameObject.activeSelf);
+            Press(session, "cgInvert");
+            Assert.True(Clips(CompositionClipType3.Display)[1].mediaParams.startTransition.invert);
+
+            DropImage(session, 2, 150f);
+            Assert.Equal(0, Clips(CompositionClipType3.Overlay).Single().clipParams.startFrame);
+            DropImage(session, 0, 150f);
+            Assert.Single(Clips(CompositionClipType3.Actor));
+        }
+
+        [Fact]
+        public void SelectedClipsAreDraggedAndTrimmedUnlessLockedAndTheirParamsEdited()
+        {
+            using StartupSession session = Editor();
+            DropImage(session, 1, 150f + 100f * UiTimeline3.pixelsPerFrame);
+            CompositionClip3 clip = Clips(CompositionClipType3.Display).Single();
+            UiTimelineClip3 ui = UiTimeline3.timelineClips[clip.uid];
+
+            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.Clip, 20);
+            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.Start, 10);
+            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.End, -30);
+            ui.OnEndDrag(UiTimelineClipEvents3.DragTarget3.End);
+            session.Frame();
+            Assert.Equal((130, 60), (clip.clipParams.startFrame, clip.clipParams.duration));
+            Assert.Equal(130 * UiTimeline3.pixelsPerFrame, ((RectTransform)ui.transform).anchoredPosition.x);
+            Assert.Equal(130, TransitionsSystem3.transitions[CompositionClipType3.Display][0].startFrame);
+
+            const string panel = "UiInspector3/editDisplayClip/viewport/cgClipParams/";
+            session.Do("type " + panel + "inputName Weather map");
+            Assert.Contains("displayClipTemplate(Clone)/textName: Weather map", session.Show());
+            Press(session, "toggleActive");
+            Assert.False(clip.clipParams.isActive);
+            Assert.Empty(TransitionsSystem3.transitions[CompositionClipType3.Display]);
+            Press(session, "toggleLocked");
+            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.Clip, 20);
+            Assert.Equal((true, 130), (clip.clipParams.isLocked, clip.clipParams.startFrame));
+        }
+
+        private static void Press(StartupSession session, string toggle)
+        {
+            Find<CgToggle3>(toggle).OnPointerDown(new PointerEventData(EventSystem.current));
+            session.Frame();
+        }
+
+        [Fact]
+        public void TheMotionLaneRangeSliderSetsTheMarkersMotionRange()
+        {
+            using StartupSession session = Editor();
+            session.Do("click buttonAddMarker");
+            Find<UiTimeSlider>("UiTimeSlider").GetComponentInChildren<Slider>().value = 600f;
+            session.Do("key M");
+            session.Do("click " + MarkerPanel + "cgViewSetting/cgViewDirection/buttonDecrease");
+            CompositionClip3 first = Clips(CompositionClipType3.Marker)[0];
+            Assert.Equal(2, MotionAiCompute3._sequenceParts.Count);
+            MotionFrame3 before = MotionAiCompute3.motionFrames[100];
+
+            CgRangeSlider range = Object.FindObjectsOfType<CgRangeSlider>().First(slider => slider.gameObject.activeInHierarchy);
+            range.onNormalizedValueChanged.Invoke(0.5f, 0.25f);
+            range.onEndEdit.Invoke(0.5f, 0.25f);
+            session.Frame();
+
+            Assert.Equal((0.5f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
+            Assert.NotEqual(before.cameraPosition, MotionAiCompute3.motionFrames[100].cameraPosition);
+            Assert.Equal(before.cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
+        }
+
+        private static byte[] Box(string type, params uint[] words)
+        {
+            return Box(type, words.SelectMany(w => new[] { (byte)(w >> 24), (byte)(w >> 16), (byte)(w >> 8), (byte)w }).ToArray());
+        }
+
+        private static byte[] Box(string type, params byte[][] parts)
+        {
+            byte[] body = parts.SelectMany(part => part).ToArray();
+            return Box(type, body);
+        }
+
+        private static byte[] Box(string type, byte[] body)
+        {
+            int n = body.Length + 8;
+            return new[] { (byte)(n >> 24), (byte)(n >> 16), (byte)(n >> 8), (byte)n }.Concat(System.Text.Encoding.ASCII.GetBytes(type)).Concat(body).ToArray();
+        }
+
+        [Fact]
+        public void MarkInAndOutInTheClipPreviewSetTheClipRangeAndIcon()
+        {
+            using StartupSession session = Editor();
+            // A 60-frame 30 fps video of only its header: mvhd, tkhd (8x8), mdhd, a video hdlr and stts.
+            uint[] matrix = { 0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000 };
+            byte[] moov = Box("moov", Box("mvhd", new uint[] { 0, 0, 0, 30, 60, 0x10000, 0x1000000, 0, 0 }.Concat(new uint[] { 0 }).Concat(matrix).Concat(new uint[7]).ToArray()),
+                Box("trak", Box("tkhd", new uint[] { 3, 0, 0, 1, 0, 60, 0, 0, 0, 0 }.Concat(matrix).Concat(new uint[] { 8 << 16, 8 << 16 }).ToArray()),
+                    Box("mdia", Box("mdhd", 0, 0, 0, 30, 60, 0), Box("hdlr", 0, 0, 0x76696465, 0, 0, 0, 0),
+                        Box("minf", Box("stbl", Box("stts", 0, 1, 60, 1))))));
+            string mp4 = Path.Combine(session.DataFolder, "clip.mp4");
+            File.WriteAllBytes(mp4, Box("ftyp", 0x69736f6d, 0).Concat(moov).ToArray());
+            session.Do("key LeftControl+LeftAlt+V");
+            session.Do("file " + mp4);
+            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count == 1, "the import");
+            session.Frame();
+            CgDragClipItem3 item = Object.FindObjectsOfType<CgDragClipItem3>().Last(drag => drag.gameObject.activeInHierarchy);
+            var at = new PointerEventData(EventSystem.current) { position = new Vector2(150f, 0f) };
+            item.OnBeginDrag(at);
+            item.OnDrag(at);
+            item.OnEndDrag(at);
+            session.Frame();
+            CompositionClip3 clip = Clips(CompositionClipType3.Actor).Single();
+            Assert.Equal((0, 60, 60), (clip.mediaParams.inFrame, clip.mediaParams.outFrame, clip.clipParams.duration));
+
+            const string editor = "editActorClip/viewport/cgInOutEditor/";
+            session.RunUntil(() => MediaPlayerTmp3.MediaOpened, "the preview");
+            for (int i = 0; i < 5; i++) session.Do("click " + editor + "transport/buttonNextFrame");
+            Texture2D oldIcon = clip.mediaParams.icon;
+            session.Do("click " + editor + "buttonMarkIn");
+            session.Do("click " + editor + "transport/buttonNextFrame");
+            session.Do("click " + editor + "buttonMarkOut");
+
+            Assert.Equal((5, 6), (clip.mediaParams.inFrame, clip.mediaParams.outFrame));
+            Assert.NotSame(oldIcon, clip.mediaParams.icon);
+            Assert.Same(clip.mediaParams.icon, UiTimeline3.timelineClips[clip.uid].transform.Find("icon").GetComponent<RawImage>().texture);
+            Assert.True(ProjectSystem3.currentProject.icons.ContainsKey(clip.mediaParams.iconPath));
+
+            MediaPlayer3 player = MediaPlayerHandler3.mediaPlayers[clip.uid];
+            Find<UiTimeSlider>("UiTimeSlider").GetComponentInChildren<Slider>().value = 40f;
+            session.Do("key Space");
+            session.RunUntil(() => TimeBase3.currentFrame == 43, "frame 43");
+            Assert.True(clip.isInRange && player.isActive);
+            Assert.True(player.GetComponent<RenderHeads.Media.AVProVideo.MediaPlayer>().Control.IsPlaying());
+            while (TimeBase3.currentFrame < 62) session.Frame();
+            Assert.False(clip.isInRange || player.isActive);
+            session.Do("key Space");
+            Assert.False(TimeBase3.isPlaying);
+        }
+    }
+}
