@@ -3,6 +3,7 @@ namespace VirtualStudio3.Dve3
     public enum DveTransitionEffect3
     {
         Crossfade,
-        Static
+        Static,
+        Wipe
     }
 }

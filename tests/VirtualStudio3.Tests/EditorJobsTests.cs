@@ -165,7 +165,7 @@ namespace VirtualStudio3.Tests
             Menu(session, MenuCommand3.Edit_Redo);
 
             Assert.Single(CompositionSystem3.GetClips(CompositionClipType3.Marker));
-            Assert.Single(Object.FindObjectsOfType<Ui3.Timeline.UiTimelineClip3>().Where(clip => clip.gameObject.activeInHierarchy));
+            Assert.Single(Object.FindObjectsOfType<Ui3.Timeline.UiTimelineClip3>(), clip => clip.gameObject.activeInHierarchy);
         }
 
         [Fact]

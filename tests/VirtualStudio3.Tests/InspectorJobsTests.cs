@@ -116,19 +116,19 @@ namespace VirtualStudio3.Tests
             CompositionClip3 clip = AddClip(Display);
             Click("UiDrawTransitions Display/transitionTemplate(Clone)/button");
             const string panel = I + "editTransition/viewport/";
-            Click("editTransition/viewport/cgSelectTransition/dveButtonTemplate(Clone)#2");
+            Click("editTransition/viewport/cgSelectTransition/dveButtonTemplate(Clone)#3");
             Slide(panel + "cgSoftness", 0.4f);
             Press(panel + "cgInvert");
             Press(panel + "cgFlipH");
             Press(panel + "cgFlipV");
             TransitionParams3 start = clip.mediaParams.startTransition;
-            Assert.Equal((DveTransitionEffect3.Static, 0.4f, true, true, true), (start.effect, start.softness, start.invert, start.flipH, start.flipV));
+            Assert.Equal((DveTransitionEffect3.Wipe, 0.4f, true, true, true), (start.effect, start.softness, start.invert, start.flipH, start.flipV));
             Assert.Equal(DveTransitionEffect3.Crossfade, clip.mediaParams.endTransition.effect);
 
             Api3.SetCurrentFrame(15);
             S.Frame();
             Material dve = Get<Material>(One<DveSystem3>(), "_blitMaterialDve");
-            Assert.Equal(1f, F(dve, "_Transition"));
+            Assert.Equal((0.4f, 1f, 1f, 1f), (F(dve, "_Softness"), F(dve, "_Invert"), F(dve, "_FlipH"), F(dve, "_FlipV")));
         }
 
         [Fact]
