@@ -376,7 +376,15 @@ namespace VirtualStudio3.Host
                 inspector._editOverlayClip = InspectorPanel<UiEditOverlayClip3>(inspector, "editOverlayClip");
                 inspector._editMarker = InspectorPanel<UiEditMarker3>(inspector, "editMarker");
                 inspector._editTransition = InspectorPanel<UiEditTransition3>(inspector, "editTransition");
-                inspector._editPostProcessing = InspectorPanel<UiEditPostProcessing3>(inspector, "editPostProcessing", (panel, viewport) => Engine.Set(panel, "_camera", camera));
+                inspector._editPostProcessing = InspectorPanel<UiEditPostProcessing3>(inspector, "editPostProcessing", (panel, viewport) =>
+                {
+                    Engine.Set(panel, "_camera", camera);
+                    CgControlsGroup3 scopes = Item<CgControlsGroup3>("groupScopes", viewport);
+                    foreach (string image in new[] { "_imageWaveform", "_imageHistogram", "_imageVectorscope" })
+                    {
+                        Engine.Set(panel, image, SceneBuilder.Child<RawImage>(image.TrimStart('_'), scopes.transform.Find("controlsGroup")));
+                    }
+                });
                 inspector._editLighting = InspectorPanel<UiEditLighting3>(inspector, "editLighting", (panel, viewport) =>
                 {
                     Engine.Set(panel, "_cgSetPreview", Selection(viewport, "cgSetPreview", 8));
@@ -387,7 +395,12 @@ namespace VirtualStudio3.Host
                 inspector._editStudio = InspectorPanel<UiEditStudio3>(inspector, "editStudio");
                 inspector._editProjectSettings = InspectorPanel<UiEditProjectSettings3>(inspector, "editProjectSettings");
             });
-            SceneBuilder.Add<UiColorGrading>("UiColorGrading", grading => Engine.Set(grading, "_camera", camera));
+            SceneBuilder.Panel<UiColorGrading>("UiColorGrading", "viewport", (grading, viewport) =>
+            {
+                Engine.Set(grading, "_camera", camera);
+                viewport.gameObject.SetActive(false);
+                SceneBuilder.Child<Toggle>("toggleScopes", grading.transform).onValueChanged.AddListener(grading.SetActive);
+            });
             SceneBuilder.Add<MaterialIconRenderer3>("MaterialIconRenderer3");
             SceneBuilder.Add<CounterIconRenderer3>("CounterIconRenderer3");
         }

@@ -276,6 +276,34 @@ namespace VirtualStudio3.Tests
             Assert.True(scopes.enabled && scopes.imageWaveForm != null);
             S.Do("key LeftControl+Alpha1");
             Assert.False(scopes.enabled);
+
+            VideoDebug monitor = One<UiColorGrading>().GetComponentInChildren<VideoDebug>(true);
+            S.Do("click toggleScopes");
+            Assert.True(monitor.enabled && monitor.gameObject.activeInHierarchy && monitor.postProcessLayer != null);
+            S.Do("click toggleScopes");
+            Assert.False(monitor.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void AControlsGroupCollapsesAndExpandsAndKeepsItsState()
+        {
+            ProjectInfo3 project = S.OpenInEditor("Groups");
+            const string group = I + "editPostProcessing/viewport/groupScopes/";
+            GameObject Scopes() => One<UiEditPostProcessing3>().transform.Find("viewport/groupScopes/controlsGroup").gameObject;
+            S.Do("key LeftControl+Alpha3");
+            Assert.False(Scopes().activeSelf);
+
+            Click(group + "buttonSetState");
+            Assert.True(Scopes().activeSelf);
+
+            S.Restart();
+            ProjectSystem3.loadFinished = false;
+            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
+            S.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            S.Do("key LeftControl+Alpha3");
+            Assert.True(Scopes().activeSelf);
+            Click(group + "buttonSetState");
+            Assert.False(Scopes().activeSelf);
         }
 
         [Fact]
