@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
@@ -391,39 +390,11 @@ namespace VirtualStudio3.Tests
         {
             var image = new Texture2D(8, 8);
             bool video = name.EndsWith(".mp4");
-            File.WriteAllBytes(Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, name), video ? Mp4(90, 30) : image.EncodeToPNG());
+            File.WriteAllBytes(Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, name), video ? TestMedia.Mp4(64, 36, 90, 30) : image.EncodeToPNG());
             var item = new MediaPoolItem3 { type = video ? MediaType3.Video : MediaType3.Image, uid = name, customName = name, fileName = name, icon = image, durationFrames = 90 };
             Api3.CreateClipFromMediaPoolItemAtFrame(type, item, 0);
             S.Frame();
             return ClipSelection3.GetLastClipInSelection();
-        }
-
-        // A video of only its header: one track of 64x36.
-        private static byte[] Mp4(uint frames, uint fps)
-        {
-            byte[] tkhd = Put(new byte[84], 76, 64 << 16, 36 << 16);
-            byte[] hdlr = new byte[8].Concat(Encoding.ASCII.GetBytes("vide")).ToArray();
-            return Atom("moov", Atom("trak", Atom("tkhd", tkhd), Atom("mdia", Atom("hdlr", hdlr), Atom("mdhd", Put(new byte[20], 12, fps, frames)),
-                Atom("minf", Atom("stbl", Atom("stts", Put(new byte[16], 4, 1, frames, 1)))))));
-        }
-
-        private static byte[] Atom(string type, params byte[][] parts)
-        {
-            var body = new MemoryStream();
-            foreach (byte[] part in parts) body.Write(part);
-            byte[] atom = Put(new byte[body.Length + 8], 0, (uint)body.Length + 8);
-            Encoding.ASCII.GetBytes(type).CopyTo(atom, 4);
-            body.ToArray().CopyTo(atom, 8);
-            return atom;
-        }
-
-        private static byte[] Put(byte[] data, int at, params uint[] values)
-        {
-            foreach (uint value in values)
-            {
-                for (int i = 0; i < 4; i++) data[at++] = (byte)(value >> (24 - 8 * i));
-            }
-            return data;
         }
 
         private static GameObject Find(string path)

@@ -312,35 +312,12 @@ namespace VirtualStudio3.Tests
             Assert.Equal(before.cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
         }
 
-        private static byte[] Box(string type, params uint[] words)
-        {
-            return Box(type, words.SelectMany(w => new[] { (byte)(w >> 24), (byte)(w >> 16), (byte)(w >> 8), (byte)w }).ToArray());
-        }
-
-        private static byte[] Box(string type, params byte[][] parts)
-        {
-            byte[] body = parts.SelectMany(part => part).ToArray();
-            return Box(type, body);
-        }
-
-        private static byte[] Box(string type, byte[] body)
-        {
-            int n = body.Length + 8;
-            return new[] { (byte)(n >> 24), (byte)(n >> 16), (byte)(n >> 8), (byte)n }.Concat(System.Text.Encoding.ASCII.GetBytes(type)).Concat(body).ToArray();
-        }
-
         [Fact]
         public void MarkInAndOutInTheClipPreviewSetTheClipRangeAndIcon()
         {
             using StartupSession session = Editor();
-            // A 60-frame 30 fps video of only its header: mvhd, tkhd (8x8), mdhd, a video hdlr and stts.
-            uint[] matrix = { 0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000 };
-            byte[] moov = Box("moov", Box("mvhd", new uint[] { 0, 0, 0, 30, 60, 0x10000, 0x1000000, 0, 0 }.Concat(new uint[] { 0 }).Concat(matrix).Concat(new uint[7]).ToArray()),
-                Box("trak", Box("tkhd", new uint[] { 3, 0, 0, 1, 0, 60, 0, 0, 0, 0 }.Concat(matrix).Concat(new uint[] { 8 << 16, 8 << 16 }).ToArray()),
-                    Box("mdia", Box("mdhd", 0, 0, 0, 30, 60, 0), Box("hdlr", 0, 0, 0x76696465, 0, 0, 0, 0),
-                        Box("minf", Box("stbl", Box("stts", 0, 1, 60, 1))))));
             string mp4 = Path.Combine(session.DataFolder, "clip.mp4");
-            File.WriteAllBytes(mp4, Box("ftyp", 0x69736f6d, 0).Concat(moov).ToArray());
+            File.WriteAllBytes(mp4, TestMedia.Mp4(8, 8, 60, 30));
             session.Do("key LeftControl+LeftAlt+V");
             session.Do("file " + mp4);
             session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count == 1, "the import");
