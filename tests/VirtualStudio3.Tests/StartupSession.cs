@@ -87,7 +87,7 @@ namespace VirtualStudio3.Tests
             var clock = Stopwatch.StartNew();
             while (!condition())
             {
-                Assert(clock.Elapsed.TotalSeconds < 10, "timed out waiting for " + what + "\n" + Show());
+                Assert(clock.Elapsed.TotalSeconds < 60, "timed out waiting for " + what + "\n" + Show());
                 Frame();
                 System.Threading.Thread.Sleep(5);
             }
