@@ -26,13 +26,6 @@ namespace VirtualStudio3.Tests
             session.Frame();
         }
 
-        private static void Reopen(StartupSession session, ProjectInfo3 project)
-        {
-            ProjectSystem3.loadFinished = false;
-            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
-            session.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
-        }
-
         [Fact]
         public void OpeningAProjectLoadsItIntoTheEditor()
         {
@@ -104,7 +97,7 @@ namespace VirtualStudio3.Tests
             Assert.Single(SavedVersion(project).clips[CompositionClipType3.Marker]);
 
             Menu(session, MenuCommand3.Project_Manager);
-            Reopen(session, project);
+            session.Open(project);
             Assert.Single(CompositionSystem3.GetClips(CompositionClipType3.Marker));
         }
 
@@ -135,13 +128,13 @@ namespace VirtualStudio3.Tests
             Assert.Equal(Scenes.ProjectsManager, Engine.ActiveScene);
             Assert.Equal(new { project.uid, command = InitCommand.SelectProject }, new { ScenesHandler3.GetInitInfo().uid, ScenesHandler3.GetInitInfo().command });
 
-            Reopen(session, project);
+            session.Open(project);
             UiBlockMessage3.Open("Please wait ...");
             session.Do("key Escape");
             session.Frame();
             Assert.Equal(Scenes.ProjectsManager, Engine.ActiveScene);
 
-            Reopen(session, project);
+            session.Open(project);
             ProjectSystem3.currentProject.projectSettings.projectDurationFrames = 600;
             session.Do("quit");
             Assert.False(Engine.HasQuit);

@@ -28,11 +28,6 @@ namespace VirtualStudio3.Tests
             return session;
         }
 
-        private static GameObject Root(string name)
-        {
-            return Engine.RootObjects().First(go => go.name == name);
-        }
-
         private static string[] Captures(StartupSession session)
         {
             string folder = Path.Combine(session.DataFolder, "Captures");
@@ -62,7 +57,7 @@ namespace VirtualStudio3.Tests
             TimeBase3.A_SetFrame(20);
             session.Do("key LeftControl+E");
             Assert.Contains(Progress + "textCaptureTitle: Preparing ...", session.Show());
-            Assert.True(Root("UiExportVideo3").transform.Find("uiPanelCaptureProgress/uiLock").gameObject.activeInHierarchy);
+            Assert.True(StartupSession.Root("UiExportVideo3").transform.Find("uiPanelCaptureProgress/uiLock").gameObject.activeInHierarchy);
             Assert.Equal(0, TimeBase3.currentFrame);
 
             session.RunUntil(() => TimeBase3.currentFrame > 10, "the recording");
@@ -151,18 +146,18 @@ namespace VirtualStudio3.Tests
             session.Do("click " + HelpMenu);
             session.Do("click Popup Help/entries/entryTemplate(Clone)#3/button");
             session.Do("click " + Feedback + "selectType/button1");
-            Assert.True(Root("UiFeedback3").transform.Find("viewport/textInfo1").gameObject.activeSelf);
-            Assert.False(Root("UiFeedback3").transform.Find("viewport/textInfo0").gameObject.activeSelf);
+            Assert.True(StartupSession.Root("UiFeedback3").transform.Find("viewport/textInfo1").gameObject.activeSelf);
+            Assert.False(StartupSession.Root("UiFeedback3").transform.Find("viewport/textInfo0").gameObject.activeSelf);
             session.Do("type " + Feedback + "inputText draft");
             session.Do("click " + Feedback + "buttonClear");
-            Assert.Equal("", Root("UiFeedback3").GetComponentInChildren<TMPro.TMP_InputField>().text);
+            Assert.Equal("", StartupSession.Root("UiFeedback3").GetComponentInChildren<TMPro.TMP_InputField>().text);
             session.Do("click " + Feedback + "buttonCancel");
             Assert.DoesNotContain(Feedback, session.Show());
 
             session.Do("click " + HelpMenu);
             session.Do("click Popup Help/entries/entryTemplate(Clone)#3/button");
             session.Do("type " + Feedback + "inputText Crash on export");
-            Root("UiFeedback3").GetComponentInChildren<CgToggle3>().OnPointerDown(null);
+            StartupSession.Root("UiFeedback3").GetComponentInChildren<CgToggle3>().OnPointerDown(null);
             session.Do("click " + Feedback + "buttonSubmit");
             Assert.Equal("mailto:feedback@mail.example?subject=User%20Feedback%20-%20Issues%20%26%20Reports&body=Crash%20on%20export",
                 Engine.OpenedUrls.Single());
@@ -172,7 +167,7 @@ namespace VirtualStudio3.Tests
             session.Do("click UiDialog3/viewport/buttonSubmit");
             session.Do("click " + HelpMenu);
             session.Do("click Popup Help/entries/entryTemplate(Clone)#3/button");
-            Root("UiFeedback3").GetComponentInChildren<CgToggle3>().OnPointerDown(null);
+            StartupSession.Root("UiFeedback3").GetComponentInChildren<CgToggle3>().OnPointerDown(null);
             session.Do("click " + Feedback + "buttonSubmit");
             string body = Uri.UnescapeDataString(Engine.OpenedUrls.Last().Split("&body=")[1]);
             Assert.StartsWith("Crash on export\n\n-----------", body);
@@ -184,7 +179,7 @@ namespace VirtualStudio3.Tests
         {
             using StartupSession session = Editor();
             Func<string> open = () => string.Join(",", Enumerable.Range(0, 2)
-                .Where(i => Root("UIMainMenuPopups3").transform.Find("popupInfo" + i).gameObject.activeSelf));
+                .Where(i => StartupSession.Root("UIMainMenuPopups3").transform.Find("popupInfo" + i).gameObject.activeSelf));
             Assert.Equal("", open());
             session.Do("click UIMainMenuPopups3/buttonInfo0");
             Assert.Equal("0", open());
@@ -202,7 +197,7 @@ namespace VirtualStudio3.Tests
         public void DebugPanelsShowTheClipsTheSelectionAndTheMotionValues()
         {
             using StartupSession session = Editor();
-            Root("DevDebuggers").SetActive(true);
+            StartupSession.Root("DevDebuggers").SetActive(true);
             session.Do("click buttonAddMarker");
             session.Do("click buttonNextFrame");
             session.Do("key LeftAlt+N");

@@ -16,7 +16,6 @@ using VirtualStudio3.MotionAi3;
 using VirtualStudio3.Overlays3;
 using VirtualStudio3.PostProcessing3;
 using VirtualStudio3.Project3;
-using VirtualStudio3.Scenes3;
 using VirtualStudio3.Studio3;
 using VirtualStudio3.Ui3.Cg3;
 using VirtualStudio3.Ui3.Inspector;
@@ -296,9 +295,7 @@ namespace VirtualStudio3.Tests
             Assert.True(Scopes().activeSelf);
 
             S.Restart();
-            ProjectSystem3.loadFinished = false;
-            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
-            S.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            S.Open(project);
             S.Do("key LeftControl+Alpha3");
             Assert.True(Scopes().activeSelf);
             Click(group + "buttonSetState");
@@ -354,9 +351,7 @@ namespace VirtualStudio3.Tests
             Click(I + "editStudio/viewport/cgFloorSettings/cgLoadImage/buttonLoad");
             S.Do("file " + image);
 
-            ProjectSystem3.loadFinished = false;
-            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = info.path });
-            S.RunUntil(() => ProjectSystem3.loadFinished, "the project to load again");
+            S.Open(info);
             Project3.Project3 project = ProjectSystem3.currentProject;
             Assert.Equal(1.5f, project.clips[Actor][0].actorParams.actorSettings[0].colorSettings.contrast);
             Assert.Equal(-9f, project.clips[Overlay][0].mediaAudioParams.volume);

@@ -15,7 +15,6 @@ using VirtualStudio3.Composition3;
 using VirtualStudio3.Host;
 using VirtualStudio3.Media3;
 using VirtualStudio3.Project3;
-using VirtualStudio3.Scenes3;
 using VirtualStudio3.Timing3;
 using VirtualStudio3.Ui3.Cg3;
 using VirtualStudio3.Ui3.MediaPool;
@@ -31,7 +30,7 @@ namespace VirtualStudio3.Tests
         /// <summary>Drags a slider to the value and lets go, as the mouse would.</summary>
         private static void Slide(StartupSession session, string path, float value)
         {
-            GameObject control = Engine.RootObjects().Single(root => root.name == path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).gameObject;
+            GameObject control = StartupSession.Root(path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).gameObject;
             control.GetComponent<Slider>().value = value;
             control.transform.parent.GetComponent<CgSlider3>()?.OnEndEdit();
             session.Frame();
@@ -148,7 +147,7 @@ namespace VirtualStudio3.Tests
 
             Assert.Equal((12, 13, 0.5f), (item.inFrame, item.outFrame, item.audioVolume));
             Assert.Contains(Panel + "sliderAudioVolume/textValue: 50.0 %", session.Show());
-            Assert.Equal(0.5f, Engine.RootObjects().Single(root => root.name == "MediaPlayerTmp3").GetComponentInChildren<AudioSource>(true).volume);
+            Assert.Equal(0.5f, StartupSession.Root("MediaPlayerTmp3").GetComponentInChildren<AudioSource>(true).volume);
         }
 
         [Fact]
@@ -191,7 +190,7 @@ namespace VirtualStudio3.Tests
             Assert.Contains(JsonConvert.ToString(wav), SavedProject(session, project));
 
             Slide(session, "UiTimeSlider/sliderFrame", 20);
-            RmsMeter3 meter = Engine.RootObjects().Single(root => root.name == "RmsMeter3").GetComponent<RmsMeter3>();
+            RmsMeter3 meter = StartupSession.Root("RmsMeter3").GetComponent<RmsMeter3>();
             session.Do("key Space");
             for (int i = 0; i < 5; i++) session.Frame();
             Assert.True(TimeBase3.isPlaying);
@@ -294,9 +293,7 @@ namespace VirtualStudio3.Tests
             session.Do("key LeftControl+S");
             File.Delete(Path.Combine(project.mediaPath, "clip.mp4"));
 
-            ProjectSystem3.loadFinished = false;
-            ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
-            session.RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+            session.Open(project);
             session.Do("click UiMediaPool3/mediaItemTemplate(Clone)");
             session.RunUntil(() => MediaPlayerTmp3.MediaOpened, "the preview");
 

@@ -31,11 +31,6 @@ namespace VirtualStudio3.Tests
             return ProjectsFileManager3.ReadProjects().Single(project => project.name == name);
         }
 
-        private static GameObject Root(string name)
-        {
-            return Engine.RootObjects().Single(root => root.name == name);
-        }
-
         [Fact]
         public void ProjectsAreListedByNameAndTheOneEditorInitNamesIsSelected()
         {
@@ -121,7 +116,7 @@ namespace VirtualStudio3.Tests
             Assert.True(File.Exists(Path.Combine(copy.versionsPath, copy.projectVersions[0].fileName)));
             Assert.Equal(copy.uid, ScenesHandler3.GetInitInfo().uid);
             Assert.Contains("itemTemplate(Clone)#2/textName: Weather (Copy)", session.Show());
-            GameObject checkmark = Root("panelUserProjects").transform.GetChild(4).Find("checkmark").gameObject;
+            GameObject checkmark = StartupSession.Root("panelUserProjects").transform.GetChild(4).Find("checkmark").gameObject;
             Assert.True(checkmark.activeSelf);
         }
 
@@ -166,7 +161,7 @@ namespace VirtualStudio3.Tests
 
             session.Do("click buttonTutorials");
             session.RunUntil(() => session.Show().Contains("panelTutorials/itemTemplate(Clone)/textName: First Steps"), "the tutorial list");
-            var icon = Root("panelTutorials").GetComponentsInChildren<UnityEngine.UI.RawImage>().Single(image => image.gameObject.activeInHierarchy);
+            var icon = StartupSession.Root("panelTutorials").GetComponentsInChildren<UnityEngine.UI.RawImage>().Single(image => image.gameObject.activeInHierarchy);
             Assert.Equal(310, icon.texture.width);
 
             session.Do("click panelTutorials/itemTemplate(Clone)/buttonSelect");

@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using UnityEngine;
 using UnityEngine.StandIn;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Host;
@@ -54,10 +56,23 @@ namespace VirtualStudio3.Tests
         {
             ProjectsFileManager3.CreateProject(name, name + " info", 900);
             ProjectInfo3 project = ProjectsFileManager3.ReadProjects().Find(info => info.name == name);
+            Open(project);
+            return project;
+        }
+
+        /// <summary>
+        /// Opens the project in the editor, as the projects manager's Open does, and waits for its load.
+        /// </summary>
+        public void Open(ProjectInfo3 project)
+        {
             ProjectSystem3.loadFinished = false;
             ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
             RunUntil(() => ProjectSystem3.loadFinished, "the project load");
-            return project;
+        }
+
+        public static GameObject Root(string name)
+        {
+            return Engine.RootObjects().Single(root => root.name == name);
         }
 
         public void StopServer()
