@@ -1,3 +1,4 @@
+using System.Linq;
 using GarveTec.ImageEffects;
 using RenderHeads.Media.AVProVideo;
 using TMPro;
@@ -429,13 +430,7 @@ namespace VirtualStudio3.Host
             foreach (MonoBehaviour selection in viewport.GetComponentsInChildren<MonoBehaviour>(true))
             {
                 if (!(selection is CgButtonSelectionLabel3 || selection is CgButtonSelection3) || !_labelSelections.TryGetValue(selection.name, out int count)) continue;
-                var buttons = new Button[count];
-                for (int i = 0; i < buttons.Length; i++)
-                {
-                    buttons[i] = SceneBuilder.Child<Button>("button" + i, selection.transform);
-                    buttons[i].gameObject.AddComponent<Image>();
-                }
-                Engine.Set(selection, "_buttons", buttons);
+                SetButtons(selection, Enumerable.Range(0, count).Select(i => "button" + i));
             }
             foreach (CgSelectTransition3 transitions in viewport.GetComponentsInChildren<CgSelectTransition3>(true))
             {
@@ -449,13 +444,7 @@ namespace VirtualStudio3.Host
         private static CgButtonSelection3 Selection(Transform parent, string name, int count)
         {
             CgButtonSelection3 selection = SceneBuilder.Child<CgButtonSelection3>(name, parent);
-            var buttons = new Button[count];
-            for (int i = 0; i < count; i++)
-            {
-                buttons[i] = SceneBuilder.Child<Button>("button" + i, selection.transform);
-                buttons[i].gameObject.AddComponent<Image>();
-            }
-            Engine.Set(selection, "_buttons", buttons);
+            SetButtons(selection, Enumerable.Range(0, count).Select(i => "button" + i));
             return selection;
         }
 

@@ -59,14 +59,7 @@ namespace VirtualStudio3.Host
             SceneBuilder.Add<UiProjectsManager3>("UiProjectsManager3", manager =>
             {
                 var tabs = SceneBuilder.Child<CgButtonSelection3>("selection", manager.transform);
-                var buttons = new List<Button>();
-                foreach (string state in Enum.GetNames(typeof(PMState3)))
-                {
-                    var button = SceneBuilder.Child<Button>("button" + state, tabs.transform);
-                    button.gameObject.AddComponent<Image>();
-                    buttons.Add(button);
-                }
-                Engine.Set(tabs, "_buttons", buttons.ToArray());
+                SetButtons(tabs, Enum.GetNames(typeof(PMState3)).Select(state => "button" + state));
                 tabs.recordUndo = false;
                 Engine.Set(manager, "_selection", tabs);
 
@@ -81,6 +74,19 @@ namespace VirtualStudio3.Host
             SceneBuilder.Panel<UiDownloadProgress3>("UiDownloadProgress3", "_viewport");
             SceneBuilder.Panel<UiSpinner3>("UiSpinner3", "_viewport");
             AddDialog();
+        }
+
+        /// <summary>
+        /// The buttons of a selection control, each with the Image that shows its state.
+        /// </summary>
+        private static void SetButtons(Component selection, IEnumerable<string> names)
+        {
+            Engine.Set(selection, "_buttons", names.Select(name =>
+            {
+                var button = SceneBuilder.Child<Button>(name, selection.transform);
+                button.gameObject.AddComponent<Image>();
+                return button;
+            }).ToArray());
         }
 
         private static GameObject ServerProjectsView(string name, string databaseOption, InitCommand editorCommand)
