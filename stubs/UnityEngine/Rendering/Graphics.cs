@@ -2,6 +2,7 @@
 // so Blit copies the source's pixels into the destination (nearest-neighbour when the sizes differ) and ignores the
 // material; a screenshot is a blank texture of the screen's size, since nothing is drawn on a screen.
 using System;
+using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -35,14 +36,18 @@ namespace UnityEngine
             }
             if (source.width <= 0 || source.height <= 0) return;
 
+            ReadOnlySpan<uint> fromPixels = MemoryMarshal.Cast<byte, uint>(from);
+            Span<uint> toPixels = MemoryMarshal.Cast<byte, uint>(to.AsSpan());
+            var fromXs = new int[dest.width];
+            for (int x = 0; x < dest.width; x++)
+            {
+                fromXs[x] = Math.Min(source.width - 1, (int)((x + 0.5) * source.width / dest.width));
+            }
             for (int y = 0; y < dest.height; y++)
             {
-                int fromY = Math.Min(source.height - 1, (int)((y + 0.5) * source.height / dest.height));
-                for (int x = 0; x < dest.width; x++)
-                {
-                    int fromX = Math.Min(source.width - 1, (int)((x + 0.5) * source.width / dest.width));
-                    Buffer.BlockCopy(from, (fromY * source.width + fromX) * 4, to, (y * dest.width + x) * 4, 4);
-                }
+                int fromRow = Math.Min(source.height - 1, (int)((y + 0.5) * source.height / dest.height)) * source.width;
+                int toRow = y * dest.width;
+                for (int x = 0; x < dest.width; x++) toPixels[toRow + x] = fromPixels[fromRow + fromXs[x]];
             }
         }
     }
