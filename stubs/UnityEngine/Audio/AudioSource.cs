@@ -5,7 +5,6 @@
 // starts silent: the source has no clip), and the sum of the sources is the output that AudioListener hands out.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -70,16 +69,7 @@ namespace UnityEngine
                     var data = new float[output.Length];
                     foreach (MonoBehaviour script in source.GetComponents<MonoBehaviour>())
                     {
-                        MethodInfo filter = script.GetType().GetMethod("OnAudioFilterRead", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (filter == null || !script.isActiveAndEnabled) continue;
-                        try
-                        {
-                            filter.Invoke(script, new object[] { data, OutputChannels });
-                        }
-                        catch (TargetInvocationException e)
-                        {
-                            Debug.LogException(e.InnerException ?? e);
-                        }
+                        if (script.isActiveAndEnabled) StandIn.Engine.Call(script, "OnAudioFilterRead", data, OutputChannels);
                     }
                     for (int i = 0; i < output.Length; i++) output[i] += data[i] * source._volume;
                 }

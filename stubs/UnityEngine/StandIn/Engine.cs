@@ -387,13 +387,13 @@ namespace UnityEngine.StandIn
             foreach (Transform child in go.transform.children.ToArray()) AddSubtree(child.gameObject, list);
         }
 
-        private static object Call(Component component, string message)
+        internal static object Call(Component component, string message, params object[] args)
         {
-            MethodInfo method = FindMethod(component.GetType(), message);
+            MethodInfo method = FindMethod(component.GetType(), message, args.Length == 0 ? Type.EmptyTypes : Array.ConvertAll(args, arg => arg.GetType()));
             if (method == null) return null;
             try
             {
-                return method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
+                return method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e)
             {
@@ -402,13 +402,13 @@ namespace UnityEngine.StandIn
             }
         }
 
-        private static MethodInfo FindMethod(Type type, string name)
+        private static MethodInfo FindMethod(Type type, string name, Type[] parameters)
         {
             if (_methods.TryGetValue((type, name), out MethodInfo found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
-                found = t.GetMethod(name, flags, null, Type.EmptyTypes, null);
+                found = t.GetMethod(name, flags, null, parameters, null);
                 if (found != null) break;
             }
             _methods[(type, name)] = found;
