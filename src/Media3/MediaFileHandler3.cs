@@ -123,7 +123,7 @@ namespace VirtualStudio3.Media3 {
                         }
                         CopyAndImportVideo(sourceFilePath, sourceFileName, targetFileName, onFinish);
                     },
-                    () => { } // Do nothing
+                    UiBlockMessage3.Close
                 ); 
                 return;
             }

@@ -106,6 +106,16 @@ namespace VirtualStudio3.Tests
             Assert.Contains("\"durationFrames\": 50", File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
             Assert.Contains("mediaItemTemplate(Clone)/textLabel: clip.mp4", session.Show());
             Assert.DoesNotContain("Importing video", session.Show());
+
+            string info = File.ReadAllText(Path.Combine(project.path, "_MediaInfo"));
+            session.Do("key LeftControl+LeftAlt+V");
+            session.Do("file " + Path.Combine(session.DataFolder, "clip.mp4"));
+            Assert.Contains("Importing video", session.Show());
+            session.Do("click " + Dialog + "buttonCancel");
+            session.Frame();
+            Assert.DoesNotContain("Importing video", session.Show());
+            Assert.Equal(item.uid, MediaFileHandler3.GetMediaItems().Single().uid);
+            Assert.Equal(info, File.ReadAllText(Path.Combine(project.path, "_MediaInfo")));
         }
 
         [Fact]
