@@ -55,6 +55,7 @@ namespace VirtualStudio3.Actor3
                 return;
             }
             
+            _viewport.SetActive(_actorIndex == 0 || _clip.actorParams.split);
             SplitImageMesh();
             ApplyActorType();
             UpdateKeyer();

@@ -36,15 +36,16 @@ namespace VirtualStudio3.Tests
             S.OpenInEditor("Actor");
             CompositionClip3 clip = AddClip(Actor);
             ActorRenderer3[] renderers = Object.FindObjectsOfType<ActorRenderer3>();
+            ActorRenderer3 second = System.Array.Find(renderers, r => Get<int>(r, "_actorIndex") == 1);
+            Assert.Equal((ActorVideoLayout3.OneUpperBody, false), (clip.actorParams.videoLayout, Get<GameObject>(second, "_viewport").activeSelf));
 
             Click(A + "cgVideoLayout/cgVideoLayout/button1");
-            Assert.Equal((ActorVideoLayout3.TwoUpperBody, true), (clip.actorParams.videoLayout, clip.actorParams.split));
+            Assert.Equal((ActorVideoLayout3.TwoUpperBody, true, true), (clip.actorParams.videoLayout, clip.actorParams.split, Get<GameObject>(second, "_viewport").activeSelf));
             Click(A + "buttonSetActor2");
             Slide(A + "cgGroupActor/cgBodySize", 2f);
             Click(A + "cgGroupActor/cgActorPosition/buttonDecrease");
             ActorBaseSettings3 base2 = clip.actorParams.actorSettings[1].baseSettings;
             Assert.Equal((2f, ActorPosition3.Center, 1.75f), (base2.bodySize, base2.actorPosition, clip.actorParams.actorSettings[0].baseSettings.bodySize));
-            ActorRenderer3 second = System.Array.Find(renderers, r => Get<int>(r, "_actorIndex") == 1);
             Assert.Equal(Vector3.one * 2f, Get<Transform>(second, "_sizeTransform").localScale);
 
             Click(A + "cgGroupActor/cgBackgroundType/button1");
