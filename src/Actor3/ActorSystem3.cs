@@ -29,7 +29,10 @@ namespace VirtualStudio3.Actor3
                 return;
             }
             
-            foreach (ActorRenderer3 actor in _instance._actors) actor.UpdateActorFromClip(clip);
+            foreach (ActorRenderer3 actor in _instance._actors)
+            {
+                actor.UpdateActorFromClip(clip);
+            }
         }
     }
 }

@@ -114,7 +114,10 @@ namespace VirtualStudio3.Base3
         {
             foreach (List<DveTransition3> transitions in TransitionsSystem3.transitions.Values)
             {
-                foreach (DveTransition3 transition in transitions) transition.isSelected = false;
+                foreach (DveTransition3 transition in transitions)
+                {
+                    transition.isSelected = false;
+                }
             }
             foreach (UiTransitionClip uiTransition in Object.FindObjectsOfType<UiTransitionClip>())
             {
@@ -323,20 +326,29 @@ namespace VirtualStudio3.Base3
 
         public static void Set_Clip_Active(bool isActive)
         {
-            foreach (CompositionClip3 clip in ClipSelection3.selection) clip.clipParams.isActive = isActive;
+            foreach (CompositionClip3 clip in ClipSelection3.selection)
+            {
+                clip.clipParams.isActive = isActive;
+            }
             ApiEvents3.OnCompositionChanged();
             ApiEvents3.OnFrameChanged();
         }
 
         public static void Set_Clip_Locked(bool isLocked)
         {
-            foreach (CompositionClip3 clip in ClipSelection3.selection) clip.clipParams.isLocked = isLocked;
+            foreach (CompositionClip3 clip in ClipSelection3.selection)
+            {
+                clip.clipParams.isLocked = isLocked;
+            }
             ApiEvents3.Do_RedrawTimeline();
         }
 
         public static void Set_Clip_Name(string clipName)
         {
-            foreach (CompositionClip3 clip in ClipSelection3.selection) clip.clipParams.name = clipName;
+            foreach (CompositionClip3 clip in ClipSelection3.selection)
+            {
+                clip.clipParams.name = clipName;
+            }
             ApiEvents3.Do_RedrawTimeline();
         }
 
@@ -514,12 +526,18 @@ namespace VirtualStudio3.Base3
 
         public static void Set_MediaClip_Audio_Volume(float value)
         {
-            foreach (CompositionClip3 clip in ClipSelection3.selection) clip.mediaAudioParams.volume = value;
+            foreach (CompositionClip3 clip in ClipSelection3.selection)
+            {
+                clip.mediaAudioParams.volume = value;
+            }
         }
 
         public static void Set_MediaClip_Audio_DelayFrames(float value)
         {
-            foreach (CompositionClip3 clip in ClipSelection3.selection) clip.mediaAudioParams.syncDelayFrames = Mathf.RoundToInt(value);
+            foreach (CompositionClip3 clip in ClipSelection3.selection)
+            {
+                clip.mediaAudioParams.syncDelayFrames = Mathf.RoundToInt(value);
+            }
         }
 
         #endregion
