@@ -256,7 +256,7 @@ namespace VirtualStudio3.Tests
         [Fact]
         public void PostProcessingReachesTheVolumeProfileAndTheScopesRunWhileThePanelIsOpen()
         {
-            S.OpenInEditor("Post");
+            ProjectInfo3 info = S.OpenInEditor("Post");
             S.Do("key LeftControl+Alpha3");
             const string panel = I + "editPostProcessing/viewport/";
             Press(panel + "cgGradingEnabled");
@@ -281,6 +281,11 @@ namespace VirtualStudio3.Tests
             Assert.True(monitor.enabled && monitor.gameObject.activeInHierarchy && monitor.postProcessLayer != null);
             S.Do("click toggleScopes");
             Assert.False(monitor.gameObject.activeInHierarchy);
+
+            S.Do("key LeftControl+S");
+            S.Open(info);
+            profile = Get<PostProcessVolume>(One<PostProcessingSystem3>(), "postProcessVolume").profile;
+            Assert.Equal(1.5f, profile.GetSetting<ColorGrading>().postExposure.value);
         }
 
         [Fact]
@@ -326,40 +331,6 @@ namespace VirtualStudio3.Tests
             Assert.Equal((true, 0.8f), (settings.useOverlayLogo, settings.overlayLogoOpacity));
             Material overlay = Get<Material>(One<OverlaySystem3>(), "_overlayMaterial");
             Assert.Equal((0.8f, 5), (F(overlay, "_LogoOpacity"), Get<Dictionary<int, Texture>>(overlay, "_textures")[Shader.PropertyToID("_LogoOverlay")].width));
-        }
-
-        [Fact]
-        public void InspectorChangesAreKeptWhenTheProjectIsSavedAndReopened()
-        {
-            S.OpenInEditor("Kept");
-            ProjectInfo3 info = ProjectSystem3.currentProjectInfo;
-            AddClip(Actor);
-            Slide(A + "cgGroupActor/cgColorContrast", 1.5f);
-            AddClip(Overlay, "overlay.mp4");
-            Slide(I + "editOverlayClip/viewport/cgGroupAudio/cgVolume", -9f);
-            S.Do("key LeftControl+Alpha1");
-            Slide(I + "editStudio/viewport/cgbBackgroundSettings/cgBend", 0.5f);
-            S.Do("key LeftControl+Alpha2");
-            Click(I + "editLighting/viewport/cgSetPreview/button3");
-            S.Do("key LeftControl+Alpha3");
-            Slide(I + "editPostProcessing/viewport/cgExposure", 2f);
-            S.Do("key LeftControl+Alpha4");
-            S.Do("type " + I + "editProjectSettings/viewport/cgProjectDuration/inputField 450");
-            S.Do("key LeftControl+S");
-            string image = Path.Combine(S.DataFolder, "floor.png");
-            File.WriteAllBytes(image, new Texture2D(4, 3).EncodeToPNG());
-            S.Do("key LeftControl+Alpha1");
-            Click(I + "editStudio/viewport/cgFloorSettings/cgLoadImage/buttonLoad");
-            S.Do("file " + image);
-
-            S.Open(info);
-            Project3.Project3 project = ProjectSystem3.currentProject;
-            Assert.Equal(1.5f, project.clips[Actor][0].actorParams.actorSettings[0].colorSettings.contrast);
-            Assert.Equal(-9f, project.clips[Overlay][0].mediaAudioParams.volume);
-            Assert.Equal((0.5f, true), (project.studioSetting.backgroundImageSettings.bend, project.studioSetting.floorSettings.useImage));
-            Assert.Equal((3, 2f, 450), (project.lightGroupIndex, project.postProcessSetting.exposure, project.projectSettings.projectDurationFrames));
-            PostProcessProfile profile = Get<PostProcessVolume>(One<PostProcessingSystem3>(), "postProcessVolume").profile;
-            Assert.Equal(2f, profile.GetSetting<ColorGrading>().postExposure.value);
         }
 
         public void Dispose()

@@ -171,7 +171,7 @@ namespace VirtualStudio3.Tests
             session.Frame();
             Assert.Equal(frame + 1, TimeBase3.currentFrame);
             session.RunUntil(() => !TimeBase3.isPlaying, "the end");
-            Assert.InRange(TimeBase3.currentFrame, 898, 899);
+            Assert.Equal(898, TimeBase3.currentFrame);
 
             session.Do("key Space");
             session.RunUntil(() => TimeBase3.isPlaying, "play");

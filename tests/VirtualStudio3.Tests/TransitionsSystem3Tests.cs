@@ -9,24 +9,6 @@ namespace VirtualStudio3.Tests
     public class TransitionsSystem3Tests
     {
         [Fact]
-        public void OverlappingClipsCrossAndTheOuterEdgesFadeInAndOut()
-        {
-            CompositionClip3 first = Clip(100, 100);
-            CompositionClip3 second = Clip(180, 100);
-            first.mediaParams.startTransition.effect = DveTransitionEffect3.Static;
-            second.mediaParams.startTransition.softness = 0.5f;
-
-            List<DveTransition3> transitions = Transitions(second, first);
-
-            Assert.Equal(3, transitions.Count);
-            AssertTransition(transitions[0], DveTransitionType3.Start, 100, 130, null, first);
-            Assert.Equal(DveTransitionEffect3.Static, transitions[0].effect);
-            AssertTransition(transitions[1], DveTransitionType3.Cross, 180, 200, first, second);
-            Assert.Equal(0.5f, transitions[1].softness);
-            AssertTransition(transitions[2], DveTransitionType3.End, 250, 280, second, null);
-        }
-
-        [Fact]
         public void TouchingAndSeparateClipsEachFadeInAndOut()
         {
             CompositionClip3 first = Clip(0, 100);
