@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioClip (Unity engine, not available here): holds the decoded samples of a sound that
-// AudioImporter made (interleaved floats, channel count, sample rate) and copies them out with GetData.
+// AudioImporter made (interleaved floats and their channel count) and copies them out with GetData.
 using System;
 
 namespace UnityEngine
@@ -8,24 +8,17 @@ namespace UnityEngine
     {
         private readonly float[] _data;
         private readonly int _channels;
-        private readonly int _frequency;
 
-        internal AudioClip(string name, float[] interleavedSamples, int channels, int frequency)
+        internal AudioClip(string name, float[] interleavedSamples, int channels)
         {
             this.name = name;
             _data = interleavedSamples ?? new float[0];
             _channels = Math.Max(1, channels);
-            _frequency = frequency;
         }
 
         public int channels
         {
             get { return _channels; }
-        }
-
-        public int frequency
-        {
-            get { return _frequency; }
         }
 
         /// <summary>Length of the clip in sample frames (samples per channel).</summary>
@@ -34,19 +27,12 @@ namespace UnityEngine
             get { return _data.Length / _channels; }
         }
 
-        /// <summary>Length of the clip in seconds.</summary>
-        public float length
-        {
-            get { return _frequency > 0 ? (float)samples / _frequency : 0f; }
-        }
-
         /// <summary>
         /// Copies interleaved samples into data, starting at the sample frame offsetSamples; what lies past the end
         /// of the clip is filled with zeros.
         /// </summary>
         public bool GetData(float[] data, int offsetSamples)
         {
-            if (data == null) throw new ArgumentNullException(nameof(data));
             int start = Math.Max(0, offsetSamples) * _channels;
             int count = Math.Max(0, Math.Min(data.Length, _data.Length - start));
             if (count > 0) Array.Copy(_data, start, data, 0, count);

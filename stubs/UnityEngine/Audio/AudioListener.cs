@@ -11,7 +11,6 @@ namespace UnityEngine
         /// <summary>Fills samples with the newest output samples of one channel (older ones, if asked for more, are silent).</summary>
         public static void GetOutputData(float[] samples, int channel)
         {
-            if (samples == null) throw new ArgumentNullException(nameof(samples));
             Array.Clear(samples, 0, samples.Length);
             int frames = Output.Length / AudioSource.OutputChannels;
             int count = Math.Min(samples.Length, frames);

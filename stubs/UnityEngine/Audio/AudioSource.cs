@@ -19,7 +19,6 @@ namespace UnityEngine
         private static double _pendingFrames;
 
         private float _volume = 1f;
-        private bool _isPlaying;
 
         static AudioSource()
         {
@@ -39,20 +38,13 @@ namespace UnityEngine
 
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
-        public bool isPlaying
-        {
-            get { return _isPlaying; }
-        }
-
         public void Play()
         {
-            _isPlaying = true;
             if (!_playing.Contains(this)) _playing.Add(this);
         }
 
         public void Stop()
         {
-            _isPlaying = false;
             _playing.Remove(this);
         }
 

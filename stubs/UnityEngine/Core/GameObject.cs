@@ -13,10 +13,6 @@ namespace UnityEngine
         private readonly Transform _transform;
         private bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -29,11 +25,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return _transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf

@@ -45,10 +45,5 @@ namespace UnityEngine
         {
             get { return true; }
         }
-
-        public virtual float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 }

@@ -153,13 +153,7 @@ namespace UnityEngine.Networking
             string error = null;
             try
             {
-                if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
-                {
-                    Publish(Result.ConnectionError, "Malformed URL");
-                    return;
-                }
-
-                using (var request = new HttpRequestMessage(new HttpMethod(_method), uri))
+                using (var request = new HttpRequestMessage(new HttpMethod(_method), url))
                 {
                     if (_body != null)
                     {
@@ -187,30 +181,10 @@ namespace UnityEngine.Networking
                         {
                             _downloadHandler.Complete(data, false);
                             result = Result.ProtocolError;
-                            error = "HTTP/1.1 " + code + " " + ReasonPhrase(response);
+                            error = "HTTP/1.1 " + code + " " + response.ReasonPhrase;
                         }
                     }
                 }
-            }
-            catch (OperationCanceledException) when (token.IsCancellationRequested)
-            {
-                result = Result.ConnectionError;
-                error = "Request aborted";
-            }
-            catch (OperationCanceledException)
-            {
-                result = Result.ConnectionError;
-                error = "Request timeout";
-            }
-            catch (HttpRequestException e)
-            {
-                result = Result.ConnectionError;
-                error = ConnectionErrorText(e.HttpRequestError);
-            }
-            catch (IOException)
-            {
-                result = Result.ConnectionError;
-                error = "Failed to receive data";
             }
             catch (Exception)
             {
@@ -249,35 +223,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        private static string ConnectionErrorText(HttpRequestError kind)
-        {
-            switch (kind)
-            {
-                case HttpRequestError.NameResolutionError:
-                    return "Cannot resolve destination host";
-                case HttpRequestError.SecureConnectionError:
-                    return "Unable to complete SSL connection";
-                case HttpRequestError.ResponseEnded:
-                case HttpRequestError.InvalidResponse:
-                    return "Failed to receive data";
-                default:
-                    return "Cannot connect to destination host";
-            }
-        }
-
-        // The status line's phrase; HTTP/2 has none, so it is made from the status code's name ("NotFound" -> "Not Found").
-        private static string ReasonPhrase(HttpResponseMessage response)
-        {
-            if (!string.IsNullOrEmpty(response.ReasonPhrase)) return response.ReasonPhrase;
-            string name = response.StatusCode.ToString();
-            var phrase = new StringBuilder();
-            foreach (char c in name)
-            {
-                if (char.IsUpper(c) && phrase.Length > 0) phrase.Append(' ');
-                phrase.Append(c);
-            }
-            return phrase.ToString();
-        }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation

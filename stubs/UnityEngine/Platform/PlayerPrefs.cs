@@ -76,27 +76,19 @@ namespace UnityEngine
 
             string path = Path.Combine(folder, FileName);
             if (!File.Exists(path)) return;
-            try
+            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
             {
-                using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
+                foreach (JsonProperty property in document.RootElement.EnumerateObject())
                 {
-                    foreach (JsonProperty property in document.RootElement.EnumerateObject())
+                    if (property.Value.ValueKind == JsonValueKind.Number && property.Value.TryGetInt32(out int number))
                     {
-                        if (property.Value.ValueKind == JsonValueKind.Number && property.Value.TryGetInt32(out int number))
-                        {
-                            _values[property.Name] = number;
-                        }
-                        else if (property.Value.ValueKind == JsonValueKind.String)
-                        {
-                            _values[property.Name] = property.Value.GetString();
-                        }
+                        _values[property.Name] = number;
+                    }
+                    else if (property.Value.ValueKind == JsonValueKind.String)
+                    {
+                        _values[property.Name] = property.Value.GetString();
                     }
                 }
-            }
-            catch (Exception e) when (e is JsonException || e is IOException || e is InvalidOperationException)
-            {
-                Debug.LogWarning("PlayerPrefs: could not read " + path + ": " + e.Message);
-                _values.Clear();
             }
         }
 

@@ -11,8 +11,6 @@ namespace UnityEngine
 {
     public static class ImageConversion
     {
-        private const int DefaultJpgQuality = 75;
-
         /// <summary>
         /// Decodes a PNG or JPG image into the texture, which takes the image's size. Returns false and leaves the
         /// texture as it was when the data is not such an image.
@@ -32,11 +30,6 @@ namespace UnityEngine
                 new Writer().WritePng(topFirst, tex.width, tex.height, WriteComponents.RedGreenBlueAlpha, stream);
                 return stream.ToArray();
             }
-        }
-
-        public static byte[] EncodeToJPG(this Texture2D tex)
-        {
-            return EncodeToJPG(tex, DefaultJpgQuality);
         }
 
         public static byte[] EncodeToJPG(this Texture2D tex, int quality)

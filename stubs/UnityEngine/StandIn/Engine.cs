@@ -299,11 +299,6 @@ namespace UnityEngine.StandIn
             return coroutine;
         }
 
-        internal static void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null) Finish(coroutine);
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine coroutine in _coroutines.ToArray())

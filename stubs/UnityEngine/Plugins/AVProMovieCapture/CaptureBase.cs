@@ -53,7 +53,6 @@ namespace RenderHeads.Media.AVProMovieCapture
             Directory.CreateDirectory(folder);
             string stamp = DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
             string path = Path.Combine(folder, "Movie_" + stamp + ".mov");
-            for (int i = 2; File.Exists(path); i++) path = Path.Combine(folder, "Movie_" + stamp + "_" + i + ".mov");
             File.WriteAllBytes(path, new byte[0]);
             _outputPath = path;
             _fileSize = 0;

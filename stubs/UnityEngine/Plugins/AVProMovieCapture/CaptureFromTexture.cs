@@ -13,24 +13,15 @@ namespace RenderHeads.Media.AVProMovieCapture
         private const int JpegQuality = 90;
 
         private Texture _sourceTexture;
-        private bool _warnedNoSource;
 
         public void SetSourceTexture(Texture texture)
         {
             _sourceTexture = texture;
-            _warnedNoSource = false;
         }
 
         private void LateUpdate()
         {
-            if (!IsCapturing()) return;
-            if (_sourceTexture == null)
-            {
-                if (!_warnedNoSource) Debug.LogWarning("[AVProMovieCapture] No source texture set; no frame captured.");
-                _warnedNoSource = true;
-                return;
-            }
-            if (_sourceTexture.width <= 0 || _sourceTexture.height <= 0) return;
+            if (!IsCapturing() || _sourceTexture == null) return;
             WriteFrame(EncodeJpeg(_sourceTexture));
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for RenderHeads AVPro Video's MediaPlayer (a Unity plug-in, not available here): there is no video
 // decoder. OpenMedia reads the size, frame rate and duration of a local MP4/MOV file from its header (Mp4Header.cs);
 // the player then tracks the frame it is at (seeking, and playing at the video's frame rate in game time), raises
-// FirstFrameReady, FinishedSeeking and Error from its Update on the frame after the call that caused them, and hands
+// FirstFrameReady and FinishedSeeking from its Update on the frame after the call that caused them, and hands
 // out a blank texture of the video's size. Stop pauses without rewinding.
 using System;
 using UnityEngine;
@@ -22,7 +22,6 @@ namespace RenderHeads.Media.AVProVideo
         private int _openFrame;
         private bool _seekPending;
         private int _seekFrame;
-        private ErrorCode _errorPending = ErrorCode.None;
 
         public MediaPlayer()
         {
@@ -61,8 +60,7 @@ namespace RenderHeads.Media.AVProVideo
         }
 
         /// <summary>
-        /// Opens a local MP4/MOV file: true when its header was read. On failure the player logs an error and raises
-        /// an Error event (LoadFailed) on the next frame.
+        /// Opens a local MP4/MOV file: true when its header was read. On failure the player logs an error.
         /// </summary>
         public bool OpenMedia(MediaPath path, bool autoPlay = true)
         {
@@ -70,13 +68,11 @@ namespace RenderHeads.Media.AVProVideo
             string file = path?.Path;
             try
             {
-                if (string.IsNullOrEmpty(file)) throw new ArgumentException("No media path given");
                 _header = Mp4Header.Read(file);
             }
             catch (Exception e)
             {
                 _header = null;
-                _errorPending = ErrorCode.LoadFailed;
                 Debug.LogError("[AVProVideo] Error: Loading failed. " + file + ": " + e.Message);
                 return false;
             }
@@ -95,7 +91,6 @@ namespace RenderHeads.Media.AVProVideo
             _playing = false;
             _firstFramePending = false;
             _seekPending = false;
-            _errorPending = ErrorCode.None;
         }
 
         public void Play()
@@ -115,12 +110,6 @@ namespace RenderHeads.Media.AVProVideo
 
         private void Update()
         {
-            if (_errorPending != ErrorCode.None)
-            {
-                ErrorCode code = _errorPending;
-                _errorPending = ErrorCode.None;
-                _events.Invoke(this, MediaPlayerEvent.EventType.Error, code);
-            }
             if (!MediaOpened) return;
 
             if (_playing && !_firstFramePending)

@@ -26,16 +26,12 @@ namespace RenderHeads.Media.AVProVideo
 
     public enum ErrorCode
     {
-        None = 0,
-        LoadFailed = 100
+        None = 0
     }
 
     public enum FileFormat
     {
-        Unknown,
-        HLS,
-        DASH,
-        SmoothStreaming
+        Unknown
     }
 
     /// <summary>Raised by MediaPlayer on the main thread, from its Update.</summary>
@@ -45,8 +41,7 @@ namespace RenderHeads.Media.AVProVideo
         public enum EventType
         {
             FirstFrameReady,
-            FinishedSeeking,
-            Error
+            FinishedSeeking
         }
     }
 

@@ -11,8 +11,6 @@ namespace RenderHeads.Media.AVProVideo
 {
     internal sealed class Mp4Header
     {
-        private const long MaxMoovSize = 256L * 1024 * 1024;
-
         public int Width;
         public int Height;
         public float FrameRate;
@@ -60,7 +58,6 @@ namespace RenderHeads.Media.AVProVideo
                 if (type == "moov")
                 {
                     long bodySize = size - headerSize;
-                    if (bodySize > MaxMoovSize) throw new InvalidDataException("'moov' atom too large");
                     var body = new byte[bodySize];
                     ReadExactly(stream, body, body.Length);
                     return body;

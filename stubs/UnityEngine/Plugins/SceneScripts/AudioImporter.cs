@@ -63,13 +63,13 @@ public class AudioImporter : MonoBehaviour
     {
         ISampleProvider samples = reader.ToSampleProvider();
         WaveFormat format = samples.WaveFormat;
-        return new AudioClip(name, ReadAll(buffer => samples.Read(buffer)), format.Channels, format.SampleRate);
+        return new AudioClip(name, ReadAll(buffer => samples.Read(buffer)), format.Channels);
     }
 
     private static AudioClip FromMpeg(string name, MpegFile mpeg)
     {
         float[] data = ReadAll(buffer => mpeg.ReadSamples(buffer));
-        return new AudioClip(name, data, mpeg.Channels, mpeg.SampleRate);
+        return new AudioClip(name, data, mpeg.Channels);
     }
 
     private delegate int SampleReader(Span<float> buffer);
