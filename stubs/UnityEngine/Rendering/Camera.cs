@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Camera, Light and LensFlare (Unity engine, not available here): nothing is rendered or
-// lit; the components hold their settings (serialized, so Instantiate copies them), and Camera.main is the first camera created that is active and enabled.
+// Stand-in for UnityEngine.Camera, Light and LensFlare (Unity engine, not available here): nothing is lit, and a camera
+// renders only the UI images under it into its target texture; the components hold their settings (serialized, so
+// Instantiate copies them), and Camera.main is the first camera created that is active and enabled.
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -42,9 +43,18 @@ namespace UnityEngine
             }
         }
 
-        // Cameras draw nothing here; the target texture keeps what it held.
+        // Clears the target texture and draws each shown RawImage under this camera over it (UI layout is not computed,
+        // so an image fills the target).
         public void Render()
         {
+            if (IsNull(_targetTexture)) return;
+            RenderTexture active = RenderTexture.active;
+            _targetTexture.pixels = Texture.Blank(_targetTexture.width, _targetTexture.height);
+            foreach (UI.RawImage image in GetComponentsInChildren<UI.RawImage>())
+            {
+                if (image.isActiveAndEnabled) Graphics.Blit(image.texture, _targetTexture);
+            }
+            RenderTexture.active = active;
         }
 
         static Camera()
