@@ -44,8 +44,9 @@ namespace VirtualStudio3.Overlays3 {
         
         public static void UpdateLogoTexture() {
             // Clear destroys the previous texture first, so repeated loads do not pile up
-            // textures. It also resets the opacity to 0.5 until UpdateLogoOpacity runs.
+            // textures.
             Clear();
+            UpdateLogoOpacity();
             if(!ProjectSystem3.currentProject.projectSettings.useOverlayLogo) {
                 return;
             }
