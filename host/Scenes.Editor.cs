@@ -53,7 +53,7 @@ namespace VirtualStudio3.Host
             SceneBuilder.Add<UpdateTimer3>("UpdateTimer3");
 
             Camera camera = AddStudio();
-            AddComposition();
+            AddComposition(camera);
             AddMainMenu();
             AddTimeline();
             AddInspector(camera);
@@ -134,25 +134,70 @@ namespace VirtualStudio3.Host
 
             SceneBuilder.Add<PostProcessingSystem3>("PostProcessingSystem3");
 
-            StudioLight3[] lights = new StudioLight3[5];
-            for (int i = 0; i < lights.Length; i++) lights[i] = SceneBuilder.Add<StudioLight3>("StudioLight3 " + (LightGroup3)i);
-            SceneBuilder.Add<LightingSystem3>("LightingSystem3", lighting => Engine.Set(lighting, "_studioLights", lights));
-
-            StudioCounter3 counter = SceneBuilder.Add<StudioCounter3>("Counter_Desk");
-            SceneBuilder.Add<ReflectionFrustumSave3>("reflection", reflection => reflection.gameObject.AddComponent<Renderer>(), counter.transform);
-            BendPlane3 bendPlane = SceneBuilder.Add<BendPlane3>("BendPlane3", plane =>
+            var lights = new StudioLight3[5];
+            for (int i = 0; i < lights.Length; i++)
             {
+                lights[i] = SceneBuilder.Add<StudioLight3>("StudioLight3 " + (LightGroup3)i, light =>
+                {
+                    Transform turn = Node("turn", light.transform);
+                    Transform tilt = Node("tilt", turn);
+                    Engine.Set(light, "_turn", turn);
+                    Engine.Set(light, "_tilt", tilt);
+                    Engine.Set(light, "_light", SceneBuilder.Child<Light>("light", tilt));
+                });
+            }
+            SceneBuilder.Add<LightingSystem3>("LightingSystem3", lighting =>
+            {
+                Engine.Set(lighting, "_studioLights", lights);
+                Transform rig = Node("lightRigGraphics", lighting.transform);
+                foreach (StudioLight3 light in lights)
+                {
+                    SceneBuilder.Child<Renderer>(light.name, rig);
+                }
+                Engine.Set(lighting, "_lightRigGraphics", rig.gameObject);
+            });
+
+            var logoTexture = new RenderTexture(256, 256, 0) { name = "CounterLogo" };
+            Material logoMaterial = Asset("CounterLogo");
+            logoMaterial.SetTexture("_MainTex", logoTexture);
+            StudioCounter3[] counters = { Counter("Counter_Desk", logoMaterial), Counter("Counter_Round", logoMaterial) };
+            StudioCounterLogo3 counterLogo = SceneBuilder.Add<StudioCounterLogo3>("StudioCounterLogo3", logo =>
+            {
+                Camera logoCamera = SceneBuilder.Child<Camera>("camera", logo.transform);
+                logoCamera.targetTexture = logoTexture;
+                Transform viewport = Node("viewport", logoCamera.transform);
+                RawImage image = SceneBuilder.Child<RawImage>("image", viewport);
+                Engine.Set(logo, "_camera", logoCamera);
+                Engine.Set(logo, "_viewport", viewport.gameObject);
+                Engine.Set(logo, "_imageRect", image.transform);
+                Engine.Set(logo, "_rawImage", image);
+                Engine.Set(logo, "_logoMaterial", logoMaterial);
+            });
+            StudioBackgroundImage3 background = SceneBuilder.Add<StudioBackgroundImage3>("StudioBackgroundImage3", image =>
+            {
+                Transform position = Node("positionGroup", image.transform);
+                Transform size = Node("sizeGroup", position);
+                BendPlane3 plane = SceneBuilder.Child<BendPlane3>("BendPlane3", size);
                 MeshFilter filter = plane.gameObject.AddComponent<MeshFilter>();
                 filter.mesh = BendMesh(50);
                 Engine.Set(plane, "_meshFilter", filter);
+                Engine.Fill(plane);
+                Engine.Set(image, "_positionGroup", position);
+                Engine.Set(image, "_sizeGroup", size);
+                Engine.Set(image, "_bendPlane", plane);
+                Engine.Set(image, "_renderer", plane.gameObject.AddComponent<Renderer>());
             });
-            StudioBackgroundImage3 background = SceneBuilder.Add<StudioBackgroundImage3>("StudioBackgroundImage3", image => Engine.Set(image, "_bendPlane", bendPlane));
             SceneBuilder.Add<StudioSystem3>("StudioSystem3", studio =>
             {
-                Engine.Set(studio, "_counterTypes", new[] { counter });
+                Engine.Set(studio, "_counterTypes", counters);
                 Engine.Set(studio, "_counterMaterials", new[] { Asset("Counter_White"), Asset("Counter_Wood") });
-                Engine.Set(studio, "_floorMaterials", new[] { Asset("Floor_Concrete"), Asset("Floor_Parquet") });
+                Engine.Set(studio, "_floorMaterials", new[]
+                {
+                    Floor("Floor_Concrete", new Color(0.6f, 0.6f, 0.6f), 0.1f, 0.2f, 0.02f),
+                    Floor("Floor_Parquet", new Color(0.5f, 0.3f, 0.15f), 0.2f, 0.4f, 0.03f)
+                });
                 Engine.Set(studio, "_backgroundImage", background);
+                Engine.Set(studio, "_counterLogo", counterLogo);
             });
 
             SceneBuilder.Add<MotionAiBase3>("MotionAiBase3", motion =>
@@ -173,6 +218,27 @@ namespace VirtualStudio3.Host
             });
             SceneBuilder.Add<MotionAiCompute3>("MotionAiCompute3");
             return camera;
+        }
+
+        private static StudioCounter3 Counter(string name, Material logoMaterial)
+        {
+            return SceneBuilder.Add<StudioCounter3>(name, counter =>
+            {
+                Transform viewport = Node("viewport", counter.transform);
+                Transform size = Node("sizeGroup", viewport);
+                Engine.Set(counter, "_viewport", viewport.gameObject);
+                Engine.Set(counter, "_sizeGroup", size);
+                Renderer top = SceneBuilder.Child<Renderer>("top", size);
+                top.transform.localPosition = Vector3.up;
+                Engine.Set(counter, "_rendererTop", top);
+                Engine.Set(counter, "_rendererBody", SceneBuilder.Child<Renderer>("body", size));
+                Engine.Set(counter, "_rendererAccent", SceneBuilder.Child<Renderer>("accent", size));
+                Renderer reflection = SceneBuilder.Child<Renderer>("reflection", size);
+                reflection.gameObject.AddComponent<ReflectionFrustumSave3>();
+                Engine.Set(counter, "_rendererReflection", reflection);
+                Engine.Set(counter, "_mirrorReflection", reflection.gameObject.AddComponent<MirrorReflection2>());
+                SceneBuilder.Child<Renderer>("logo", size).material = logoMaterial;
+            });
         }
 
         private static Mesh BendMesh(int subDivisions)
@@ -217,7 +283,17 @@ namespace VirtualStudio3.Host
             return new Material((Shader)null) { name = name };
         }
 
-        private static void AddComposition()
+        private static Material Floor(string name, Color color, float reflectivity, float blur, float relief)
+        {
+            Material floor = Asset(name);
+            floor.SetColor("_Color", color);
+            floor.SetFloat("_Reflectivity", reflectivity);
+            floor.SetFloat("_Blur", blur);
+            floor.SetFloat("_ReflectionDistort", relief);
+            return floor;
+        }
+
+        private static void AddComposition(Camera camera)
         {
             SceneBuilder.Add<ClipUpdater3>("ClipUpdater3");
             SceneBuilder.Add<DveSystem3>("DveSystem3");
@@ -234,7 +310,7 @@ namespace VirtualStudio3.Host
                 });
             }
             SceneBuilder.Add<ActorSystem3>("ActorSystem3", system => Engine.Set(system, "_actors", actors));
-            SceneBuilder.Add<OverlaySystem3>("OverlaySystem3");
+            SceneBuilder.Add<OverlaySystem3>("OverlaySystem3", overlay => Engine.Set(overlay, "_overlayMaterial", camera.GetComponent<OverlaysImageEffect3>().material));
 
             SceneBuilder.Add<MediaImporter3>("MediaImporter3", importer =>
             {
