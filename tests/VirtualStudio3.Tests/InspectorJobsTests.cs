@@ -191,8 +191,12 @@ namespace VirtualStudio3.Tests
             S.Do("key LeftControl+Alpha1");
             const string panel = I + "editStudio/viewport/";
             StudioSetting3 studio = ProjectSystem3.currentProject.studioSetting;
+            StudioFloorSettings3 floorSettings = studio.floorSettings;
             Click(panel + "cgFloorSettings/cgFloorMaterial/buttonOpenBrowser");
+            Click("viewport/template(Clone)");
+            Assert.Equal((0.1f, 0.2f, 0.02f, 0.6f), (floorSettings.reflectivity, floorSettings.reflectionBlur, floorSettings.surfaceRelief, floorSettings.brightness));
             Click("viewport/template(Clone)#2");
+            Assert.Equal((0.2f, 0.4f, 0.03f, 0.5f), (floorSettings.reflectivity, floorSettings.reflectionBlur, floorSettings.surfaceRelief, floorSettings.brightness));
             Slide(panel + "cgFloorSettings/cgFloorReflectivity", 0.5f);
             string image = Path.Combine(S.DataFolder, "floor.png");
             File.WriteAllBytes(image, new Texture2D(4, 3).EncodeToPNG());
@@ -205,14 +209,33 @@ namespace VirtualStudio3.Tests
 
             Slide(panel + "cgCounterSettings/cgCounterHeight", 1.2f);
             Slide(panel + "cgCounterSettings/cgCounterAccentHue", 0.6f);
+            StudioCounter3 counter = StudioSystem3.counters[0];
+            Assert.Equal(1.2f, counter.GetComponentInChildren<Renderer>().transform.position.y, 4);
             Press(panel + "cgCounterSettings/cgCounterEnabled");
-            StudioCounter3 counter = One<StudioCounter3>();
             Assert.Equal((1.2f, 0.6f, false), (studio.counterSettings.heightScale, studio.counterSettings.accentHue, studio.counterSettings.isActive));
-            Assert.Equal((1.2f, 0.6f), (Get<Transform>(counter, "_sizeGroup").localScale.y, F(Get<Material>(counter, "_accentMaterial"), "_Hue")));
+            Assert.Equal(0.6f, F(Get<Material>(counter, "_accentMaterial"), "_Hue"));
+            Assert.Empty(counter.GetComponentsInChildren<Renderer>());
 
             Slide(panel + "cgCounterLogoSettings/cgEmission", 0.7f);
+            using (FileStream png = File.Create(image))
+            {
+                new StbImageWriteSharp.ImageWriter().WritePng(Enumerable.Repeat((byte)255, 16).ToArray(), 2, 2, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
+            }
+            Click(panel + "cgCounterLogoSettings/cgLoadImage/buttonLoad");
+            S.Do("file " + image);
+            Texture shown = Get<Dictionary<int, Texture>>(counter.transform.Find("viewport/sizeGroup/logo").GetComponent<Renderer>().material, "_textures")[Shader.PropertyToID("_MainTex")];
+            Assert.True(Get<byte[]>(shown, "_pixels").All(b => b == 255));
+
             Slide(panel + "cgbBackdropSettings/cgEmission", 0.3f);
-            Slide(panel + "cgbBackgroundSettings/cgBend", 0.5f);
+            const string background = panel + "cgbBackgroundSettings/";
+            Slide(background + "cgWidth", 4f);
+            Slide(background + "cgHeight", 2f);
+            Slide(background + "cgDepthPosition", 1f);
+            Renderer drawn = Get<Renderer>(One<StudioBackgroundImage3>(), "_renderer");
+            Bounds flat = drawn.bounds;
+            Assert.Equal(new[] { 4f, 2f, 0f, 1.2f, 1f }, new[] { flat.size.x, flat.size.y, flat.size.z, flat.center.y, flat.center.z }.Select(v => (float)System.Math.Round(v, 4)));
+            Slide(background + "cgBend", 0.5f);
+            Assert.True(drawn.bounds.size.x < 3.5f && drawn.bounds.size.z > 0.5f, drawn.bounds.size.ToString());
             Assert.Equal((0.7f, 0.3f, 0.5f), (studio.logoSettings.emission, studio.backdropSettings.emission, studio.backgroundImageSettings.bend));
         }
 
@@ -229,8 +252,10 @@ namespace VirtualStudio3.Tests
             for (int i = 0; i < 65; i++) S.Frame();
             Slide(panel + "cgBrightness", 1.2f);
             Slide(panel + "cgTurn", 45f);
+            Slide(panel + "cgTilt", 30f);
             Assert.Equal((2, 1.2f), (project.lightGroupIndex, project.lightParams[2].groupLightParams[LightGroup3.Center].intensity));
-            Assert.Equal((1.2f, 45f), (center.intensity, Get<Transform>(lights[0], "_turn").localEulerAngles.y));
+            Vector3 aim = center.transform.TransformDirection(new Vector3(0f, 0f, 1f));
+            Assert.Equal(new[] { 1.2f, 0.6124f, -0.5f, 0.6124f }, new[] { center.intensity, aim.x, aim.y, aim.z }.Select(v => (float)System.Math.Round(v, 4)));
 
             Click(panel + "buttonCopyLightSettings");
             Click(panel + "cgSetLight/button1");
@@ -250,6 +275,7 @@ namespace VirtualStudio3.Tests
             Press(panel + "cgShowRig");
             Assert.Equal((false, false), (project.projectSettings.castShadows, project.projectSettings.showLightRig));
             Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+            Assert.Equal(new bool[5], Get<GameObject>(One<LightingSystem3>(), "_lightRigGraphics").GetComponentsInChildren<Renderer>().Select(r => r.enabled));
         }
 
         [Fact]
@@ -317,13 +343,13 @@ namespace VirtualStudio3.Tests
 
             string logo = Path.Combine(S.DataFolder, "logo.png");
             File.WriteAllBytes(logo, new Texture2D(5, 2).EncodeToPNG());
+            Slide(panel + "cgLogoOpacity", 0.8f);
             Click(panel + "cgLogoLoad/buttonLoad");
             S.Do("file " + logo);
             Press(panel + "cgLogoLoad/toggleUseImage");
-            Slide(panel + "cgLogoOpacity", 0.8f);
             Assert.True(File.Exists(Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, settings.overlayLogoFileName)));
             Assert.Equal((true, 0.8f), (settings.useOverlayLogo, settings.overlayLogoOpacity));
-            Material overlay = Get<Material>(One<OverlaySystem3>(), "_overlayMaterial");
+            Material overlay = One<OverlaysImageEffect3>().material;
             Assert.Equal((0.8f, 5), (F(overlay, "_LogoOpacity"), Get<Dictionary<int, Texture>>(overlay, "_textures")[Shader.PropertyToID("_LogoOverlay")].width));
         }
 
