@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input and KeyCode (Unity engine, not available here): the host presses keys for one
-// frame (Engine.PressKeys); GetKeyDown and GetKey are true during that frame.
+// frame (Engine.PressKeys); GetKeyDown and GetKey are true during that frame. A key the host holds (Engine.HoldKeys)
+// is down for GetKey until it is let go. The mouse position is where the EventSystem's pointer is.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,8 +32,9 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> _queued = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _down = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; private set; }
+        public static Vector3 mousePosition { get; internal set; }
 
         public static bool anyKeyDown
         {
@@ -41,7 +43,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key)
         {
-            return _down.Contains(key);
+            return _down.Contains(key) || _held.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -52,6 +54,12 @@ namespace UnityEngine
         internal static void Press(KeyCode[] keys)
         {
             _queued.UnionWith(keys);
+        }
+
+        internal static void Hold(KeyCode[] keys)
+        {
+            _held.Clear();
+            _held.UnionWith(keys);
         }
 
         internal static void BeginFrame()
@@ -70,6 +78,7 @@ namespace UnityEngine
         {
             _queued.Clear();
             _down.Clear();
+            _held.Clear();
             mousePosition = Vector3.zero;
         }
     }

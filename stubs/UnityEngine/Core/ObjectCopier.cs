@@ -35,6 +35,7 @@ namespace UnityEngine
             copy.transform.localRotation = source.transform.localRotation;
             copy.transform.localScale = source.transform.localScale;
             ((RectTransform)copy.transform).sizeDelta = ((RectTransform)source.transform).sizeDelta;
+            ((RectTransform)copy.transform).pivot = ((RectTransform)source.transform).pivot;
 
             foreach (Component component in source.components)
             {

@@ -173,6 +173,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         [SerializeField] private Vector2 m_SizeDelta = new Vector2(100, 100);
+        [SerializeField] private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {
@@ -186,9 +187,16 @@ namespace UnityEngine
             set { m_SizeDelta = value; }
         }
 
+        // The point the rectangle is placed and measured from, as fractions of its size.
+        public Vector2 pivot
+        {
+            get { return m_Pivot; }
+            set { m_Pivot = value; }
+        }
+
         public Rect rect
         {
-            get { return new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y); }
+            get { return new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y); }
         }
 
         public void GetWorldCorners(Vector3[] fourCornersArray)

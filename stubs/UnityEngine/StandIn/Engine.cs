@@ -149,6 +149,14 @@ namespace UnityEngine.StandIn
             Input.Press(keys);
         }
 
+        /// <summary>
+        /// Holds the keys down until the next call; no keys lets them go.
+        /// </summary>
+        public static void HoldKeys(params KeyCode[] keys)
+        {
+            Input.Hold(keys);
+        }
+
         public static IEnumerable<GameObject> RootObjects()
         {
             foreach (GameObject go in _objects.ToArray())
