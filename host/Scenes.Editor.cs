@@ -58,6 +58,7 @@ namespace VirtualStudio3.Host
             AddTimeline();
             AddInspector(camera);
             AddOverlays();
+            EndEditOnRelease();
             Transform debuggers = new GameObject("DevDebuggers").transform;
             debuggers.gameObject.SetActive(false);
             SceneBuilder.Add<DevClipDebugger>("DevClipDebugger", null, debuggers);
@@ -66,6 +67,22 @@ namespace VirtualStudio3.Host
 
             SceneBuilder.Add<SceneInit_Editor3>("SceneInit_Editor3");
             SceneBuilder.Add<ApplicationQuitHandler3>("ApplicationQuitHandler3");
+        }
+
+        /// <summary>
+        /// Each slider control ends its edit when the pointer lets go of its slider.
+        /// </summary>
+        private static void EndEditOnRelease()
+        {
+            foreach (GameObject root in Engine.RootObjects())
+            {
+                foreach (CgSlider3 control in root.GetComponentsInChildren<CgSlider3>(true))
+                {
+                    var entry = new EventTrigger.Entry();
+                    entry.callback.AddListener(data => control.OnEndEdit());
+                    control.GetComponentInChildren<Slider>(true).gameObject.AddComponent<EventTrigger>().triggers.Add(entry);
+                }
+            }
         }
 
         private static MenuPopupDescription3[] MenuPopups()
@@ -329,7 +346,21 @@ namespace VirtualStudio3.Host
                     Engine.Set(draw, "_transitionTemplate", transition.gameObject);
                 });
             }
-            SceneBuilder.Add<UiDrawMotions3>("UiDrawMotions3", draw => Engine.Set(draw, "_template", Item<UiMotionAiClip3>("template", draw.transform).gameObject));
+            SceneBuilder.Add<UiDrawMotions3>("UiDrawMotions3", draw =>
+            {
+                // The range slider fills its motion clip: with no layout here, it is the clip's rectangle, measured
+                // from its left edge.
+                UiMotionAiClip3 clip = SceneBuilder.Child<UiMotionAiClip3>("template", draw.transform);
+                CgRangeSlider range = SceneBuilder.Child<CgRangeSlider>("rangeSlider", clip.transform);
+                var rect = (RectTransform)range.transform;
+                rect.pivot = new Vector2(0f, 0.5f);
+                Engine.Set(range, "_rect", rect);
+                Engine.Set(clip, "_rect", rect);
+                Engine.Set(clip, "_rangeSlider", range);
+                Engine.Fill(range);
+                Engine.Fill(clip);
+                Engine.Set(draw, "_template", clip.gameObject);
+            });
 
             SceneBuilder.Add<UiMediaPool3>("UiMediaPool3", pool =>
             {
