@@ -36,6 +36,10 @@ namespace VirtualStudio3.Ui3.Timeline
                 // current zoom.
                 _position = _initDuration * UiTimeline3.pixelsPerFrame;
             });
+            ApiEvents3.onDurationChanged.AddListener(duration => {
+                SetToFrame(duration);
+                _position = duration * UiTimeline3.pixelsPerFrame;
+            });
         }
 
         public void SetToFrame(int frame)
