@@ -5,7 +5,6 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using VirtualStudio3.Actor3;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
@@ -17,7 +16,6 @@ using VirtualStudio3.Overlays3;
 using VirtualStudio3.PostProcessing3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Studio3;
-using VirtualStudio3.Ui3.Cg3;
 using VirtualStudio3.Ui3.Inspector;
 using Xunit;
 using static VirtualStudio3.Composition3.CompositionClipType3;
@@ -40,7 +38,7 @@ namespace VirtualStudio3.Tests
             Click(A + "cgVideoLayout/cgVideoLayout/button1");
             Assert.Equal((ActorVideoLayout3.TwoUpperBody, true), (clip.actorParams.videoLayout, clip.actorParams.split));
             Click(A + "buttonSetActor2");
-            Slide(A + "cgGroupActor/cgBodySize", 2f);
+            S.Do("slide " + A + "cgGroupActor/cgBodySize 2");
             Click(A + "cgGroupActor/cgActorPosition/buttonDecrease");
             ActorBaseSettings3 base2 = clip.actorParams.actorSettings[1].baseSettings;
             Assert.Equal((2f, ActorPosition3.Center, 1.75f), (base2.bodySize, base2.actorPosition, clip.actorParams.actorSettings[0].baseSettings.bodySize));
@@ -48,11 +46,11 @@ namespace VirtualStudio3.Tests
             Assert.Equal(Vector3.one * 2f, Get<Transform>(second, "_sizeTransform").localScale);
 
             Click(A + "cgGroupActor/cgBackgroundType/button1");
-            Slide(A + "cgGroupActor/cgKeyForeground", 0.4f);
-            Slide(A + "cgGroupActor/cgColorBrightness", 2f);
-            Slide(A + "cgGroupActor/cgSharpen", 3f);
+            S.Do("slide " + A + "cgGroupActor/cgKeyForeground 0.4");
+            S.Do("slide " + A + "cgGroupActor/cgColorBrightness 2");
+            S.Do("slide " + A + "cgGroupActor/cgSharpen 3");
             Click(A + "cgGroupActor/cgCropEdges/buttonOpenCropEditor");
-            Slide("UiEditCrop/viewport/sliderLeft", 0.2f);
+            S.Do("slide UiEditCrop/viewport/sliderLeft 0.2");
             KeyerSettings3 keyer = clip.actorParams.actorSettings[1].keyerSettings;
             Assert.Equal((ActorBackgroundType3.BlueScreen, 0.2f), (keyer.backgroundType, keyer.edgeCrop.left));
             Material key = Get<Material>(second, "_keyMaterial");
@@ -70,17 +68,17 @@ namespace VirtualStudio3.Tests
         {
             S.OpenInEditor("Audio");
             CompositionClip3 actor = AddClip(Actor, "actor.mp4");
-            Slide(A + "cgGroupAudio/cgVolume", -6f);
-            Slide(A + "cgGroupAudio/cgEqLow", 2f);
-            Slide(A + "cgGroupAudio/cgCompThreshold", -20f);
-            Slide(A + "cgGroupAudio/cgDelay", 2f);
+            S.Do("slide " + A + "cgGroupAudio/cgVolume -6");
+            S.Do("slide " + A + "cgGroupAudio/cgEqLow 2");
+            S.Do("slide " + A + "cgGroupAudio/cgCompThreshold -20");
+            S.Do("slide " + A + "cgGroupAudio/cgDelay 2");
             var audio = actor.actorAudioParams;
             Assert.Equal((-6f, 2f, -20f, 2), (audio.volume, audio.eqLow, audio.compressorThreshold, audio.syncDelayFrames));
 
             CompositionClip3 display = AddClip(Display, "display.mp4");
-            Slide(I + "editDisplayClip/viewport/cgGroupAudio/cgVolume", -12f);
+            S.Do("slide " + I + "editDisplayClip/viewport/cgGroupAudio/cgVolume -12");
             CompositionClip3 overlay = AddClip(Overlay, "overlay.mp4");
-            Slide(I + "editOverlayClip/viewport/cgGroupAudio/cgDelay", -1f);
+            S.Do("slide " + I + "editOverlayClip/viewport/cgGroupAudio/cgDelay -1");
             Assert.Equal((-12f, -1), (display.mediaAudioParams.volume, overlay.mediaAudioParams.syncDelayFrames));
         }
 
@@ -92,12 +90,12 @@ namespace VirtualStudio3.Tests
             const string panel = I + "editOverlayClip/viewport/";
             Assert.Contains(panel + "cgMediaInfo/textInfo: overlay.mp4", S.Show());
             S.Do("type " + panel + "cgClipParams/inputName Lower third");
-            Slide(panel + "cgOpacity", 0.5f);
-            Slide(panel + "cgRemoveBlack", 0.3f);
-            Press(panel + "cgKeyActive");
+            S.Do("slide " + panel + "cgOpacity 0.5");
+            S.Do("slide " + panel + "cgRemoveBlack 0.3");
+            Click(panel + "cgKeyActive");
             for (int i = 0; i < 3; i++) Click(panel + "cgInOutEditor/transport/buttonNextFrame");
             Click(panel + "cgInOutEditor/buttonMarkIn");
-            Press(panel + "cgClipParams/toggleLocked");
+            Click(panel + "cgClipParams/toggleLocked");
             Assert.Equal(("Lower third", true, 3), (clip.clipParams.name, clip.clipParams.isLocked, clip.mediaParams.inFrame));
             Assert.Equal((0.5f, 0.3f, true), (clip.overlayParams.opacity, clip.overlayParams.removeBlack, clip.overlayParams.keyActive));
 
@@ -115,10 +113,10 @@ namespace VirtualStudio3.Tests
             Click("UiDrawTransitions Display/transitionTemplate(Clone)/button");
             const string panel = I + "editTransition/viewport/";
             Click("editTransition/viewport/cgSelectTransition/dveButtonTemplate(Clone)#3");
-            Slide(panel + "cgSoftness", 0.4f);
-            Press(panel + "cgInvert");
-            Press(panel + "cgFlipH");
-            Press(panel + "cgFlipV");
+            S.Do("slide " + panel + "cgSoftness 0.4");
+            Click(panel + "cgInvert");
+            Click(panel + "cgFlipH");
+            Click(panel + "cgFlipV");
             TransitionParams3 start = clip.mediaParams.startTransition;
             Assert.Equal((DveTransitionEffect3.Wipe, 0.4f, true, true, true), (start.effect, start.softness, start.invert, start.flipH, start.flipV));
             Assert.Equal(DveTransitionEffect3.Crossfade, clip.mediaParams.endTransition.effect);
@@ -148,8 +146,8 @@ namespace VirtualStudio3.Tests
             Vector3 moved = MotionAiCompute3.motionFrames[0].cameraPosition;
             Assert.NotEqual(before, moved);
 
-            Slide(panel + "cgViewOffset/cgSliderHeight", 0.5f);
-            Slide(panel + "cgMotionAi/cgSliderStrength", 0.8f);
+            S.Do("slide " + panel + "cgViewOffset/cgSliderHeight 0.5");
+            S.Do("slide " + panel + "cgMotionAi/cgSliderStrength 0.8");
             Click(panel + "cgSelectCurve/button4");
             Assert.Equal((0.5f, 0.8f, MotionCurveType3.Linear), (marker.viewOffset.height, marker.motionAi.strength, marker.motionCurveType));
             Assert.NotEqual(moved, MotionAiCompute3.motionFrames[0].cameraPosition);
@@ -176,9 +174,7 @@ namespace VirtualStudio3.Tests
             Assert.Equal(ViewSize3.WideAngleView, second.viewSize);
 
             CompositionClip3 actor = AddClip(Actor);
-            Engine.PressKeys(KeyCode.LeftShift);
-            One<UiInspector3>().StartCoroutine(NextFrame(() => ClipSelection3.Select(ProjectSystem3.currentProject.clips[Marker][0])));
-            S.Frame();
+            S.Do("hold LeftShift click markerTemplate(Clone)/buttonSelect");
             Assert.Equal(2, ClipSelection3.selection.Count);
             Assert.True(Find(I + "blockMultiEdit/viewport").activeInHierarchy);
             Assert.False(Find(I + "editActorClip/viewport").activeInHierarchy);
@@ -193,7 +189,7 @@ namespace VirtualStudio3.Tests
             StudioSetting3 studio = ProjectSystem3.currentProject.studioSetting;
             Click(panel + "cgFloorSettings/cgFloorMaterial/buttonOpenBrowser");
             Click("viewport/template(Clone)#2");
-            Slide(panel + "cgFloorSettings/cgFloorReflectivity", 0.5f);
+            S.Do("slide " + panel + "cgFloorSettings/cgFloorReflectivity 0.5");
             string image = Path.Combine(S.DataFolder, "floor.png");
             File.WriteAllBytes(image, new Texture2D(4, 3).EncodeToPNG());
             Click(panel + "cgFloorSettings/cgLoadImage/buttonLoad");
@@ -203,16 +199,16 @@ namespace VirtualStudio3.Tests
             Assert.Equal(("Floor_Parquet (Instance)", 0.5f), (floor.material.name, F(floor.material, "_Reflectivity")));
             Assert.Equal(4, Get<Dictionary<int, Texture>>(floor.material, "_textures")[Shader.PropertyToID("_ImageTex")].width);
 
-            Slide(panel + "cgCounterSettings/cgCounterHeight", 1.2f);
-            Slide(panel + "cgCounterSettings/cgCounterAccentHue", 0.6f);
-            Press(panel + "cgCounterSettings/cgCounterEnabled");
+            S.Do("slide " + panel + "cgCounterSettings/cgCounterHeight 1.2");
+            S.Do("slide " + panel + "cgCounterSettings/cgCounterAccentHue 0.6");
+            Click(panel + "cgCounterSettings/cgCounterEnabled");
             StudioCounter3 counter = One<StudioCounter3>();
             Assert.Equal((1.2f, 0.6f, false), (studio.counterSettings.heightScale, studio.counterSettings.accentHue, studio.counterSettings.isActive));
             Assert.Equal((1.2f, 0.6f), (Get<Transform>(counter, "_sizeGroup").localScale.y, F(Get<Material>(counter, "_accentMaterial"), "_Hue")));
 
-            Slide(panel + "cgCounterLogoSettings/cgEmission", 0.7f);
-            Slide(panel + "cgbBackdropSettings/cgEmission", 0.3f);
-            Slide(panel + "cgbBackgroundSettings/cgBend", 0.5f);
+            S.Do("slide " + panel + "cgCounterLogoSettings/cgEmission 0.7");
+            S.Do("slide " + panel + "cgbBackdropSettings/cgEmission 0.3");
+            S.Do("slide " + panel + "cgbBackgroundSettings/cgBend 0.5");
             Assert.Equal((0.7f, 0.3f, 0.5f), (studio.logoSettings.emission, studio.backdropSettings.emission, studio.backgroundImageSettings.bend));
         }
 
@@ -227,8 +223,8 @@ namespace VirtualStudio3.Tests
             Light center = Get<Light>(lights[0], "_light");
             Click(panel + "cgSetPreview/button2");
             for (int i = 0; i < 65; i++) S.Frame();
-            Slide(panel + "cgBrightness", 1.2f);
-            Slide(panel + "cgTurn", 45f);
+            S.Do("slide " + panel + "cgBrightness 1.2");
+            S.Do("slide " + panel + "cgTurn 45");
             Assert.Equal((2, 1.2f), (project.lightGroupIndex, project.lightParams[2].groupLightParams[LightGroup3.Center].intensity));
             Assert.Equal((1.2f, 45f), (center.intensity, Get<Transform>(lights[0], "_turn").localEulerAngles.y));
 
@@ -246,8 +242,8 @@ namespace VirtualStudio3.Tests
             Click(panel + "buttonPasteLightGroup");
             Assert.Equal(1.2f, project.lightParams[0].groupLightParams[LightGroup3.FrontLeft].intensity);
 
-            Press(panel + "cgCastShadows");
-            Press(panel + "cgShowRig");
+            Click(panel + "cgCastShadows");
+            Click(panel + "cgShowRig");
             Assert.Equal((false, false), (project.projectSettings.castShadows, project.projectSettings.showLightRig));
             Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
         }
@@ -258,11 +254,11 @@ namespace VirtualStudio3.Tests
             S.OpenInEditor("Post");
             S.Do("key LeftControl+Alpha3");
             const string panel = I + "editPostProcessing/viewport/";
-            Press(panel + "cgGradingEnabled");
-            Slide(panel + "cgExposure", 1.5f);
-            Slide(panel + "cgHueShift", 90f);
-            Slide(panel + "cgVignetteIntensity", 0.4f);
-            Slide(panel + "cgBloomIntensity", 3f);
+            Click(panel + "cgGradingEnabled");
+            S.Do("slide " + panel + "cgExposure 1.5");
+            S.Do("slide " + panel + "cgHueShift 90");
+            S.Do("slide " + panel + "cgVignetteIntensity 0.4");
+            S.Do("slide " + panel + "cgBloomIntensity 3");
             var setting = ProjectSystem3.currentProject.postProcessSetting;
             Assert.Equal((1.5f, 90f, 0.4f, 3f), (setting.exposure, setting.hueShift, setting.vignetteIntensity, setting.bloomIntensity));
             PostProcessProfile profile = Get<PostProcessVolume>(One<PostProcessingSystem3>(), "postProcessVolume").profile;
@@ -319,8 +315,8 @@ namespace VirtualStudio3.Tests
             File.WriteAllBytes(logo, new Texture2D(5, 2).EncodeToPNG());
             Click(panel + "cgLogoLoad/buttonLoad");
             S.Do("file " + logo);
-            Press(panel + "cgLogoLoad/toggleUseImage");
-            Slide(panel + "cgLogoOpacity", 0.8f);
+            Click(panel + "cgLogoLoad/toggleUseImage");
+            S.Do("slide " + panel + "cgLogoOpacity 0.8");
             Assert.True(File.Exists(Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, settings.overlayLogoFileName)));
             Assert.Equal((true, 0.8f), (settings.useOverlayLogo, settings.overlayLogoOpacity));
             Material overlay = Get<Material>(One<OverlaySystem3>(), "_overlayMaterial");
@@ -333,15 +329,15 @@ namespace VirtualStudio3.Tests
             S.OpenInEditor("Kept");
             ProjectInfo3 info = ProjectSystem3.currentProjectInfo;
             AddClip(Actor);
-            Slide(A + "cgGroupActor/cgColorContrast", 1.5f);
+            S.Do("slide " + A + "cgGroupActor/cgColorContrast 1.5");
             AddClip(Overlay, "overlay.mp4");
-            Slide(I + "editOverlayClip/viewport/cgGroupAudio/cgVolume", -9f);
+            S.Do("slide " + I + "editOverlayClip/viewport/cgGroupAudio/cgVolume -9");
             S.Do("key LeftControl+Alpha1");
-            Slide(I + "editStudio/viewport/cgbBackgroundSettings/cgBend", 0.5f);
+            S.Do("slide " + I + "editStudio/viewport/cgbBackgroundSettings/cgBend 0.5");
             S.Do("key LeftControl+Alpha2");
             Click(I + "editLighting/viewport/cgSetPreview/button3");
             S.Do("key LeftControl+Alpha3");
-            Slide(I + "editPostProcessing/viewport/cgExposure", 2f);
+            S.Do("slide " + I + "editPostProcessing/viewport/cgExposure 2");
             S.Do("key LeftControl+Alpha4");
             S.Do("type " + I + "editProjectSettings/viewport/cgProjectDuration/inputField 450");
             S.Do("key LeftControl+S");
@@ -400,28 +396,6 @@ namespace VirtualStudio3.Tests
                 if (root.name == parts[0]) return root.transform.Find(parts[1]).gameObject;
             }
             return null;
-        }
-
-        // Drags a slider to the value and lets go.
-        private void Slide(string path, float value)
-        {
-            GameObject control = Find(path);
-            (control.GetComponent<Slider>() ?? control.GetComponentInChildren<Slider>()).value = value;
-            control.GetComponent<CgSlider3>()?.OnEndEdit();
-            S.Frame();
-        }
-
-        private void Press(string path)
-        {
-            Find(path).GetComponent<CgToggle3>().OnPointerDown(null);
-            S.Frame();
-        }
-
-        // Runs the action inside the next frame, while the keys pressed for it are held.
-        private static System.Collections.IEnumerator NextFrame(System.Action action)
-        {
-            yield return null;
-            action();
         }
 
         private static T Get<T>(object target, string field)
