@@ -1,10 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.StandIn;
 using UnityEngine.UI;
-using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
 using VirtualStudio3.Dve3;
 using VirtualStudio3.Host;
@@ -12,9 +9,9 @@ using VirtualStudio3.Media3;
 using VirtualStudio3.MotionAi3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Timing3;
-using VirtualStudio3.Ui3.Cg3;
 using VirtualStudio3.Ui3.Timeline;
 using Xunit;
+using static System.FormattableString;
 
 namespace VirtualStudio3.Tests
 {
@@ -67,8 +64,7 @@ namespace VirtualStudio3.Tests
             session.Do("click " + MarkerPanel + "cgViewSetting/cgViewDirection/buttonDecrease");
             session.Do("click " + MarkerPanel + "cgViewSetting/cgViewDirection/buttonDecrease");
             Assert.Contains("cgViewDirection/textValue: Far Left", session.Show());
-            Find<CgSlider3>("cgSliderLineOfSight").GetComponentInChildren<Slider>().value = 1f;
-            session.Frame();
+            session.Do("slide cgSliderLineOfSight 1");
             for (int i = 0; i < 10; i++) session.Do("click buttonNextFrame");
 
             // Actor target at (0, 1.2, 0), large view quad 2 high, field of view 35: boom b = 1 / tan 17.5°;
@@ -94,15 +90,14 @@ namespace VirtualStudio3.Tests
         {
             using StartupSession session = Editor();
             session.Do("click buttonAddMarker");
-            ShiftClick(session, "buttonNextFrame");
+            session.Do("hold LeftShift click buttonNextFrame");
             session.Do("click buttonAddMarker");
             Assert.Single(ClipSelection3.selection);
 
-            ShiftClick(session, Marker + "/buttonSelect");
+            session.Do("hold LeftShift click " + Marker + "/buttonSelect");
             Assert.Equal(2, ClipSelection3.selection.Count);
             Assert.True(Clips(CompositionClipType3.Marker).All(clip => clip.isSelected));
-            var release = new PointerEventData(EventSystem.current);
-            WithShift(session, () => UiTimeline3.timelineClips[Clips(CompositionClipType3.Marker)[1].uid].GetComponent<UiTimelineClipEvents3>().OnPointerUp(release));
+            session.Do("hold LeftShift click " + Marker);
             Assert.Equal(Clips(CompositionClipType3.Marker)[0], ClipSelection3.selection.Single());
 
             session.Do("key Escape");
@@ -127,42 +122,18 @@ namespace VirtualStudio3.Tests
             session.Frame();
         }
 
-        private static void ShiftClick(StartupSession session, string path)
-        {
-            WithShift(session, () => Assert.Equal("", Controls.Click(path)));
-        }
-
-        private static void WithShift(StartupSession session, System.Action action)
-        {
-            new GameObject("shift").AddComponent<DuringFrame>().action = action;
-            Engine.PressKeys(KeyCode.LeftShift);
-            session.Frame();
-        }
-
-        private class DuringFrame : MonoBehaviour
-        {
-            public System.Action action;
-
-            private void Update()
-            {
-                action();
-                Destroy(gameObject);
-            }
-        }
-
         [Fact]
         public void SpacePlaysUntilTheEndAndTheTransportStepsAndJumps()
         {
             using StartupSession session = Editor();
             session.Do("click buttonNextFrame");
-            ShiftClick(session, "buttonNextFrame");
+            session.Do("hold LeftShift click buttonNextFrame");
             Assert.Equal(31, TimeBase3.currentFrame);
             session.Do("click buttonPreviousFrame");
             Assert.Equal(30, TimeBase3.currentFrame);
             Assert.Contains("UiTransport3/textFrame: 30", session.Show());
 
-            Find<UiTimeSlider>("UiTimeSlider").GetComponentInChildren<Slider>().value = 880f;
-            session.Frame();
+            session.Do("slide UiTimeSlider/sliderFrame 880");
             Assert.Equal(880, TimeBase3.currentFrame);
 
             session.Do("key Space");
@@ -198,48 +169,56 @@ namespace VirtualStudio3.Tests
             session.Do("click buttonAddMarker");
             Assert.Contains("UiDurationSlider3/textInfo: 900", session.Show());
 
-            Find<UiTimeline3>("UiTimeline3").transform.Find("sliderZoom").GetComponent<Slider>().value = 0.5f;
-            session.Frame();
+            session.Do("slide sliderZoom 0.5");
             Assert.Equal(15.5f, UiTimeline3.pixelsPerFrame);
             Assert.Equal(900 * 15.5f, ((RectTransform)Find<UiTimeline3>("UiTimeline3").transform.Find("compositionArea")).sizeDelta.x);
 
-            var handle = Find<UiDurationSliderHandle3>("handle");
-            handle.OnDrag(new PointerEventData(EventSystem.current) { delta = new Vector2(-15.5f * 300f, 0f) });
-            handle.OnEndDrag(new PointerEventData(EventSystem.current));
-            session.Frame();
+            session.Do("drag UiDurationSlider3/handle -4650 0");
             Assert.Equal(600, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
             Assert.Equal(600, MotionAiCompute3._sequenceParts.Single().durationFrames);
             Assert.Contains("UiDurationSlider3/textInfo: 600", session.Show());
+
+            session.Do("key LeftControl+Alpha4");
+            session.Do("type cgProjectDuration/inputField 450");
+            Assert.Contains("UiDurationSlider3/textInfo: 450", session.Show());
+            session.Do("drag UiDurationSlider3/handle 155 0");
+            Assert.Equal(460, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
         }
 
-        private static void DropImage(StartupSession session, int track, float x)
+        private static void Import(StartupSession session, string keys, string file)
         {
-            string png = Path.Combine(session.DataFolder, "image" + track + "-" + x + ".png");
+            session.Do("key " + keys);
+            session.Do("file " + file);
+            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count == 1, "the import");
+            session.Frame();
+        }
+
+        private static void ImportImage(StartupSession session)
+        {
+            string png = Path.Combine(session.DataFolder, "image.png");
             File.WriteAllBytes(png, new Texture2D(8, 8).EncodeToPNG());
-            int count = MediaFileHandler3.GetMediaItems().Count;
-            session.Do("key LeftControl+LeftAlt+I");
-            session.Do("file " + png);
-            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count > count, "the import");
-            session.Frame();
-            CgDragClipItem3 item = Object.FindObjectsOfType<CgDragClipItem3>().Where(drag => drag.gameObject.activeInHierarchy).Last();
-            var at = new PointerEventData(EventSystem.current) { position = new Vector2(x, -100f * track) };
-            item.OnBeginDrag(at);
-            item.OnDrag(at);
-            item.OnEndDrag(at);
-            session.Frame();
+            Import(session, "LeftControl+LeftAlt+I", png);
+        }
+
+        // The pool's item sits at (0, 0), the tracks' rows 100 px apart below it; an item lands 150 px left of where
+        // it is let go.
+        private static void Drop(StartupSession session, int track, int frame)
+        {
+            session.Do(Invariant($"drag UiMediaPool3/mediaItemTemplate(Clone) {150f + frame * UiTimeline3.pixelsPerFrame} {-100 * track}"));
         }
 
         [Fact]
         public void DroppedMediaItemsBecomeClipsWhoseOverlapsGiveTransitions()
         {
             using StartupSession session = Editor();
-            DropImage(session, 1, 150f + 100f * UiTimeline3.pixelsPerFrame);
+            ImportImage(session);
+            Drop(session, 1, 100);
             CompositionClip3 first = Clips(CompositionClipType3.Display).Single();
             Assert.Equal(100, first.clipParams.startFrame);
             Assert.True(MediaPlayerHandler3.mediaPlayers.ContainsKey(first.uid));
             Assert.Contains("displayClipTemplate(Clone)/textName: image", session.Show());
 
-            DropImage(session, 1, 150f + 150f * UiTimeline3.pixelsPerFrame);
+            Drop(session, 1, 150);
             Assert.Equal(new[] { DveTransitionType3.Start, DveTransitionType3.Cross, DveTransitionType3.End },
                 TransitionsSystem3.transitions[CompositionClipType3.Display].Select(transition => transition.type));
             Assert.Equal((150, 200), (TransitionsSystem3.transitions[CompositionClipType3.Display][1].startFrame, TransitionsSystem3.transitions[CompositionClipType3.Display][1].endFrame));
@@ -247,12 +226,12 @@ namespace VirtualStudio3.Tests
             session.Do("click transitionTemplate(Clone)#2/button");
             Assert.Empty(ClipSelection3.selection);
             Assert.True(Find<Transform>("editTransition").Find("viewport").gameObject.activeSelf);
-            Press(session, "cgInvert");
+            session.Do("click cgInvert");
             Assert.True(Clips(CompositionClipType3.Display)[1].mediaParams.startTransition.invert);
 
-            DropImage(session, 2, 150f);
+            session.Do("drag UiMediaPool3/mediaItemTemplate(Clone) targetTrackOverlay");
             Assert.Equal(0, Clips(CompositionClipType3.Overlay).Single().clipParams.startFrame);
-            DropImage(session, 0, 150f);
+            Drop(session, 0, 0);
             Assert.Single(Clips(CompositionClipType3.Actor));
         }
 
@@ -260,15 +239,16 @@ namespace VirtualStudio3.Tests
         public void SelectedClipsAreDraggedAndTrimmedUnlessLockedAndTheirParamsEdited()
         {
             using StartupSession session = Editor();
-            DropImage(session, 1, 150f + 100f * UiTimeline3.pixelsPerFrame);
+            ImportImage(session);
+            Drop(session, 1, 100);
             CompositionClip3 clip = Clips(CompositionClipType3.Display).Single();
             UiTimelineClip3 ui = UiTimeline3.timelineClips[clip.uid];
 
-            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.Clip, 20);
-            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.Start, 10);
-            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.End, -30);
-            ui.OnEndDrag(UiTimelineClipEvents3.DragTarget3.End);
-            session.Frame();
+            // 8.25 px a frame: moved by 20 frames, its start trimmed by 10 and its end by -30.
+            const string drag = "drag displayClipTemplate(Clone) ";
+            session.Do(drag + "165 0");
+            session.Do(drag + "82.5 0 left");
+            session.Do(drag + "-247.5 0 right");
             Assert.Equal((130, 60), (clip.clipParams.startFrame, clip.clipParams.duration));
             Assert.Equal(130 * UiTimeline3.pixelsPerFrame, ((RectTransform)ui.transform).anchoredPosition.x);
             Assert.Equal(130, TransitionsSystem3.transitions[CompositionClipType3.Display][0].startFrame);
@@ -276,18 +256,12 @@ namespace VirtualStudio3.Tests
             const string panel = "UiInspector3/editDisplayClip/viewport/cgClipParams/";
             session.Do("type " + panel + "inputName Weather map");
             Assert.Contains("displayClipTemplate(Clone)/textName: Weather map", session.Show());
-            Press(session, "toggleActive");
+            session.Do("click toggleActive");
             Assert.False(clip.clipParams.isActive);
             Assert.Empty(TransitionsSystem3.transitions[CompositionClipType3.Display]);
-            Press(session, "toggleLocked");
-            ui.OnDrag(UiTimelineClipEvents3.DragTarget3.Clip, 20);
+            session.Do("click toggleLocked");
+            Assert.Equal("Nothing to drag at displayClipTemplate(Clone)", Controls.Run(drag + "165 0"));
             Assert.Equal((true, 130), (clip.clipParams.isLocked, clip.clipParams.startFrame));
-        }
-
-        private static void Press(StartupSession session, string toggle)
-        {
-            Find<CgToggle3>(toggle).OnPointerDown(new PointerEventData(EventSystem.current));
-            session.Frame();
         }
 
         [Fact]
@@ -295,17 +269,18 @@ namespace VirtualStudio3.Tests
         {
             using StartupSession session = Editor();
             session.Do("click buttonAddMarker");
-            Find<UiTimeSlider>("UiTimeSlider").GetComponentInChildren<Slider>().value = 600f;
+            session.Do("slide UiTimeSlider/sliderFrame 600");
             session.Do("key M");
             session.Do("click " + MarkerPanel + "cgViewSetting/cgViewDirection/buttonDecrease");
             CompositionClip3 first = Clips(CompositionClipType3.Marker)[0];
             Assert.Equal(2, MotionAiCompute3._sequenceParts.Count);
             MotionFrame3 before = MotionAiCompute3.motionFrames[100];
 
-            CgRangeSlider range = Object.FindObjectsOfType<CgRangeSlider>().First(slider => slider.gameObject.activeInHierarchy);
-            range.onNormalizedValueChanged.Invoke(0.5f, 0.25f);
-            range.onEndEdit.Invoke(0.5f, 0.25f);
-            session.Frame();
+            // The start edge dragged by half the lane's width, then the end edge by a quarter.
+            float width = MotionAiCompute3._sequenceParts[0].durationFrames * UiTimeline3.pixelsPerFrame;
+            const string range = "drag UiDrawMotions3/template(Clone)/rangeSlider ";
+            session.Do(range + Invariant($"{width / 2} 0 left"));
+            session.Do(range + Invariant($"{-width / 4} 0 right"));
 
             Assert.Equal((0.5f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
             Assert.NotEqual(before.cameraPosition, MotionAiCompute3.motionFrames[100].cameraPosition);
@@ -318,16 +293,8 @@ namespace VirtualStudio3.Tests
             using StartupSession session = Editor();
             string mp4 = Path.Combine(session.DataFolder, "clip.mp4");
             File.WriteAllBytes(mp4, TestMedia.Mp4(8, 8, 60, 30));
-            session.Do("key LeftControl+LeftAlt+V");
-            session.Do("file " + mp4);
-            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count == 1, "the import");
-            session.Frame();
-            CgDragClipItem3 item = Object.FindObjectsOfType<CgDragClipItem3>().Last(drag => drag.gameObject.activeInHierarchy);
-            var at = new PointerEventData(EventSystem.current) { position = new Vector2(150f, 0f) };
-            item.OnBeginDrag(at);
-            item.OnDrag(at);
-            item.OnEndDrag(at);
-            session.Frame();
+            Import(session, "LeftControl+LeftAlt+V", mp4);
+            session.Do("drag UiMediaPool3/mediaItemTemplate(Clone) targetTrackActor");
             CompositionClip3 clip = Clips(CompositionClipType3.Actor).Single();
             Assert.Equal((0, 60, 60), (clip.mediaParams.inFrame, clip.mediaParams.outFrame, clip.clipParams.duration));
 
@@ -345,7 +312,7 @@ namespace VirtualStudio3.Tests
             Assert.True(ProjectSystem3.currentProject.icons.ContainsKey(clip.mediaParams.iconPath));
 
             MediaPlayer3 player = MediaPlayerHandler3.mediaPlayers[clip.uid];
-            Find<UiTimeSlider>("UiTimeSlider").GetComponentInChildren<Slider>().value = 40f;
+            session.Do("slide UiTimeSlider/sliderFrame 40");
             session.Do("key Space");
             session.RunUntil(() => TimeBase3.currentFrame == 43, "frame 43");
             Assert.True(clip.isInRange && player.isActive);
