@@ -8,7 +8,6 @@ using UnityEngine.StandIn;
 using VirtualStudio3.Host;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Timing3;
-using VirtualStudio3.Ui3.Cg3;
 using Xunit;
 
 namespace VirtualStudio3.Tests
@@ -157,7 +156,7 @@ namespace VirtualStudio3.Tests
             session.Do("click " + HelpMenu);
             session.Do("click Popup Help/entries/entryTemplate(Clone)#3/button");
             session.Do("type " + Feedback + "inputText Crash on export");
-            StartupSession.Root("UiFeedback3").GetComponentInChildren<CgToggle3>().OnPointerDown(null);
+            session.Do("click " + Feedback + "toggleIncludeSystemInfo");
             session.Do("click " + Feedback + "buttonSubmit");
             Assert.Equal("mailto:feedback@mail.example?subject=User%20Feedback%20-%20Issues%20%26%20Reports&body=Crash%20on%20export",
                 Engine.OpenedUrls.Single());
@@ -167,7 +166,7 @@ namespace VirtualStudio3.Tests
             session.Do("click UiDialog3/viewport/buttonSubmit");
             session.Do("click " + HelpMenu);
             session.Do("click Popup Help/entries/entryTemplate(Clone)#3/button");
-            StartupSession.Root("UiFeedback3").GetComponentInChildren<CgToggle3>().OnPointerDown(null);
+            session.Do("click " + Feedback + "toggleIncludeSystemInfo");
             session.Do("click " + Feedback + "buttonSubmit");
             string body = Uri.UnescapeDataString(Engine.OpenedUrls.Last().Split("&body=")[1]);
             Assert.StartsWith("Crash on export\n\n-----------", body);

@@ -3,12 +3,8 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 using RenderHeads.Media.AVProVideo;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.EventSystems;
-using UnityEngine.StandIn;
-using UnityEngine.UI;
 using VirtualStudio3.Audio3;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
@@ -16,8 +12,6 @@ using VirtualStudio3.Host;
 using VirtualStudio3.Media3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Timing3;
-using VirtualStudio3.Ui3.Cg3;
-using VirtualStudio3.Ui3.MediaPool;
 using Xunit;
 
 namespace VirtualStudio3.Tests
@@ -26,15 +20,6 @@ namespace VirtualStudio3.Tests
     {
         private const string Panel = "UiInspector3/editMediaPoolItem/viewport/";
         private const string Dialog = "UiDialog3/viewport/";
-
-        /// <summary>Drags a slider to the value and lets go, as the mouse would.</summary>
-        private static void Slide(StartupSession session, string path, float value)
-        {
-            GameObject control = StartupSession.Root(path.Split('/')[0]).transform.Find(path.Substring(path.IndexOf('/') + 1)).gameObject;
-            control.GetComponent<Slider>().value = value;
-            control.transform.parent.GetComponent<CgSlider3>()?.OnEndEdit();
-            session.Frame();
-        }
 
         private static string SavedProject(StartupSession session, ProjectInfo3 project)
         {
@@ -138,12 +123,12 @@ namespace VirtualStudio3.Tests
             for (int i = 0; i < 10; i++) session.Frame();
             Assert.True(MediaPlayerTmp3.GetCurrentFrame() >= 8);
             session.Do("click " + Panel + "inOutEditor/transport/buttonPause");
-            Slide(session, Panel + "inOutEditor/transport/sliderFrame", 12);
+            session.Do("slide " + Panel + "inOutEditor/transport/sliderFrame 12");
             Assert.Contains(Panel + "inOutEditor/transport/textTime: 12", session.Show());
             session.Do("click " + Panel + "inOutEditor/buttonMarkIn");
             session.Do("click " + Panel + "inOutEditor/transport/buttonNextFrame");
             session.Do("click " + Panel + "inOutEditor/buttonMarkOut");
-            Slide(session, Panel + "sliderAudioVolume/slider", 0.5f);
+            session.Do("slide " + Panel + "sliderAudioVolume 0.5");
 
             Assert.Equal((12, 13, 0.5f), (item.inFrame, item.outFrame, item.audioVolume));
             Assert.Contains(Panel + "sliderAudioVolume/textValue: 50.0 %", session.Show());
@@ -189,7 +174,7 @@ namespace VirtualStudio3.Tests
             Assert.Equal(wav, ProjectSystem3.currentProject.soundTrackParams.filePath);
             Assert.Contains(JsonConvert.ToString(wav), SavedProject(session, project));
 
-            Slide(session, "UiTimeSlider/sliderFrame", 20);
+            session.Do("slide UiTimeSlider/sliderFrame 20");
             RmsMeter3 meter = StartupSession.Root("RmsMeter3").GetComponent<RmsMeter3>();
             session.Do("key Space");
             for (int i = 0; i < 5; i++) session.Frame();
@@ -212,7 +197,7 @@ namespace VirtualStudio3.Tests
             string[] groups = { "Master", "Actor", "Display", "Overlay", "Soundtrack" };
             for (int i = 0; i < groups.Length; i++)
             {
-                Slide(session, "UiAudioMixer3/cg" + (groups[i] == "Soundtrack" ? "SoundTrack" : groups[i]) + "/slider", -10 - i);
+                session.Do("slide UiAudioMixer3/cg" + (groups[i] == "Soundtrack" ? "SoundTrack" : groups[i]) + " " + (-10 - i));
                 Assert.True(mixer.GetFloat("Main-" + groups[i] + "-Volume", out float volume));
                 Assert.Equal(-10 - i, volume);
             }
@@ -224,13 +209,9 @@ namespace VirtualStudio3.Tests
 
         private static CompositionClip3 DropOnDisplayTrack(StartupSession session, MediaPoolItem3 item)
         {
-            CgDragClipItem3 drag = Object.FindObjectsOfType<UiMediaPoolItem3>().Single(ui => ui.gameObject.activeInHierarchy
-                && ui.GetComponentsInChildren<TMP_Text>().Any(text => text.text == item.customName)).GetComponentInChildren<CgDragClipItem3>();
-            var at = new PointerEventData(EventSystem.current) { position = new Vector2(150f, -100f) };
-            drag.OnBeginDrag(at);
-            drag.OnDrag(at);
-            drag.OnEndDrag(at);
-            for (int i = 0; i < 3; i++) session.Frame();
+            int index = MediaFileHandler3.GetMediaItems().IndexOf(item);
+            session.Do("drag UiMediaPool3/mediaItemTemplate(Clone)" + (index > 0 ? "#" + (index + 1) : "") + " targetTrackDisplay");
+            for (int i = 0; i < 2; i++) session.Frame();
             return ProjectSystem3.currentProject.clips[CompositionClipType3.Display].Single(clip => clip.mediaParams.mediaPoolFileName == item.fileName);
         }
 
@@ -248,7 +229,7 @@ namespace VirtualStudio3.Tests
             Assert.Equal((64, 32), (texture.width, texture.height));
 
             CompositionClip3 videoClip = DropOnDisplayTrack(session, video);
-            Slide(session, "UiTimeSlider/sliderFrame", videoClip.clipParams.startFrame + 5);
+            session.Do("slide UiTimeSlider/sliderFrame " + (videoClip.clipParams.startFrame + 5));
             session.Frame();
             MediaPlayer player = MediaPlayerHandler3.mediaPlayers[videoClip.uid].GetComponent<MediaPlayer>();
             Assert.Equal(17, player.Control.GetCurrentTimeFrames());
