@@ -230,7 +230,7 @@ namespace VirtualStudio3.Tests
             S.Do("slide " + background + "cgDepthPosition 1");
             Renderer drawn = Get<Renderer>(One<StudioBackgroundImage3>(), "_renderer");
             Bounds flat = drawn.bounds;
-            Assert.Equal(new[] { 4f, 2f, 0f, 1.2f, 1f }, new[] { flat.size.x, flat.size.y, flat.size.z, flat.center.y, flat.center.z }.Select(v => (float)System.Math.Round(v, 4)));
+            Assert.Equal(new[] { 4f, 2f, 0f, 0.2f, 1f }, new[] { flat.size.x, flat.size.y, flat.size.z, flat.min.y, flat.min.z }.Select(v => (float)System.Math.Round(v, 4)));
             S.Do("slide " + background + "cgBend 0.5");
             Assert.True(drawn.bounds.size.x < 3.5f && drawn.bounds.size.z > 0.5f, drawn.bounds.size.ToString());
             Assert.Equal((0.7f, 0.3f, 0.5f), (studio.logoSettings.emission, studio.backdropSettings.emission, studio.backgroundImageSettings.bend));

@@ -9,23 +9,25 @@ namespace UnityEngine
     {
         None = 0,
         Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Alpha1 = 49, Alpha2, Alpha3, Alpha4,
+        A = 97,
+        D = 100, E,
+        I = 105,
+        M = 109, N,
+        P = 112, Q,
+        S = 115,
+        V = 118,
+        Y = 121, Z,
         Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        F1 = 282,
         RightShift = 303,
         LeftShift = 304,
         RightControl = 305,
         LeftControl = 306,
         RightAlt = 307,
-        LeftAlt = 308,
-        RightCommand = 309,
-        LeftCommand = 310
+        LeftAlt = 308
     }
 
     public static class Input

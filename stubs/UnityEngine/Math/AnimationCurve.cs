@@ -19,13 +19,6 @@ namespace UnityEngine
             SetKeys(keys);
         }
 
-        // Returns a copy; setting stores a copy sorted by time.
-        public Keyframe[] keys
-        {
-            get { return _keys.ToArray(); }
-            set { SetKeys(value); }
-        }
-
         private void SetKeys(Keyframe[] keys)
         {
             _keys.Clear();

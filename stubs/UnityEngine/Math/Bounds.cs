@@ -16,22 +16,10 @@ namespace UnityEngine
             _extents = size * 0.5f;
         }
 
-        public Vector3 center
-        {
-            get { return _center; }
-            set { _center = value; }
-        }
-
         public Vector3 size
         {
             get { return _extents * 2f; }
             set { _extents = value * 0.5f; }
-        }
-
-        public Vector3 extents
-        {
-            get { return _extents; }
-            set { _extents = value; }
         }
 
         public Vector3 min
@@ -60,13 +48,6 @@ namespace UnityEngine
             SetMinMax(
                 new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z)),
                 new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
-        }
-
-        // Grows the box to include the other box.
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
         }
     }
 }

@@ -134,42 +134,12 @@ namespace UnityEngine
             H = h;
         }
 
-        public static Color operator +(Color a, Color b)
-        {
-            return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        }
-
-        public static Color operator -(Color a, Color b)
-        {
-            return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        }
-
-        public static Color operator *(Color a, Color b)
-        {
-            return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        }
-
+        // Equals is exact, as in Unity.
         public static Color operator *(Color a, float d)
         {
             return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
         }
 
-        // Approximate, like the vectors: equal when the RGBA difference is shorter than 1e-5.
-        public static bool operator ==(Color lhs, Color rhs)
-        {
-            float dr = lhs.r - rhs.r;
-            float dg = lhs.g - rhs.g;
-            float db = lhs.b - rhs.b;
-            float da = lhs.a - rhs.a;
-            return dr * dr + dg * dg + db * db + da * da < 1e-5f * 1e-5f;
-        }
-
-        public static bool operator !=(Color lhs, Color rhs)
-        {
-            return !(lhs == rhs);
-        }
-
-        // Equals is exact; == is the approximate comparison.
         public override bool Equals(object other)
         {
             if (!(other is Color))

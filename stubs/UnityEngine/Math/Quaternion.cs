@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Quaternion (Unity engine, not available here): rotations with Unity's
-// Euler convention (degrees; rotate about Z, then X, then Y) and its approximate ==.
+// Euler convention (degrees; rotate about Z, then X, then Y).
 using System;
 
 namespace UnityEngine
@@ -115,27 +115,9 @@ namespace UnityEngine
             return Euler(euler.x, euler.y, euler.z);
         }
 
-        // Rotation of angle degrees about axis (the axis need not be normalized; zero axis gives identity).
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            if (n.sqrMagnitude == 0f)
-            {
-                return identity;
-            }
-            double half = angle * (Math.PI / 360.0);
-            float s = (float)Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             return new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
-        }
-
-        public static float Dot(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
         // a * b rotates by b first, then by a.
@@ -166,18 +148,7 @@ namespace UnityEngine
                 2f * (xz - wy) * v.x + 2f * (yz + wx) * v.y + (1f - 2f * (xx + yy)) * v.z);
         }
 
-        // Unity: equal when the dot product is within 1e-6 of 1 (so q and -q are not ==).
-        public static bool operator ==(Quaternion a, Quaternion b)
-        {
-            return Dot(a, b) > 1f - 1e-6f;
-        }
-
-        public static bool operator !=(Quaternion a, Quaternion b)
-        {
-            return !(a == b);
-        }
-
-        // Equals is exact, as in Unity; == is the approximate comparison.
+        // Equals is exact, as in Unity.
         public override bool Equals(object other)
         {
             if (!(other is Quaternion))

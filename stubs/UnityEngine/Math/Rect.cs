@@ -79,38 +79,12 @@ namespace UnityEngine
             set { _height = value - _y; }
         }
 
-        public Vector2 position
-        {
-            get { return new Vector2(_x, _y); }
-            set
-            {
-                _x = value.x;
-                _y = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(_width, _height); }
-            set
-            {
-                _width = value.x;
-                _height = value.y;
-            }
-        }
-
-        // Setting the centre moves the rectangle and keeps its size.
+        // Inside when xMin <= x < xMax and yMin <= y < yMax.
         public Vector2 center
         {
             get { return new Vector2(_x + _width / 2f, _y + _height / 2f); }
-            set
-            {
-                _x = value.x - _width / 2f;
-                _y = value.y - _height / 2f;
-            }
         }
 
-        // Inside when xMin <= x < xMax and yMin <= y < yMax.
         public bool Contains(Vector2 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Vector2 (Unity engine, not available here): a 2D float vector with
-// Unity's approximate ==, its conversions to and from Vector3 and its "(x.xx, y.yy)" text form.
+// its conversions to and from Vector3 and its "(x.xx, y.yy)" text form.
 using System;
 using System.Globalization;
 
@@ -27,30 +27,6 @@ namespace UnityEngine
             get { return new Vector2(1f, 0f); }
         }
 
-        public float sqrMagnitude
-        {
-            get { return x * x + y * y; }
-        }
-
-        public float magnitude
-        {
-            get { return (float)Math.Sqrt(x * x + y * y); }
-        }
-
-        // Unity returns the zero vector when the vector is too short to normalize.
-        public Vector2 normalized
-        {
-            get
-            {
-                float length = magnitude;
-                if (length > 1e-5f)
-                {
-                    return new Vector2(x / length, y / length);
-                }
-                return zero;
-            }
-        }
-
         public static Vector2 operator +(Vector2 a, Vector2 b)
         {
             return new Vector2(a.x + b.x, a.y + b.y);
@@ -61,37 +37,9 @@ namespace UnityEngine
             return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public static Vector2 operator -(Vector2 a)
-        {
-            return new Vector2(-a.x, -a.y);
-        }
-
         public static Vector2 operator *(Vector2 a, float d)
         {
             return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator *(float d, Vector2 a)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static Vector2 operator /(Vector2 a, float d)
-        {
-            return new Vector2(a.x / d, a.y / d);
-        }
-
-        // Unity: equal when the difference is shorter than 1e-5.
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            float dx = a.x - b.x;
-            float dy = a.y - b.y;
-            return dx * dx + dy * dy < 1e-5f * 1e-5f;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b)
-        {
-            return !(a == b);
         }
 
         public static implicit operator Vector2(Vector3 v)
@@ -104,7 +52,7 @@ namespace UnityEngine
             return new Vector3(v.x, v.y, 0f);
         }
 
-        // Equals is exact, as in Unity; == is the approximate comparison.
+        // Equals is exact, as in Unity.
         public override bool Equals(object other)
         {
             if (!(other is Vector2))

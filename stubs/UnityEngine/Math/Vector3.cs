@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Vector3 (Unity engine, not available here): a 3D float vector with
-// Unity's approximate ==, clamped Lerp and its "(x.xx, y.yy, z.zz)" text form.
+// clamped Lerp and its "(x.xx, y.yy, z.zz)" text form.
 using System;
 using System.Globalization;
 
@@ -17,13 +17,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             this.z = z;
-        }
-
-        public Vector3(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = 0f;
         }
 
         public static Vector3 zero
@@ -51,28 +44,9 @@ namespace UnityEngine
             get { return new Vector3(0f, 0f, -1f); }
         }
 
-        public float sqrMagnitude
-        {
-            get { return x * x + y * y + z * z; }
-        }
-
         public float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y + z * z); }
-        }
-
-        // Unity returns the zero vector when the vector is too short to normalize.
-        public Vector3 normalized
-        {
-            get
-            {
-                float length = magnitude;
-                if (length > 1e-5f)
-                {
-                    return new Vector3(x / length, y / length, z / length);
-                }
-                return zero;
-            }
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
@@ -100,17 +74,7 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
-        }
-
         public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
@@ -120,21 +84,7 @@ namespace UnityEngine
             return new Vector3(a.x / d, a.y / d, a.z / d);
         }
 
-        // Unity: equal when the difference is shorter than 1e-5.
-        public static bool operator ==(Vector3 a, Vector3 b)
-        {
-            float dx = a.x - b.x;
-            float dy = a.y - b.y;
-            float dz = a.z - b.z;
-            return dx * dx + dy * dy + dz * dz < 1e-5f * 1e-5f;
-        }
-
-        public static bool operator !=(Vector3 a, Vector3 b)
-        {
-            return !(a == b);
-        }
-
-        // Equals is exact, as in Unity; == is the approximate comparison.
+        // Equals is exact, as in Unity.
         public override bool Equals(object other)
         {
             if (!(other is Vector3))
