@@ -76,9 +76,13 @@ namespace VirtualStudio3.Tests
             float y = System.MathF.Atan(System.MathF.Tan(t) / System.MathF.Cos(a));
             float z = System.MathF.Atan(System.MathF.Sin(x) * System.MathF.Tan(y));
             Assert.Equal(10, TimeBase3.currentFrame);
-            Assert.True((position - camera.position).magnitude < 1e-4f, camera.position.ToString("f5"));
             Vector3 angles = camera.eulerAngles;
-            Assert.True((new Vector3(x, y, z) * Mathf.Rad2Deg - angles).magnitude < 1e-3f, angles.ToString("f4"));
+            float[] expected = { position.x, position.y, position.z, x / Mathf.Deg2Rad, y / Mathf.Deg2Rad, z / Mathf.Deg2Rad };
+            float[] actual = { camera.position.x, camera.position.y, camera.position.z, angles.x, angles.y, angles.z };
+            for (int i = 0; i < expected.Length; i++)
+            {
+                Assert.Equal(expected[i], actual[i], i < 3 ? 1e-4f : 1e-3f);
+            }
             Assert.Equal(35f, Camera.main.fieldOfView);
 
             session.Do("key Backspace");

@@ -80,9 +80,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Transform parent)
         {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null) throw new ArgumentException("Only GameObjects and components are instantiated here.");
 
             GameObject copy = ObjectCopier.CopyTree(source, parent);
             if (original is GameObject) return copy;

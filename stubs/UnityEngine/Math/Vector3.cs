@@ -44,11 +44,6 @@ namespace UnityEngine
             get { return new Vector3(0f, 0f, -1f); }
         }
 
-        public float magnitude
-        {
-            get { return (float)Math.Sqrt(x * x + y * y + z * z); }
-        }
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             return LerpUnclamped(a, b, Mathf.Clamp01(t));

@@ -98,9 +98,7 @@ namespace UnityEngine.Networking
 
         public static Texture2D GetContent(UnityWebRequest www)
         {
-            var handler = www.downloadHandler as DownloadHandlerTexture;
-            if (handler == null) throw new System.InvalidOperationException("The UnityWebRequest's download handler is not a DownloadHandlerTexture.");
-            return handler.texture;
+            return ((DownloadHandlerTexture)www.downloadHandler).texture;
         }
 
         internal override string Process(byte[] body)

@@ -129,8 +129,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            if (_disposed) throw new ObjectDisposedException(nameof(UnityWebRequest));
-            if (_sent) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin request");
             _sent = true;
 
             string url = StandIn.Network.MapUrl(_url);

@@ -94,10 +94,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) : base(width, height)
         {
-            if (width <= 0 || height <= 0)
-            {
-                throw new ArgumentException("Failed to create texture because of invalid parameters (" + width + "x" + height + ").");
-            }
             pixels = Blank(width, height);
         }
 

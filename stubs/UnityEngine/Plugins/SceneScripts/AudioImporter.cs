@@ -30,8 +30,6 @@ public class AudioImporter : MonoBehaviour
 
     private static AudioClip Decode(string path)
     {
-        if (string.IsNullOrEmpty(path)) throw new ArgumentException("No file given");
-        if (!File.Exists(path)) throw new FileNotFoundException("File not found", path);
         string name = Path.GetFileNameWithoutExtension(path);
         string extension = Path.GetExtension(path).ToLowerInvariant();
         switch (extension)
