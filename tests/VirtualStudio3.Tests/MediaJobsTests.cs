@@ -67,23 +67,13 @@ namespace VirtualStudio3.Tests
             return path;
         }
 
-        private static MediaPoolItem3 Import(StartupSession session, string keys, string file)
-        {
-            int count = MediaFileHandler3.GetMediaItems().Count;
-            session.Do("key " + keys);
-            session.Do("file " + file);
-            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count > count, "the import of " + file);
-            session.Frame();
-            return MediaFileHandler3.GetMediaItems()[count];
-        }
-
         [Fact]
         public void ImportingAVideoReadsItsSizeFrameRateAndDuration()
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             ProjectInfo3 project = session.OpenInEditor("Media");
 
-            MediaPoolItem3 item = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 50, 25));
+            MediaPoolItem3 item = session.Import("LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 50, 25));
 
             Assert.Equal((MediaType3.Video, 640, 360, 25f, 2f, 50, 0, 50), (item.type, item.width, item.height, item.fps, item.durationSeconds, item.durationFrames, item.inFrame, item.outFrame));
             Assert.True(File.Exists(Path.Combine(project.mediaPath, "clip.mp4")));
@@ -108,7 +98,7 @@ namespace VirtualStudio3.Tests
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             ProjectInfo3 project = session.OpenInEditor("Media");
-            Import(session, "LeftControl+LeftAlt+I", Png(session, "logo.png", 64, 32));
+            session.Import("LeftControl+LeftAlt+I", Png(session, "logo.png", 64, 32));
 
             Assert.True(File.Exists(Path.Combine(project.mediaPath, "logo.png")));
             var icon = new Texture2D(2, 2);
@@ -123,7 +113,7 @@ namespace VirtualStudio3.Tests
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             session.OpenInEditor("Media");
-            MediaPoolItem3 item = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
+            MediaPoolItem3 item = session.Import("LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
 
             session.Do("click UiMediaPool3/mediaItemTemplate(Clone)");
             session.Frame();
@@ -150,8 +140,8 @@ namespace VirtualStudio3.Tests
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             ProjectInfo3 project = session.OpenInEditor("Media");
-            Import(session, "LeftControl+LeftAlt+I", Png(session, "a.png", 8, 8));
-            Import(session, "LeftControl+LeftAlt+I", Png(session, "b.png", 8, 8));
+            session.Import("LeftControl+LeftAlt+I", Png(session, "a.png", 8, 8));
+            session.Import("LeftControl+LeftAlt+I", Png(session, "b.png", 8, 8));
 
             foreach (string delete in new[] { "key Backspace", "click " + Panel + "buttonDeleteMediaItem" })
             {
@@ -230,8 +220,8 @@ namespace VirtualStudio3.Tests
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             session.OpenInEditor("Media");
-            MediaPoolItem3 image = Import(session, "LeftControl+LeftAlt+I", Png(session, "logo.png", 64, 32));
-            MediaPoolItem3 video = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
+            MediaPoolItem3 image = session.Import("LeftControl+LeftAlt+I", Png(session, "logo.png", 64, 32));
+            MediaPoolItem3 video = session.Import("LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
             video.inFrame = 12;
 
             CompositionClip3 imageClip = DropOnDisplayTrack(session, image);
@@ -251,7 +241,7 @@ namespace VirtualStudio3.Tests
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             ProjectInfo3 project = session.OpenInEditor("Media");
             string png = Png(session, "logo.png", 64, 32);
-            string first = Import(session, "LeftControl+LeftAlt+I", png).uid;
+            string first = session.Import("LeftControl+LeftAlt+I", png).uid;
             string info = File.ReadAllText(Path.Combine(project.path, "_MediaInfo"));
 
             session.Do("key LeftControl+LeftAlt+I");
@@ -279,7 +269,7 @@ namespace VirtualStudio3.Tests
         {
             using var session = new StartupSession(scene: Scenes.ProjectsManager);
             ProjectInfo3 project = session.OpenInEditor("Media");
-            MediaPoolItem3 video = Import(session, "LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
+            MediaPoolItem3 video = session.Import("LeftControl+LeftAlt+V", Mp4(session, "clip.mp4", 640, 360, 60, 30));
             string uid = DropOnDisplayTrack(session, video).uid;
             session.Do("key LeftControl+S");
             File.Delete(Path.Combine(project.mediaPath, "clip.mp4"));

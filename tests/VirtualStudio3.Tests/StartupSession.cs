@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Host;
+using VirtualStudio3.Media3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Scenes3;
 using VirtualStudio3.ServerStandIn;
@@ -68,6 +69,19 @@ namespace VirtualStudio3.Tests
             ProjectSystem3.loadFinished = false;
             ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenProject, path = project.path });
             RunUntil(() => ProjectSystem3.loadFinished, "the project load");
+        }
+
+        /// <summary>
+        /// Imports the file through the menu key and its file dialog, and waits for it to reach the media pool.
+        /// </summary>
+        public MediaPoolItem3 Import(string keys, string file)
+        {
+            int count = MediaFileHandler3.GetMediaItems().Count;
+            Do("key " + keys);
+            Do("file " + file);
+            RunUntil(() => MediaFileHandler3.GetMediaItems().Count > count, "the import of " + file);
+            Frame();
+            return MediaFileHandler3.GetMediaItems()[count];
         }
 
         public static GameObject Root(string name)

@@ -189,19 +189,11 @@ namespace VirtualStudio3.Tests
             Assert.Equal(460, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
         }
 
-        private static void Import(StartupSession session, string keys, string file)
-        {
-            session.Do("key " + keys);
-            session.Do("file " + file);
-            session.RunUntil(() => MediaFileHandler3.GetMediaItems().Count == 1, "the import");
-            session.Frame();
-        }
-
         private static void ImportImage(StartupSession session)
         {
             string png = Path.Combine(session.DataFolder, "image.png");
             File.WriteAllBytes(png, new Texture2D(8, 8).EncodeToPNG());
-            Import(session, "LeftControl+LeftAlt+I", png);
+            session.Import("LeftControl+LeftAlt+I", png);
         }
 
         // The pool's item sits at (0, 0), the tracks' rows 100 px apart below it; an item lands 150 px left of where
@@ -297,7 +289,7 @@ namespace VirtualStudio3.Tests
             using StartupSession session = Editor();
             string mp4 = Path.Combine(session.DataFolder, "clip.mp4");
             File.WriteAllBytes(mp4, TestMedia.Mp4(8, 8, 60, 30));
-            Import(session, "LeftControl+LeftAlt+V", mp4);
+            session.Import("LeftControl+LeftAlt+V", mp4);
             session.Do("drag UiMediaPool3/mediaItemTemplate(Clone) targetTrackActor");
             CompositionClip3 clip = Clips(CompositionClipType3.Actor).Single();
             Assert.Equal((0, 60, 60), (clip.mediaParams.inFrame, clip.mediaParams.outFrame, clip.clipParams.duration));
