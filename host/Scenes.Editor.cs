@@ -320,14 +320,13 @@ namespace VirtualStudio3.Host
                 int index = i;
                 actors[i] = SceneBuilder.Add<ActorRenderer3>("ActorRenderer3 " + (i + 1), renderer =>
                 {
-                    var viewport = new GameObject("viewport");
-                    viewport.transform.SetParent(renderer.transform, false);
-                    Engine.Set(renderer, "_viewport", viewport);
-                    MeshFilter image = SceneBuilder.Child<MeshFilter>("imageMesh", viewport.transform);
+                    Transform viewport = Node("viewport", renderer.transform);
+                    Engine.Set(renderer, "_viewport", viewport.gameObject);
+                    MeshFilter image = SceneBuilder.Child<MeshFilter>("imageMesh", viewport);
                     image.mesh = new Mesh { name = "Quad", uv = new Vector2[4] };
                     Engine.Set(renderer, "_imageMesh", image);
                     Engine.Set(renderer, "_actorIndex", index);
-                    Engine.Fill(renderer, viewport.transform);
+                    Engine.Fill(renderer, viewport);
                 });
             }
             SceneBuilder.Add<ActorSystem3>("ActorSystem3", system => Engine.Set(system, "_actors", actors));
