@@ -4,7 +4,6 @@
 // returned operation resumes once it is done. Results, errors and progress are reported as Unity reports them.
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.PlayerPrefs (Unity engine, not available here): the preferences are kept as a JSON object
 // in PlayerPrefs.json under Application.persistentDataPath, written on every Set and read again whenever that folder
 // changes (tests use a new folder each).
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Encodings.Web;
