@@ -187,6 +187,13 @@ namespace VirtualStudio3.Tests
             Assert.Contains("UiDurationSlider3/textInfo: 450", session.Show());
             session.Do("drag UiDurationSlider3/handle 155 0");
             Assert.Equal(460, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
+
+            session.Do("drag UiDurationSlider3/handle -100000 0");
+            Assert.Equal(30, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
+            Assert.Contains("UiDurationSlider3/textInfo: 30", session.Show());
+            session.Do("key Space");
+            session.RunUntil(() => TimeBase3.isPlaying, "play");
+            session.RunUntil(() => !TimeBase3.isPlaying, "the end");
         }
 
         private static void ImportImage(StartupSession session)

@@ -71,6 +71,7 @@ namespace VirtualStudio3.Ui3.Timeline
 
         public void OnEndDrag(PointerEventData eventData)
         {
+            SetToFrame(Mathf.Clamp(_frame, 30, 10000));
             ProjectSystem3.currentProject.projectSettings.projectDurationFrames = _frame;
             ApiEvents3.Do_ChangeProjectDuration();
         }
