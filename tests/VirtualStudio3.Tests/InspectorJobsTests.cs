@@ -203,6 +203,9 @@ namespace VirtualStudio3.Tests
             Renderer floor = Get<Renderer>(Get<StudioFloor3>(One<StudioSystem3>(), "_floor"), "_renderer");
             Assert.Equal(("Floor_Parquet (Instance)", 0.5f), (floor.material.name, F(floor.material, "_Reflectivity")));
             Assert.Equal(4, Get<Dictionary<int, Texture>>(floor.material, "_textures")[Shader.PropertyToID("_ImageTex")].width);
+            Assert.Contains(panel + "cgFloorSettings/cgLoadImage/toggleUseImage: on", S.Show());
+            Click(panel + "cgFloorSettings/cgLoadImage/toggleUseImage");
+            Assert.Null(Get<Dictionary<int, Texture>>(floor.material, "_textures")[Shader.PropertyToID("_ImageTex")]);
 
             S.Do("slide " + panel + "cgCounterSettings/cgCounterHeight 1.2");
             S.Do("slide " + panel + "cgCounterSettings/cgCounterAccentHue 0.6");

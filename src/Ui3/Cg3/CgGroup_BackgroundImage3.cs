@@ -17,6 +17,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             _cgLoadImage.Configure(settings.mediaFileName, settings.useImage, new string[] {"png", "jpg"}, delegate() {
                 settings.useImage = true;
                 StudioSystem3.ApplyBackgroundImage(true);
+                Configure();
             }, delegate(bool isOn) {
                 settings.useImage = isOn;
                 StudioSystem3.ApplyBackgroundImage(false);

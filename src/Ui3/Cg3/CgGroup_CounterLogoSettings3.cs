@@ -16,6 +16,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             _cgLoadImage.Configure(settings.mediaFileName, settings.useImage, new string[] {"png", "jpg"}, delegate() {
                 settings.useImage = true;
                 StudioSystem3.ApplyCounterLogo(true);
+                Configure();
             }, delegate(bool isOn) {
                 settings.useImage = isOn;
                 StudioSystem3.ApplyCounterLogo(false);

@@ -26,6 +26,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
             _cgLoadImage.Configure(settings.mediaFileName, settings.useImage, new string[] {"png", "jpg"}, delegate() {
                 settings.useImage = true;
                 StudioSystem3.ApplyFloor(true, true);
+                Configure();
             }, delegate(bool isOn) {
                 settings.useImage = isOn;
                 StudioSystem3.ApplyFloor(false, true);

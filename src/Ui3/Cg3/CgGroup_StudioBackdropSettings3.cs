@@ -18,6 +18,7 @@ namespace VirtualStudio3.Ui3.Cg3
             {
                 settings.useImage = true;
                 StudioSystem3.ApplyStudioBackdrop(true);
+                Configure();
             }, isOn =>
             {
                 settings.useImage = isOn;
