@@ -48,7 +48,7 @@ namespace VirtualStudio3.Ui3.Cg3
             _buttonOpenInPreview.onClick.AddListener(() =>
             {
                 var openPath = Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, _mediaFileName);
-                Process.Start("open", openPath);
+                Process.Start(new ProcessStartInfo(Application.platform == RuntimePlatform.WindowsPlayer ? "explorer.exe" : "open") { ArgumentList = { openPath } });
                 UnityEngine.Debug.Log("Open Preview: " + openPath);
             });
 

@@ -27,7 +27,7 @@ namespace VirtualStudio3.Ui3.Cg3
                 var openPath = Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, defaultPath);
                 if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
                 {
-                    Process.Start("open", openPath);
+                    Process.Start(new ProcessStartInfo("open") { ArgumentList = { openPath } });
                     return;
                 }
                 if (Application.platform == RuntimePlatform.WindowsPlayer)
