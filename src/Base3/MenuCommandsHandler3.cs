@@ -57,8 +57,8 @@ namespace VirtualStudio3.Base3
                         if(anyKeyDown)
                         {
                             // cmd
-                            if(menuCommand.useCommandKey != commandKeyIsPressed) return;
-                            if(menuCommand.useOptionKey != optionKeyIsPressed) return;
+                            if(menuCommand.useCommandKey != commandKeyIsPressed) continue;
+                            if(menuCommand.useOptionKey != optionKeyIsPressed) continue;
 
                             if(!menuCommand.useOptionKey && !menuCommand.useCommandKey)
                             {

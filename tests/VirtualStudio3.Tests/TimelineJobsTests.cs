@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
 using VirtualStudio3.Dve3;
 using VirtualStudio3.Host;
@@ -51,6 +52,12 @@ namespace VirtualStudio3.Tests
             Assert.Equal(new[] { "View Marker", "Event Marker" }, Clips(CompositionClipType3.Marker).Select(clip => clip.clipParams.name));
             Assert.Contains(Marker + "#2/textName: Event Marker", session.Show());
             Assert.Equal(2, MotionAiCompute3._sequenceParts.Count);
+
+            // Menu data that gives the event marker the view marker's key M, with Alt
+            MenuCommandsHandler3.popupGroups.SelectMany(popup => popup.menuCommands).Single(entry => entry.command == MenuCommand3.Edit_Add_Event_Marker).key = KeyCode.M;
+            session.Do("click buttonNextFrame");
+            session.Do("key LeftAlt+M");
+            Assert.Equal(new[] { "View Marker", "Event Marker", "Event Marker" }, Clips(CompositionClipType3.Marker).Select(clip => clip.clipParams.name));
         }
 
         [Fact]
