@@ -101,10 +101,20 @@ namespace VirtualStudio3.Base3
             {
                 yield return request.SendWebRequest();
                 
-                if (request.result == UnityWebRequest.Result.ConnectionError || request.result == UnityWebRequest.Result.ProtocolError)
+                if (request.result == UnityWebRequest.Result.ConnectionError)
                 {
                     OnLoginError(request.error);
                 } 
+                else if (request.result == UnityWebRequest.Result.ProtocolError)
+                {
+                    string message = null;
+                    try
+                    {
+                        message = (Serializer.Deserialize(typeof(LoginErrorJson), request.downloadHandler.text) as LoginErrorJson)?.message;
+                    }
+                    catch (Exception) {}
+                    OnLoginError(message ?? request.error);
+                }
                 else
                 {
                     OnLoginSuccess(request.responseCode, request.downloadHandler.text);

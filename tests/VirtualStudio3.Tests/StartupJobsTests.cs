@@ -130,7 +130,7 @@ namespace VirtualStudio3.Tests
             session.Do("click UiLogin3/viewport/buttonLogin");
             session.RunUntil(() => session.Show().Contains("textMessage: An error occured:"), "the login answer");
 
-            Assert.Contains("HTTP/1.1 403 Forbidden", session.Show());
+            Assert.Contains("This activation key could not be verified.", session.Show());
             Assert.Equal("someone@mail.example", PlayerPrefs.GetString("storedEmail"));
             Assert.Equal("ABCD-1234-EFGH-5678", PlayerPrefs.GetString("storedKey"));
             Assert.False(PlayerPrefs.HasKey("token"));
