@@ -62,7 +62,7 @@ namespace VirtualStudio3.Project3
                     var key = kvp.Key;
                     var value = kvp.Value;
                     Debug.Log($"Key: {key}, Value: {value}");
-                    string iconUrl = _serverUrl + "/templates/" + key + "/icon.png";
+                    string iconUrl = _serverUrl + "templates/" + key + "/icon.png";
                     yield return _instance.StartCoroutine(_instance.DownloadTemplateIconCoroutine(key, iconUrl));
                 }
             }
@@ -84,7 +84,7 @@ namespace VirtualStudio3.Project3
         }
 
         private IEnumerator GetTemplateListFromServerCoroutine(UnityAction<string> onSuccess, UnityAction<string> onError) {
-            string url = _serverUrl + "/templates/templatesList";
+            string url = _serverUrl + "templates/templatesList";
             using UnityWebRequest request = UnityWebRequest.Get(url);
             yield return request.SendWebRequest();
             // Only connection and protocol errors reach onError; every other result is passed to
