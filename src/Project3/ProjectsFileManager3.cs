@@ -62,7 +62,7 @@ namespace VirtualStudio3.Project3
 
         private static bool _isArchiving;
 
-        private static bool _archiveFinished;
+        private static volatile bool _archiveFinished;
         private static string _archiveProjectName;
         private static string _archiveError;
         private static string _archiveUid;
@@ -181,7 +181,7 @@ namespace VirtualStudio3.Project3
                 var deserializedObject = Serializer.Deserialize(typeof(ProjectInfo3), stringPayload);
 
                 var projectInfo = deserializedObject as ProjectInfo3;
-                projectInfo.projectGigaBytes = GetDirectorySizeInGigaBytes(projectInfo.path);
+                projectInfo.projectGigaBytes = GetDirectorySizeInGigaBytes(path);
                 
                 returnCollection.Add(projectInfo);
             }
@@ -439,6 +439,7 @@ namespace VirtualStudio3.Project3
             {
                 var iconTexture = MediaImporter3.CreateThumbnail(screenshot, _projectIconSize, false, _instance.iconBlitMaterial);
                 File.WriteAllBytes(Path.Combine(ProjectSystem3.currentProjectInfo.iconsPath, "project_icon.jpg"), iconTexture.EncodeToJPG(65));
+                Destroy(iconTexture);
                 Destroy(screenshot);
             });
         }
