@@ -80,7 +80,7 @@ namespace VirtualStudio3.Base3
 
             try
             {
-                var response = await _client.GetAsync(url);
+                using var response = await _client.GetAsync(url);
                 if (response.IsSuccessStatusCode)
                 {
                     onSuccess?.Invoke();
