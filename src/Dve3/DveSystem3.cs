@@ -131,7 +131,7 @@ namespace VirtualStudio3.Dve3
 
             CompositionClip3[] clips = ClipUpdater3.GetClips(clipType);
             // Returns without drawing, so rt keeps whatever it last held.
-            if (!clips[0].hasMediaPlayer) return;
+            if (!clips[0].hasMediaPlayer || (clips[1] != null && !clips[1].hasMediaPlayer)) return;
             int index = 0;
 
             // An empty second slot means only one clip covers this frame.

@@ -226,6 +226,12 @@ namespace VirtualStudio3.Tests
                 TransitionsSystem3.transitions[CompositionClipType3.Display].Select(transition => transition.type));
             Assert.Equal((150, 200), (TransitionsSystem3.transitions[CompositionClipType3.Display][1].startFrame, TransitionsSystem3.transitions[CompositionClipType3.Display][1].endFrame));
 
+            // The later clip has no player yet.
+            CompositionClip3 second = Clips(CompositionClipType3.Display)[1];
+            MediaPlayerHandler3.mediaPlayers.Remove(second.uid);
+            second.hasMediaPlayer = false;
+            session.Do("slide UiTimeSlider/sliderFrame 160");
+
             session.Do("click transitionTemplate(Clone)#2/button");
             Assert.Empty(ClipSelection3.selection);
             Assert.True(Find<Transform>("editTransition").Find("viewport").gameObject.activeSelf);
