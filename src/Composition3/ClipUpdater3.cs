@@ -118,7 +118,11 @@ namespace VirtualStudio3.Composition3
             
             foreach (CompositionClip3 clip in _clips[clipType])
             {
-                if (!clip.clipParams.isActive) continue;
+                if (!clip.clipParams.isActive)
+                {
+                    if (clip.isActive) clip.SetClipActive(false);
+                    continue;
+                }
                 
                 // Example: frame 150 with start 100 gives relative frame 50. With duration 100 the
                 // clip covers frames 100–199, and endFrame 200 is excluded.

@@ -265,8 +265,11 @@ namespace VirtualStudio3.Tests
             const string panel = "UiInspector3/editDisplayClip/viewport/cgClipParams/";
             session.Do("type " + panel + "inputName Weather map");
             Assert.Contains("displayClipTemplate(Clone)/textName: Weather map", session.Show());
+            session.Do("slide UiTimeSlider/sliderFrame 150");
+            Assert.True(MediaPlayerHandler3.mediaPlayers[clip.uid].isActive);
             session.Do("click toggleActive");
             Assert.False(clip.clipParams.isActive);
+            Assert.False(MediaPlayerHandler3.mediaPlayers[clip.uid].isActive);
             Assert.Empty(TransitionsSystem3.transitions[CompositionClipType3.Display]);
             session.Do("click toggleLocked");
             Assert.Equal("Nothing to drag at displayClipTemplate(Clone)", Controls.Run(drag + "165 0"));
