@@ -58,6 +58,12 @@ namespace VirtualStudio3.MotionAi3
 			
 			filteredMarkers = filteredMarkers.OrderBy(o => o.clipParams.startFrame).ToList();
 
+			if (filteredMarkers.Count == 0)
+			{
+				ClearMotionSequence();
+				return;
+			}
+
 			_sequenceParts.Clear();
 
 			for (var i = 0; i < filteredMarkers.Count; i++)
@@ -89,6 +95,12 @@ namespace VirtualStudio3.MotionAi3
 					part.markerEnd = filteredMarkers[i];
 					part.durationFrames = ProjectSystem3.currentProject.projectSettings.projectDurationFrames -
 					                      filteredMarkers[i].clipParams.startFrame;
+
+					if (i == 0)
+					{
+						part.startFrame = 0;
+						part.durationFrames = ProjectSystem3.currentProject.projectSettings.projectDurationFrames;
+					}
 
 					_sequenceParts.Add(part);
 				}
@@ -158,12 +170,12 @@ namespace VirtualStudio3.MotionAi3
 				else // in transition
 				{
 					var t = Mathf.InverseLerp(0, part.durationFrames, i);
-					LerpMotion(rigVarStart.start, rigVarStart.end, MotionCurveType3.SmoothInOut, t);
+					var vs = LerpMotion(rigVarStart.start, rigVarStart.end, MotionCurveType3.SmoothInOut, t);
 
 					var ti = Mathf.InverseLerp(startInFrame, i2i, i);
 					var rs = LerpMotion(rigVarStart.start, rigVarEnd.start, curveType, ti);
 					
-					motionFrames[f] = LerpMotionFrames(rs, rs, ti);
+					motionFrames[f] = LerpMotionFrames(vs, rs, ti);
 					motionFrames[f] = MotionAiVariations3.ShakeMotionFrame(motionFrames[f], f, part);
 				}
 			}

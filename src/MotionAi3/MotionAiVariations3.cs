@@ -64,7 +64,7 @@ namespace VirtualStudio3.MotionAi3
 
 		public static MotionFrame3 ShakeMotionFrame(MotionFrame3 motionFrame, int index, MotionSequencePart3 part)
 		{
-			var f = 1f / part.durationFrames * (index - part.startFrame);
+			var f = Mathf.InverseLerp(0, part.durationFrames, index - part.startFrame);
 
 			var motionAi = part.markerStart.motionAiParams.motionAi;
 			var px = Mathf.Sin(f * (motionAi.speed * 63)) + 0.234f;

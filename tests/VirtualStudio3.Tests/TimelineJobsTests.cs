@@ -51,6 +51,7 @@ namespace VirtualStudio3.Tests
             Assert.Equal(new[] { "View Marker", "Event Marker" }, Clips(CompositionClipType3.Marker).Select(clip => clip.clipParams.name));
             Assert.Contains(Marker + "#2/textName: Event Marker", session.Show());
             Assert.Equal(2, MotionAiCompute3._sequenceParts.Count);
+            Assert.Equal(MotionAiCompute3.motionFrames[1].cameraPosition, MotionAiCompute3.motionFrames[0].cameraPosition);
         }
 
         [Fact]
@@ -85,6 +86,10 @@ namespace VirtualStudio3.Tests
             }
             Assert.Equal(35f, Camera.main.fieldOfView);
 
+            session.Do("click " + MarkerPanel + "cgClipParams/toggleActive");
+            Assert.Equal(new Vector3(0f, 1f, -10f), camera.position);
+            session.Do("click " + MarkerPanel + "cgClipParams/toggleActive");
+            Assert.Equal(position.x, camera.position.x, 1e-4f);
             session.Do("key Backspace");
             Assert.Equal(new Vector3(0f, 1f, -10f), camera.position);
         }
@@ -112,7 +117,7 @@ namespace VirtualStudio3.Tests
             session.Do("key Backspace");
             Assert.Equal(30, Clips(CompositionClipType3.Marker).Single().clipParams.startFrame);
             Assert.DoesNotContain(Marker + "#2", session.Show());
-            Assert.Single(MotionAiCompute3._sequenceParts);
+            Assert.Equal(0, MotionAiCompute3._sequenceParts.Single().startFrame);
 
             Select(session, Clips(CompositionClipType3.Marker)[0]);
             session.Do("key Delete");
@@ -296,7 +301,8 @@ namespace VirtualStudio3.Tests
 
             Assert.Equal((0.5f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
             Assert.NotEqual(before.cameraPosition, MotionAiCompute3.motionFrames[100].cameraPosition);
-            Assert.Equal(before.cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
+            // The motion to the next marker's view starts at frame 300 from where the camera is.
+            Assert.Equal(MotionAiCompute3.motionFrames[299].cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
         }
 
         [Fact]
