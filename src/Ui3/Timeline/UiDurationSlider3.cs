@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using TMPro;
 using VirtualStudio3.Base3;
@@ -21,25 +22,39 @@ namespace VirtualStudio3.Ui3.Timeline
         private float _position;
         private int _frame;
 
+        private UnityAction _onTimelineZoom;
+        private UnityAction _onProjectLoaded;
+        private UnityAction<int> _onDurationChanged;
+
         private void Awake()
         {
             _rect = GetComponent<RectTransform>();
 
-            ApiEvents3.onTimelineZoom.AddListener(() => {
+            _onTimelineZoom = () => {
                 SetToFrame(_frame);
                 _position = _frame * UiTimeline3.pixelsPerFrame;
-            });
-            ApiEvents3.onProjectLoaded.AddListener(() => {
+            };
+            _onProjectLoaded = () => {
                 _initDuration = ProjectSystem3.currentProject.projectSettings.projectDurationFrames;
                 SetToFrame(_initDuration);
                 // Resets the pixel position used for dragging to the initial duration at the
                 // current zoom.
                 _position = _initDuration * UiTimeline3.pixelsPerFrame;
-            });
-            ApiEvents3.onDurationChanged.AddListener(duration => {
+            };
+            _onDurationChanged = duration => {
                 SetToFrame(duration);
                 _position = duration * UiTimeline3.pixelsPerFrame;
-            });
+            };
+            ApiEvents3.onTimelineZoom.AddListener(_onTimelineZoom);
+            ApiEvents3.onProjectLoaded.AddListener(_onProjectLoaded);
+            ApiEvents3.onDurationChanged.AddListener(_onDurationChanged);
+        }
+
+        private void OnDestroy()
+        {
+            ApiEvents3.onTimelineZoom.RemoveListener(_onTimelineZoom);
+            ApiEvents3.onProjectLoaded.RemoveListener(_onProjectLoaded);
+            ApiEvents3.onDurationChanged.RemoveListener(_onDurationChanged);
         }
 
         public void SetToFrame(int frame)
