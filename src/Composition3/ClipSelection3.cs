@@ -91,6 +91,7 @@ namespace VirtualStudio3.Composition3
             foreach (CompositionClip3 clip in selection)
             {
                 clip.isSelected = false;
+                clip.isLastSelected = false;
             }
 
             selection.Clear();

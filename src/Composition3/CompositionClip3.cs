@@ -69,7 +69,7 @@ namespace VirtualStudio3.Composition3
                 // A clip that has already ended is not sought. One starting at or after the frame
                 // seeks to 0, otherwise it seeks to the offset, e.g. start 100 and frame 130 seeks
                 // to 30.
-                if (clipParams.endFrame < frame) return;
+                if (clipParams.endFrame <= frame) return;
                 if (clipParams.startFrame >= frame)
                     MediaPlayerHandler3.mediaPlayers[uid].SeekToFrame(0);
                 else

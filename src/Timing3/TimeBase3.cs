@@ -30,6 +30,7 @@ namespace VirtualStudio3.Timing3
         private void OnDestroy()
         {
             _instance = null;
+            isPreparing = false;
         }
 
         private void Start()
@@ -44,12 +45,12 @@ namespace VirtualStudio3.Timing3
 
         public static void A_Play()
         {
-            if (isPlaying)
+            if (isPlaying || isPreparing)
             {
                 return;
             }
 
-            Base3.ApiEvents3.OnPreparePlay(currentFrame);
+            isPreparing = true;
             _instance.StartCoroutine(_instance.DelayedPlay());
         }
 
@@ -77,6 +78,7 @@ namespace VirtualStudio3.Timing3
             if (!isPlaying)
             {
                 _instance.StopAllCoroutines();
+                isPreparing = false;
                 return;
             }
 

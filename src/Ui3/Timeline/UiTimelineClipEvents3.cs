@@ -108,6 +108,7 @@ namespace VirtualStudio3.Ui3.Timeline {
 
             _down = false;
             _drag = false;
+            _frameDragOverhead = 0f;
         }
 
         public void OnPointerExit(PointerEventData eventData) {
@@ -136,17 +137,17 @@ namespace VirtualStudio3.Ui3.Timeline {
         }
 
         DragTarget3 ComputeDragTarget() {
-            if (_canDragStart == true && _canDragEnd == true) {
+            if (_canDragStart == true || _canDragEnd == true) {
                 if (_width <= _dragEdgeWith + 5f) {
-                    return DragTarget3.End;
+                    return _canDragEnd == true ? DragTarget3.End : DragTarget3.Start;
                 }
 
                 var mousePos = Input.mousePosition.x - _worldCorners[0].x;
 
-                if (mousePos <= _dragEdgeWith) {
+                if (_canDragStart == true && mousePos <= _dragEdgeWith) {
                     return DragTarget3.Start;
                 }
-                else if (_width - _dragEdgeWith <= mousePos) {
+                else if (_canDragEnd == true && _width - _dragEdgeWith <= mousePos) {
                     return DragTarget3.End;
                 }
             }
