@@ -52,6 +52,7 @@ namespace VirtualStudio3.Tests
             Assert.Equal(new[] { "View Marker", "Event Marker" }, Clips(CompositionClipType3.Marker).Select(clip => clip.clipParams.name));
             Assert.Contains(Marker + "#2/textName: Event Marker", session.Show());
             Assert.Equal(2, MotionAiCompute3._sequenceParts.Count);
+            Assert.Equal(MotionAiCompute3.motionFrames[1].cameraPosition, MotionAiCompute3.motionFrames[0].cameraPosition);
 
             // Menu data that gives the event marker the view marker's key M, with Alt
             MenuCommandsHandler3.popupGroups.SelectMany(popup => popup.menuCommands).Single(entry => entry.command == MenuCommand3.Edit_Add_Event_Marker).key = KeyCode.M;
@@ -92,6 +93,10 @@ namespace VirtualStudio3.Tests
             }
             Assert.Equal(35f, Camera.main.fieldOfView);
 
+            session.Do("click " + MarkerPanel + "cgClipParams/toggleActive");
+            Assert.Equal(new Vector3(0f, 1f, -10f), camera.position);
+            session.Do("click " + MarkerPanel + "cgClipParams/toggleActive");
+            Assert.Equal(position.x, camera.position.x, 1e-4f);
             session.Do("key Backspace");
             Assert.Equal(new Vector3(0f, 1f, -10f), camera.position);
         }
@@ -119,7 +124,7 @@ namespace VirtualStudio3.Tests
             session.Do("key Backspace");
             Assert.Equal(30, Clips(CompositionClipType3.Marker).Single().clipParams.startFrame);
             Assert.DoesNotContain(Marker + "#2", session.Show());
-            Assert.Single(MotionAiCompute3._sequenceParts);
+            Assert.Equal(0, MotionAiCompute3._sequenceParts.Single().startFrame);
 
             Select(session, Clips(CompositionClipType3.Marker)[0]);
             session.Do("key Delete");
@@ -233,6 +238,12 @@ namespace VirtualStudio3.Tests
                 TransitionsSystem3.transitions[CompositionClipType3.Display].Select(transition => transition.type));
             Assert.Equal((150, 200), (TransitionsSystem3.transitions[CompositionClipType3.Display][1].startFrame, TransitionsSystem3.transitions[CompositionClipType3.Display][1].endFrame));
 
+            // The later clip has no player yet.
+            CompositionClip3 second = Clips(CompositionClipType3.Display)[1];
+            MediaPlayerHandler3.mediaPlayers.Remove(second.uid);
+            second.hasMediaPlayer = false;
+            session.Do("slide UiTimeSlider/sliderFrame 160");
+
             session.Do("click transitionTemplate(Clone)#2/button");
             Assert.Empty(ClipSelection3.selection);
             Assert.True(Find<Transform>("editTransition").Find("viewport").gameObject.activeSelf);
@@ -266,8 +277,11 @@ namespace VirtualStudio3.Tests
             const string panel = "UiInspector3/editDisplayClip/viewport/cgClipParams/";
             session.Do("type " + panel + "inputName Weather map");
             Assert.Contains("displayClipTemplate(Clone)/textName: Weather map", session.Show());
+            session.Do("slide UiTimeSlider/sliderFrame 150");
+            Assert.True(MediaPlayerHandler3.mediaPlayers[clip.uid].isActive);
             session.Do("click toggleActive");
             Assert.False(clip.clipParams.isActive);
+            Assert.False(MediaPlayerHandler3.mediaPlayers[clip.uid].isActive);
             Assert.Empty(TransitionsSystem3.transitions[CompositionClipType3.Display]);
             session.Do("click toggleLocked");
             Assert.Equal("Nothing to drag at displayClipTemplate(Clone)", Controls.Run(drag + "165 0"));
@@ -294,7 +308,8 @@ namespace VirtualStudio3.Tests
 
             Assert.Equal((0.5f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
             Assert.NotEqual(before.cameraPosition, MotionAiCompute3.motionFrames[100].cameraPosition);
-            Assert.Equal(before.cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
+            // The motion to the next marker's view starts at frame 300 from where the camera is.
+            Assert.Equal(MotionAiCompute3.motionFrames[299].cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
         }
 
         [Fact]
