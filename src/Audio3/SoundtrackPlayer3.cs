@@ -15,10 +15,11 @@ namespace VirtualStudio3.Audio3
 		[SerializeField] private AudioImporter _importer;
 		
 		private int _audioRate = 48000;
+		private int _audioChannels = 2;
+		private int _outputRate;
 
 		private bool _isPlaying;
 
-		private const int _bufferLength = 2048;
 		private int _playPositionStartIndex;
 		private int _playPackageIndex;
 		private AudioClip _audioClip;
@@ -32,6 +33,7 @@ namespace VirtualStudio3.Audio3
 			_importer.Loaded += OnLoaded;
 			
 			_audioSource = GetComponent<AudioSource>();
+			_outputRate = AudioSettings.outputSampleRate;
 			
 			ApiEvents3.onBeginPlay.AddListener(OnPlay);
 			ApiEvents3.onStop.AddListener(OnStop);
@@ -70,6 +72,8 @@ namespace VirtualStudio3.Audio3
 		private void OnLoaded(AudioClip clip)
 		{
 			_audioClip = clip;
+			_audioRate = clip.frequency;
+			_audioChannels = clip.channels;
 			clipSamples = LoadAudioSamples();
 		}
 		
@@ -80,7 +84,7 @@ namespace VirtualStudio3.Audio3
 				return;
 			}
 			
-			_playPositionStartIndex = CalculateAudioPackageStartSampleIndex(TimeBase3.currentFrame, 30, _audioRate, 2);
+			_playPositionStartIndex = CalculateAudioPackageStartSampleIndex(TimeBase3.currentFrame, TimeBase3.frameRate, _audioRate, _audioChannels);
 			_playPackageIndex = 0;
 
 			_audioSource.Play();
@@ -104,7 +108,7 @@ namespace VirtualStudio3.Audio3
 			_audioSource.Stop();
 			_isPlaying = false;
 		
-			_playPositionStartIndex = CalculateAudioPackageStartSampleIndex(TimeBase3.currentFrame, 30, _audioRate, 2);
+			_playPositionStartIndex = CalculateAudioPackageStartSampleIndex(TimeBase3.currentFrame, TimeBase3.frameRate, _audioRate, _audioChannels);
 			_playPackageIndex = 0;
 		}
 
@@ -114,7 +118,7 @@ namespace VirtualStudio3.Audio3
 			if (_audioClip != null)
 			{
 				float[] sampleArray;
-				int totalSampleSize = ((ProjectSystem3.currentProject.projectSettings.projectDurationFrames + 10) / 30) * _audioRate * _audioClip.channels; // frames to seconds, seconds to samples
+				int totalSampleSize = Mathf.FloorToInt((ProjectSystem3.currentProject.projectSettings.projectDurationFrames + 10) / (float)TimeBase3.frameRate * _audioRate) * _audioClip.channels; // frames to seconds, seconds to samples
 				if (totalSampleSize >= _audioClip.samples * _audioClip.channels)
 				{
 					totalSampleSize = _audioClip.samples * _audioClip.channels;
@@ -144,11 +148,12 @@ namespace VirtualStudio3.Audio3
 			}
 
 			
-			int thisAudioPackageStartSampleIndex = _playPackageIndex * _bufferLength + _playPositionStartIndex; // calculate this audio package's start index
+			int thisAudioPackageStartSampleIndex = _playPackageIndex * data.Length; // calculate this audio package's start index in the output
 			
 			for (int i = 0; i < data.Length; i++)
 			{
-				_playIndex = i + thisAudioPackageStartSampleIndex; // calculate this sample's index in the clip
+				long outputFrame = (thisAudioPackageStartSampleIndex + i) / channels;
+				_playIndex = _playPositionStartIndex + (int)(outputFrame * _audioRate / _outputRate) * _audioChannels + Mathf.Min(i % channels, _audioChannels - 1); // calculate this sample's index in the clip
 				if (_playIndex >= clipSamples.Length)
 				{
 					data[i] = 0f;

@@ -27,12 +27,12 @@ namespace VirtualStudio3.Tests
             return File.ReadAllText(Path.Combine(project.versionsPath, project.projectVersions[0].fileName));
         }
 
-        // A 48 kHz stereo 16-bit WAV of one second: the first half at one level, the second half at another.
-        private static string Wav(StartupSession session, string name, float first, float second)
+        // A 16-bit WAV, 48 kHz stereo of one second unless told: the first half at one level, the second half at another.
+        private static string Wav(StartupSession session, string name, float first, float second, int rate = 48000, int channels = 2, int seconds = 1)
         {
             var samples = new MemoryStream();
             var writer = new BinaryWriter(samples);
-            for (int i = 0; i < 48000 * 2; i++) writer.Write((short)((i < 48000 ? first : second) * short.MaxValue));
+            for (int i = 0; i < rate * channels * seconds; i++) writer.Write((short)((i < rate * channels * seconds / 2 ? first : second) * short.MaxValue));
             var file = new MemoryStream();
             var wav = new BinaryWriter(file);
             wav.Write(Encoding.ASCII.GetBytes("RIFF"));
@@ -40,10 +40,10 @@ namespace VirtualStudio3.Tests
             wav.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
             wav.Write(16);
             wav.Write((short)1);
-            wav.Write((short)2);
-            wav.Write(48000);
-            wav.Write(48000 * 4);
-            wav.Write((short)4);
+            wav.Write((short)channels);
+            wav.Write(rate);
+            wav.Write(rate * channels * 2);
+            wav.Write((short)(channels * 2));
             wav.Write((short)16);
             wav.Write(Encoding.ASCII.GetBytes("data"));
             wav.Write((int)samples.Length);
@@ -185,6 +185,21 @@ namespace VirtualStudio3.Tests
             for (int i = 0; i < 30; i++) session.Frame();
             Assert.False(TimeBase3.isPlaying);
             Assert.InRange(meter.fillLeft.fillAmount, 0f, 0.01f);
+
+            session.Do("key LeftControl+LeftAlt+A");
+            session.Do("file " + Wav(session, "mono.wav", 0.1f, 0.3f, 44100, 1, 2));
+            session.Do("key LeftControl+Alpha4");
+            session.Do("type UiInspector3/editProjectSettings/viewport/cgProjectDuration/inputField 40");
+            session.Do("slide UiTimeSlider/sliderFrame 15");
+            session.Do("key Space");
+            for (int i = 0; i < 10; i++) session.Frame();
+            Assert.InRange(meter.fillLeft.fillAmount, 0.15f, 0.25f);
+            session.Do("key Space");
+            session.Do("slide UiTimeSlider/sliderFrame 30");
+            session.Do("key Space");
+            for (int i = 0; i < 5; i++) session.Frame();
+            Assert.InRange(meter.fillLeft.fillAmount, 0.55f, 0.65f);
+            Assert.InRange(meter.fillRight.fillAmount, 0.55f, 0.65f);
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioClip (Unity engine, not available here): holds the decoded samples of a sound that
-// AudioImporter made (interleaved floats and their channel count) and copies them out with GetData.
+// AudioImporter made (interleaved floats, their channel count and sample rate) and copies them out with GetData.
 using System;
 
 namespace UnityEngine
@@ -8,17 +8,24 @@ namespace UnityEngine
     {
         private readonly float[] _data;
         private readonly int _channels;
+        private readonly int _frequency;
 
-        internal AudioClip(string name, float[] interleavedSamples, int channels)
+        internal AudioClip(string name, float[] interleavedSamples, int channels, int frequency)
         {
             this.name = name;
             _data = interleavedSamples ?? new float[0];
             _channels = Math.Max(1, channels);
+            _frequency = frequency;
         }
 
         public int channels
         {
             get { return _channels; }
+        }
+
+        public int frequency
+        {
+            get { return _frequency; }
         }
 
         /// <summary>Length of the clip in sample frames (samples per channel).</summary>

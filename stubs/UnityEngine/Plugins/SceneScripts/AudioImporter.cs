@@ -61,13 +61,13 @@ public class AudioImporter : MonoBehaviour
     {
         ISampleProvider samples = reader.ToSampleProvider();
         WaveFormat format = samples.WaveFormat;
-        return new AudioClip(name, ReadAll(buffer => samples.Read(buffer)), format.Channels);
+        return new AudioClip(name, ReadAll(buffer => samples.Read(buffer)), format.Channels, format.SampleRate);
     }
 
     private static AudioClip FromMpeg(string name, MpegFile mpeg)
     {
         float[] data = ReadAll(buffer => mpeg.ReadSamples(buffer));
-        return new AudioClip(name, data, mpeg.Channels);
+        return new AudioClip(name, data, mpeg.Channels, mpeg.SampleRate);
     }
 
     private delegate int SampleReader(Span<float> buffer);
