@@ -15,6 +15,7 @@ namespace VirtualStudio3.Audio3
         private float leftRMSVelocity;
         private float rightRMSVelocity;
         private float[] samples;
+        private float[] rightSamples;
         
         public float displayScale = 2.0f;
         public int sampleCount = 512;
@@ -23,20 +24,22 @@ namespace VirtualStudio3.Audio3
         private void Start()
         {
             sampleCount = Mathf.Clamp(sampleCount, 16, 1024);
-            samples = new float[sampleCount * 2];
+            samples = new float[sampleCount];
+            rightSamples = new float[sampleCount];
         }
 
         public void UpdateRMS()
         {
             AudioListener.GetOutputData(samples, 0);
+            AudioListener.GetOutputData(rightSamples, 1);
             
             float sumLeft = 0f;
             float sumRight = 0f;
             
-            for (int i = 0; i < samples.Length; i += 2)
+            for (int i = 0; i < samples.Length; i++)
             {
                 sumLeft += samples[i] * samples[i];
-                sumRight += samples[i + 1] * samples[i + 1];
+                sumRight += rightSamples[i] * rightSamples[i];
             }
 
             float l = Mathf.Sqrt(sumLeft / sampleCount);
