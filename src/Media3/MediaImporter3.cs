@@ -106,6 +106,7 @@ namespace VirtualStudio3.Media3 {
             RenderTexture.active = null;
 
             rt.Release();
+            Destroy(rt);
 
             return outputTex;
         }
@@ -173,8 +174,10 @@ namespace VirtualStudio3.Media3 {
         private static void OnOpenVideoComplete(bool selected, string singlePath, string[] multiPaths) {
             FileBrowser.Instance.OnOpenFilesComplete -= OnOpenVideoComplete;
 
-            if (string.IsNullOrEmpty(singlePath)) 
+            if (string.IsNullOrEmpty(singlePath)) {
+                _onFinishBrowse.Invoke(null);
                 return;
+            }
 
             _lastImportDirectory = Path.GetDirectoryName(singlePath);
             PlayerPrefs.SetString(_lastImportDirectoryKey, _lastImportDirectory);
@@ -192,6 +195,7 @@ namespace VirtualStudio3.Media3 {
             mediaPoolItem.icon = CreateThumbnail(tex, thumbnailSize);
             mediaPoolItem.width = tex.width;
             mediaPoolItem.height = tex.height;
+            Destroy(tex);
             yield return null;
             onFinish.Invoke();
         }
@@ -203,6 +207,7 @@ namespace VirtualStudio3.Media3 {
             
             if (!File.Exists(mediaPath)) {
                 Api3.hasMediaLoadErrors = true;
+                MediaPlayerTmp3.SetActive(false);
                 onFinish.Invoke();
                 yield break;
             }
