@@ -145,6 +145,8 @@ namespace VirtualStudio3.Media3
                 var mediaOfflineFilePath = Path.Combine(Application.streamingAssetsPath, "Sources", "MediaOffline-Video.mov");
                 #elif UNITY_STANDALONE_OSX
                 var mediaOfflineFilePath = Path.Combine(Application.dataPath, "Frameworks", "plugins", "MediaOffline-Video.mov");
+                #else
+                var mediaOfflineFilePath = Path.Combine(Application.streamingAssetsPath, "Sources", "MediaOffline-Video.mov");
                 #endif
                 
                 return _mediaPlayer.OpenMedia(new MediaPath(mediaOfflineFilePath, MediaPathType.AbsolutePathOrURL), false);

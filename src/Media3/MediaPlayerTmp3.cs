@@ -40,6 +40,7 @@ namespace VirtualStudio3.Media3
             _mediaPlayerObject = null;
             _mediaPlayer = null;
             _audioSource = null;
+            Destroy(_rt);
         }
 
         private void Update()
@@ -62,6 +63,7 @@ namespace VirtualStudio3.Media3
         {
             _mediaPlayerObject.SetActive(true);
             _onMediaReady = onMediaReady;
+            _mediaPlayer.Events.RemoveListener(OnFirstFrameReady);
             _mediaPlayer.Events.AddListener(OnFirstFrameReady);
 
             if (!File.Exists(path))
@@ -70,6 +72,8 @@ namespace VirtualStudio3.Media3
                 string mediaOfflineFilePath = Path.Combine(Application.streamingAssetsPath, "Sources", "MediaOffline-Video.mov");
 #elif UNITY_STANDALONE_OSX
                 var mediaOfflineFilePath = Path.Combine(Application.dataPath, "Frameworks", "plugins", "MediaOffline-Video.mov");
+#else
+                string mediaOfflineFilePath = Path.Combine(Application.streamingAssetsPath, "Sources", "MediaOffline-Video.mov");
 #endif 
                 return _mediaPlayer.OpenMedia(new MediaPath(mediaOfflineFilePath, MediaPathType.AbsolutePathOrURL), false);
             }
