@@ -56,8 +56,8 @@ namespace VirtualStudio3.Ui3.Cg3
 
         private void OnReset()
         {
-            Set_MarkerClip_MotionAi_Strength(0);
-            Set_MarkerClip_MotionAi_Speed(0);
+            Set_MarkerClip_MotionAi_Strength(0.5f);
+            Set_MarkerClip_MotionAi_Speed(0.15f);
             Set_MarkerClip_MotionAi_Stress(0);
             Set_MarkerClip_MotionAi_Variant(0);
             InitializeControls();
