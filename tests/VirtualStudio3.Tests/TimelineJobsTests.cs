@@ -9,6 +9,7 @@ using VirtualStudio3.Media3;
 using VirtualStudio3.MotionAi3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Timing3;
+using VirtualStudio3.Ui3.Cg3;
 using VirtualStudio3.Ui3.Timeline;
 using Xunit;
 using static System.FormattableString;
@@ -288,6 +289,13 @@ namespace VirtualStudio3.Tests
             Assert.Equal((0.5f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
             Assert.NotEqual(before.cameraPosition, MotionAiCompute3.motionFrames[100].cameraPosition);
             Assert.Equal(before.cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
+
+            // On a canvas scaled by two, with the end handle off: a press at the end moves the range by half the pixels.
+            Transform lane = StartupSession.Root("UiDrawMotions3").transform;
+            lane.localScale = Vector3.one * 2f;
+            lane.Find("template(Clone)/rangeSlider").GetComponent<CgRangeSlider>().canDragEnd = false;
+            session.Do(range + Invariant($"{-width / 2} 0 right"));
+            Assert.Equal((0.25f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
         }
 
         [Fact]

@@ -50,9 +50,9 @@ namespace VirtualStudio3.Ui3.Cg3
 
         public void OnBeginDrag(PointerEventData eventData)
         {
-            _lastX = eventData.position.x;
             _width = _rect.rect.width;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(_rect, eventData.position, null, out _localPoint);
+            _lastX = _localPoint.x;
 
             if (!canDragRange && !canDragEnd)
             {
@@ -61,13 +61,13 @@ namespace VirtualStudio3.Ui3.Cg3
             }
 
             var startClickRange = _start * _width + _dragBorder;
-            if (_localPoint.x <= startClickRange)
+            if (canDragStart && _localPoint.x <= startClickRange)
             {
                 _dragTarget = DragTarget.Start;
             }
             else
             {
-                if (_localPoint.x >= (_start + _length) * _width - _dragBorder)
+                if (canDragEnd && _localPoint.x >= (_start + _length) * _width - _dragBorder)
                 {
                     _dragTarget = DragTarget.End;
                 }
@@ -81,10 +81,11 @@ namespace VirtualStudio3.Ui3.Cg3
 
         public void OnDrag(PointerEventData eventData)
         {
-            _delta = (eventData.position.x - _lastX) / _width;
-            _lastX = eventData.position.x;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(_rect, eventData.position, null, out _localPoint);
+            _delta = (_localPoint.x - _lastX) / _width;
+            _lastX = _localPoint.x;
 
-            if (_dragTarget == DragTarget.Range)
+            if (_dragTarget == DragTarget.Range && canDragRange)
             {
                 _start += _delta;
                 _start = Mathf.Clamp(_start, 0f, 1f - _length);
@@ -96,7 +97,7 @@ namespace VirtualStudio3.Ui3.Cg3
                 _length = Mathf.Clamp(_length, _minLength, 1f - _start);
             }
 
-            if (_dragTarget == DragTarget.Start)
+            if (_dragTarget == DragTarget.Start && canDragStart)
             {
                 if (_start + _delta < 0)
                 {
