@@ -44,7 +44,7 @@ namespace VirtualStudio.Ui
                 int index = i;
                 _buttons[i].onClick.AddListener(() =>
                 {
-                    SetCheckmark(index);
+                    SetValue(index);
                     onValueChanged.Invoke(index);
                 });
             }
