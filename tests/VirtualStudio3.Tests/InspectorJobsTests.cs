@@ -68,6 +68,7 @@ namespace VirtualStudio3.Tests
         public void AudioGroupsOfActorAndMediaClipsReachTheClipParams()
         {
             S.OpenInEditor("Audio");
+            AddClip(Actor);
             CompositionClip3 actor = AddClip(Actor, "actor.mp4");
             S.Do("slide " + A + "cgGroupAudio/cgVolume -6");
             S.Do("slide " + A + "cgGroupAudio/cgEqLow 2");
@@ -76,8 +77,10 @@ namespace VirtualStudio3.Tests
             var audio = actor.actorAudioParams;
             Assert.Equal((-6f, 2f, -20f, 2), (audio.volume, audio.eqLow, audio.compressorThreshold, audio.syncDelayFrames));
 
+            AddClip(Display);
             CompositionClip3 display = AddClip(Display, "display.mp4");
             S.Do("slide " + I + "editDisplayClip/viewport/cgGroupAudio/cgVolume -12");
+            AddClip(Overlay);
             CompositionClip3 overlay = AddClip(Overlay, "overlay.mp4");
             S.Do("slide " + I + "editOverlayClip/viewport/cgGroupAudio/cgDelay -1");
             Assert.Equal((-12f, -1), (display.mediaAudioParams.volume, overlay.mediaAudioParams.syncDelayFrames));
@@ -173,6 +176,9 @@ namespace VirtualStudio3.Tests
             Assert.Contains(group + "cgViewSize/textValue: Full View", S.Show());
             Click(group + "cgGroupMenu/buttonReset");
             Assert.Equal(ViewSize3.WideAngleView, second.viewSize);
+            Click(I + "editMarker/viewport/cgMotionAi/cgGroupMenu/buttonReset");
+            MotionAiValues3 motionAi = ClipSelection3.GetLastClipInSelection().motionAiParams.motionAi;
+            Assert.Equal((0.5f, 0.15f), (motionAi.strength, motionAi.speed));
 
             CompositionClip3 actor = AddClip(Actor);
             S.Do("hold LeftShift click markerTemplate(Clone)/buttonSelect");
