@@ -173,8 +173,8 @@ namespace VirtualStudio3.Ui3.Cg3 {
 
             Api3.Set_ActorClip_Keyer_Hue(_actorIndex, 0.33f);
             Api3.Set_ActorClip_Keyer_BackgroundType(_actorIndex, ActorBackgroundType3.GreenScreen);
-            Api3.Set_ActorClip_Keyer_Background(_actorIndex, 0.4f);
-            Api3.Set_ActorClip_Keyer_Foreground(_actorIndex, 0.2f);
+            Api3.Set_ActorClip_Keyer_Background(_actorIndex, 0.25f);
+            Api3.Set_ActorClip_Keyer_Foreground(_actorIndex, 0.15f);
             Api3.Set_ActorClip_Keyer_EdgeSoftness(_actorIndex, 0.1f);
             Api3.Set_ActorClip_Keyer_SpillSuppress(_actorIndex, 0.5f);
             Api3.Set_ActorClip_Keyer_EdgeCrop(_actorIndex, new EdgeCrop3());
