@@ -73,6 +73,8 @@ namespace VirtualStudio3.Studio3
         {
             return new StudioLightParams3
             {
+                turn = Mathf.DeltaAngle(0f, _turn.localEulerAngles.y),
+                tilt = Mathf.DeltaAngle(0f, _tilt.localEulerAngles.x),
                 intensity = _light.intensity,
                 range = _light.range,
                 spotAngle = _light.spotAngle,
