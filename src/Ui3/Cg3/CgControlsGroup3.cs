@@ -97,7 +97,7 @@ namespace VirtualStudio3.Ui3.Cg3
                     break;
                 case ControlGroupState.Expanded:
                     _iconExpand.SetActive(false);
-                    _iconCollapse.SetActive(true);
+                    _iconCollapse.SetActive(!_alwaysExpanded);
 
                     _controlsGroup.SetActive(true);
                     _layoutElement.preferredHeight = _expandedHeight;
