@@ -39,7 +39,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
                 settings.bodyMaterialIndex = index;
                 StudioSystem3.ApplyCounter();
             });
-            _cgCounterAccentHue.Configure(settings.accentHue, 0.0f, 1.0f, 0.0f, 1.0f, "", "f0", delegate(float f) {
+            _cgCounterAccentHue.Configure(settings.accentHue, 0.0f, 1.0f, 0.0f, 100.0f, " %", "f0", delegate(float f) {
                 settings.accentHue = f;
                 _imageCounterHue.color = Color.HSVToRGB(settings.accentHue, settings.accentSaturation, 1.0f);
                 StudioSystem3.ApplyCounter();
