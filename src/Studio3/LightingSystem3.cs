@@ -77,6 +77,7 @@ namespace VirtualStudio3.Studio3
             ProjectSystem3.currentProject.lightGroupIndex = index;
             Debug.Log("SetPreset: " + ProjectSystem3.currentProject.lightGroupIndex);
             
+            _instance.StopAllCoroutines();
             _instance.StartCoroutine(_instance.IeLerpToPreset(_lerpDuration));
         }
 

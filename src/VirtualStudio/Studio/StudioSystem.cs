@@ -43,6 +43,7 @@ namespace VirtualStudio.Studio
             if (index == _instance.currentStudioModel.currentLightGroupIndex)
                 return;
 
+            _instance.StopAllCoroutines();
             _instance.StartCoroutine(_instance.IeLerpToPreset(index, duration));
         }
 
