@@ -39,6 +39,7 @@ namespace VirtualStudio3.Studio3
         public void Apply(StudioFloorSettings3 settings, bool loadImage, bool applyValues)
         {
             //Set Base Material
+            Destroy(_renderer.material);
             _renderer.material = StudioSystem3.floorMaterials[settings.materialIndex];
             Material mat = _renderer.material;
 

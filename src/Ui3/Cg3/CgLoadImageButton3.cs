@@ -76,6 +76,7 @@ namespace VirtualStudio3.Ui3.Cg3
             var texture = new Texture2D(2, 2);
             texture.LoadImage(bytes);
             var png = texture.EncodeToPNG();
+            Destroy(texture);
             File.WriteAllBytes(destFileName, png);
         }
     }
