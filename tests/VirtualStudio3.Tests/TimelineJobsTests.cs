@@ -10,6 +10,7 @@ using VirtualStudio3.Media3;
 using VirtualStudio3.MotionAi3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Timing3;
+using VirtualStudio3.Ui3.Cg3;
 using VirtualStudio3.Ui3.Timeline;
 using Xunit;
 using static System.FormattableString;
@@ -310,6 +311,13 @@ namespace VirtualStudio3.Tests
             Assert.NotEqual(before.cameraPosition, MotionAiCompute3.motionFrames[100].cameraPosition);
             // The motion to the next marker's view starts at frame 300 from where the camera is.
             Assert.Equal(MotionAiCompute3.motionFrames[299].cameraPosition, MotionAiCompute3.motionFrames[300].cameraPosition);
+
+            // On a canvas scaled by two, with the end handle off: a press at the end moves the range by half the pixels.
+            Transform lane = StartupSession.Root("UiDrawMotions3").transform;
+            lane.localScale = Vector3.one * 2f;
+            lane.Find("template(Clone)/rangeSlider").GetComponent<CgRangeSlider>().canDragEnd = false;
+            session.Do(range + Invariant($"{-width / 2} 0 right"));
+            Assert.Equal((0.25f, 0.25f), (first.motionAiParams.motionStartNormalized, first.motionAiParams.motionLengthNormalized));
         }
 
         [Fact]
