@@ -95,7 +95,7 @@ namespace VirtualStudio3.Ui3.Cg3 {
                 Api3.Set_ActorClip_Base_FitVertical(_actorIndex, f);
             });
 
-            _cgKeyColor.Configure(setting.keyerSettings.keyHue, 0.0f, 1.0f, 0.33f, 1.0f, "", "f0", delegate(float f) {
+            _cgKeyColor.Configure(setting.keyerSettings.keyHue, 0.0f, 1.0f, 0.33f, 100.0f, " %", "f0", delegate(float f) {
                 _imageKeyColor.color = Color.HSVToRGB(f, 1.0f, 1.0f);
                 Api3.Set_ActorClip_Keyer_Hue(_actorIndex, f);
             });
