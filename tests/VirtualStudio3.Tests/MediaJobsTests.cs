@@ -200,6 +200,7 @@ namespace VirtualStudio3.Tests
             for (int i = 0; i < 5; i++) session.Frame();
             Assert.InRange(meter.fillLeft.fillAmount, 0.55f, 0.65f);
             Assert.InRange(meter.fillRight.fillAmount, 0.55f, 0.65f);
+            session.Do("key Space");
         }
 
         [Fact]
