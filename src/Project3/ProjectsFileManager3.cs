@@ -393,7 +393,7 @@ namespace VirtualStudio3.Project3
 
             var newProjectInfo = LoadProjectInfo(destination);
 
-            var initInfoPath = Path.Combine(destination, projectInfoFile);
+            var projectInfoPath = Path.Combine(destination, projectInfoFile);
             
             newProjectInfo.uid = uid;
             newProjectInfo.path = destination;
@@ -404,7 +404,7 @@ namespace VirtualStudio3.Project3
             newProjectInfo.name = $"{projectInfo.name} (Copy)";
 
             var stringPayload = Serializer.Serialize(typeof(ProjectInfo3), newProjectInfo, true);
-            File.WriteAllText(initInfoPath, stringPayload);
+            File.WriteAllText(projectInfoPath, stringPayload);
 
             ScenesHandler3.SaveInitInfo(new InitInfo { uid = uid, command = InitCommand.SelectProject } );
         }
