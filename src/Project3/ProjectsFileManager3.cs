@@ -380,7 +380,7 @@ namespace VirtualStudio3.Project3
         public static ProjectInfo3 LoadProjectInfo(string path)
         {
             var stringPayload = File.ReadAllText(Path.Combine(path, projectInfoFile));
-            return (ProjectInfo3)Serializer.Deserialize(typeof(ProjectInfo3), stringPayload); ;
+            return (ProjectInfo3)Serializer.Deserialize(typeof(ProjectInfo3), stringPayload);
         }
 
         public static void DuplicateProject(ProjectInfo3 projectInfo)
