@@ -56,7 +56,7 @@ namespace VirtualStudio3.Ui3.Project {
         }
 
         void Start() {
-            _selection.value = 1;
+            _selection.value = (int)PMState3.UserProjects;
             OpenPanel(PMState3.UserProjects);
 
             Application.targetFrameRate = 30;
@@ -72,7 +72,7 @@ namespace VirtualStudio3.Ui3.Project {
             if (state == PMState3.NewProject) {
                 UiEditProjectInfo3.Open(new ProjectInfo3(), projectInfo => {
                     ProjectsFileManager3.CreateProject(projectInfo.name, projectInfo.info, 900);
-                    _selection.value = 1;
+                    _selection.value = (int)PMState3.UserProjects;
                     OpenPanel(PMState3.UserProjects);
                 }, true);
             }
