@@ -177,7 +177,7 @@ namespace VirtualStudio3.Tests
         }
 
         [Fact]
-        public void WithTheServerDownTheTutorialsTabSaysSo()
+        public void WithTheServerDownTheProjectTemplatesTabSaysSo()
         {
             using StartupSession session = ProjectsManagerWith();
             session.StopServer();
