@@ -25,13 +25,13 @@ namespace VirtualStudio3.MotionAi3
 			var aiStrength = marker.motionAiParams.motionAi.strength;
 			var variant = marker.motionAiParams.motionAi.variant;
 
-			var boomLenghtDelta = ComputeDelta(0.05f, 1.5f, viewSize, variant, 0) * aiStrength;
+			var boomLengthDelta = ComputeDelta(0.05f, 1.5f, viewSize, variant, 0) * aiStrength;
 			var boomTurnDelta = ComputeDelta(1f, 20f, viewSize, variant, 1) * aiStrength;
 			var boomTiltDelta = ComputeDelta(0.1f, 10f, viewSize, variant, 2) * aiStrength;
 			var dollyXDelta = ComputeDelta(0.01f, 0.2f, viewSize, variant, 3) * aiStrength;
 			var liftDelta = ComputeDelta(0.01f, 1f, viewSize, variant, 4) * aiStrength;
 
-			var boomLenghtWeight = ComputeWeightBoomLenght(marker, part);
+			var boomLengthWeight = ComputeWeightBoomLength(marker, part);
 			var boomTurnWeight = ComputeWeightBoomTurn(marker, part);
 			var boomTiltWeight = ComputeWeightBoomTilt(marker, part);
 			var dollyXWeight = ComputeWeightDollyX(marker, part);
@@ -41,13 +41,13 @@ namespace VirtualStudio3.MotionAi3
 			group.start.lift += liftDelta * liftWeight;
 			group.start.boomTurn += boomTurnDelta * boomTurnWeight;
 			group.start.boomTilt += boomTiltDelta * boomTiltWeight;
-			group.start.boomLength += boomLenghtDelta * boomLenghtWeight;
+			group.start.boomLength += boomLengthDelta * boomLengthWeight;
 
 			group.end.dollyX -= dollyXDelta * (1 - dollyXWeight);
 			group.end.lift -= liftDelta * (1 - liftWeight);
 			group.end.boomTurn -= boomTurnDelta * (1 - boomTurnWeight);
 			group.end.boomTilt -= boomTiltDelta * (1 - boomTiltWeight);
-			group.end.boomLength -= boomLenghtDelta * (1 - boomLenghtWeight);
+			group.end.boomLength -= boomLengthDelta * (1 - boomLengthWeight);
 
 			group.start.dollyX += viewOffset.horizontal * 1;
 			group.start.lift += viewOffset.height * 1;
@@ -96,7 +96,7 @@ namespace VirtualStudio3.MotionAi3
 			return ((max * distanceFactor) + min) * SeedRandom(seed + extraSeed, -1, 1);
 		}
 
-		private static float ComputeWeightBoomLenght(CompositionClip3 marker, MotionSequencePart3 part)
+		private static float ComputeWeightBoomLength(CompositionClip3 marker, MotionSequencePart3 part)
 		{
 			return 0.5f;
 		}

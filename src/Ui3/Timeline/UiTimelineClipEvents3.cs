@@ -11,7 +11,7 @@ namespace VirtualStudio3.Ui3.Timeline {
         [SerializeField] bool _canDragStart = true;
         [SerializeField] bool _canDragEnd = true;
 
-        readonly float _dragEdgeWith = 20f;
+        readonly float _dragEdgeWidth = 20f;
         readonly Vector3[] _worldCorners = new Vector3[4];
         readonly float _dragDistance = 2f;
 
@@ -138,16 +138,16 @@ namespace VirtualStudio3.Ui3.Timeline {
 
         DragTarget3 ComputeDragTarget() {
             if (_canDragStart == true || _canDragEnd == true) {
-                if (_width <= _dragEdgeWith + 5f) {
+                if (_width <= _dragEdgeWidth + 5f) {
                     return _canDragEnd == true ? DragTarget3.End : DragTarget3.Start;
                 }
 
                 var mousePos = Input.mousePosition.x - _worldCorners[0].x;
 
-                if (_canDragStart == true && mousePos <= _dragEdgeWith) {
+                if (_canDragStart == true && mousePos <= _dragEdgeWidth) {
                     return DragTarget3.Start;
                 }
-                else if (_canDragEnd == true && _width - _dragEdgeWith <= mousePos) {
+                else if (_canDragEnd == true && _width - _dragEdgeWidth <= mousePos) {
                     return DragTarget3.End;
                 }
             }
