@@ -149,7 +149,7 @@ namespace VirtualStudio3.MotionAi3
 			var startInFrame = Mathf.RoundToInt(part.markerStart.motionAiParams.motionStartNormalized * part.durationFrames);
 			var inTransitionFrames = Mathf.RoundToInt(part.markerStart.motionAiParams.motionLengthNormalized * part.durationFrames);
 			
-			var i2i = startInFrame + inTransitionFrames + 1;
+			var inTransitionEndFrame = startInFrame + inTransitionFrames + 1;
 			
 			for (var i = 0; i <= part.durationFrames; i++)
 			{
@@ -172,7 +172,7 @@ namespace VirtualStudio3.MotionAi3
 					var t = Mathf.InverseLerp(0, part.durationFrames, i);
 					var vs = LerpMotion(rigVarStart.start, rigVarStart.end, MotionCurveType3.SmoothInOut, t);
 
-					var ti = Mathf.InverseLerp(startInFrame, i2i, i);
+					var ti = Mathf.InverseLerp(startInFrame, inTransitionEndFrame, i);
 					var rs = LerpMotion(rigVarStart.start, rigVarEnd.start, curveType, ti);
 					
 					motionFrames[f] = LerpMotionFrames(vs, rs, ti);

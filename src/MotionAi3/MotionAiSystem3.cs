@@ -54,13 +54,13 @@ namespace VirtualStudio3.MotionAi3
 
 		private MotionRigSetting3 i_ComputeRigSetting(MotionAiParams3 motionAiParams)
 		{
-			var m_setting = new MotionRigSetting3();
+			var rigSetting = new MotionRigSetting3();
 
 			var idx = (int)motionAiParams.viewSetting.centerOfInterest;
 
 			if (viewTargets[idx] == null)
 			{
-				return m_setting;
+				return rigSetting;
 			}
 
 			var viewSize = motionAiParams.viewSetting.viewSize;
@@ -70,25 +70,25 @@ namespace VirtualStudio3.MotionAi3
 			PositionCameraForQuad(motionAiParams);
 			ApplyToRig(motionAiParams);
 
-			ApplyRigToSettings(m_setting);
+			ApplyRigToSettings(rigSetting);
 
-			return m_setting;
+			return rigSetting;
 		}
 
 
-		private void ApplyRigToSettings(MotionRigSetting3 m_setting)
+		private void ApplyRigToSettings(MotionRigSetting3 rigSetting)
 		{
-			m_setting.dollyX = _motionAiRig.dollyX;
-			m_setting.dollyZ = _motionAiRig.dollyZ;
-			m_setting.lift = _motionAiRig.lift;
-			m_setting.boomTurn = _motionAiRig.turn;
-			m_setting.boomTilt = _motionAiRig.tilt;
-			m_setting.boomLength = _motionAiRig.boomLength;
-			m_setting.headTilt = 0;
-			m_setting.headTurn = 0;
-			m_setting.aperture = 0;
-			m_setting.fieldOfView = 35;
-			m_setting.focusDistance = m_setting.boomLength;
+			rigSetting.dollyX = _motionAiRig.dollyX;
+			rigSetting.dollyZ = _motionAiRig.dollyZ;
+			rigSetting.lift = _motionAiRig.lift;
+			rigSetting.boomTurn = _motionAiRig.turn;
+			rigSetting.boomTilt = _motionAiRig.tilt;
+			rigSetting.boomLength = _motionAiRig.boomLength;
+			rigSetting.headTilt = 0;
+			rigSetting.headTurn = 0;
+			rigSetting.aperture = 0;
+			rigSetting.fieldOfView = 35;
+			rigSetting.focusDistance = rigSetting.boomLength;
 		}
 
 		private void ApplyToRig(MotionAiParams3 motionAiParams)

@@ -37,9 +37,9 @@ namespace VirtualStudio3.Timing3
         {
         }
 
-        public static void A_SetFrame(int m_frame)
+        public static void A_SetFrame(int frame)
         {
-            currentFrame = Mathf.Clamp(m_frame, 0, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
+            currentFrame = Mathf.Clamp(frame, 0, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
             Base3.ApiEvents3.OnFrameChanged();
         }
 
