@@ -132,7 +132,6 @@ namespace VirtualStudio3.Dve3
             CompositionClip3[] clips = ClipUpdater3.GetClips(clipType);
             // Returns without drawing, so rt keeps whatever it last held.
             if (!clips[0].hasMediaPlayer || (clips[1] != null && !clips[1].hasMediaPlayer)) return;
-            int index = 0;
 
             // An empty second slot means only one clip covers this frame.
             if (clips[1] == null)
@@ -141,19 +140,19 @@ namespace VirtualStudio3.Dve3
                 // result, and _rtTmp and _rtTmp2 are scratch targets reused by every actor path.
                 if (clipType == CompositionClipType3.Actor)
                 {
-                    Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[index].uid].texture, _rtTmp, _keyerMaterial);
+                    Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[0].uid].texture, _rtTmp, _keyerMaterial);
                     Graphics.Blit(_rtTmp, _rtTmp2 , _maskMaterial);
                     Graphics.Blit(_rtTmp2, rt, hasTransition ? _blitMaterialDve : _blitMaterialFlipV);
                     return;
                 }
-                Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[index].uid].texture, rt, hasTransition ? _blitMaterialDve : _blitMaterialFlipV);
+                Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[0].uid].texture, rt, hasTransition ? _blitMaterialDve : _blitMaterialFlipV);
             }
             else
             {
                 // With two overlapping clips, the later-starting one becomes _Foreground and the
                 // earlier one is the blit source. On equal start frames the else branch runs and
                 // clips[0] is the foreground.
-                if (clips[index].clipParams.startFrame < clips[1].clipParams.startFrame)
+                if (clips[0].clipParams.startFrame < clips[1].clipParams.startFrame)
                 {
                     // With two actor clips, only the later-starting clip is drawn, and it is not
                     // blended.
@@ -165,7 +164,7 @@ namespace VirtualStudio3.Dve3
                         return;
                     }
                     _blitMaterialDve.SetTexture(_foreground, MediaPlayerHandler3.mediaPlayers[clips[1].uid].texture);
-                    Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[index].uid].texture, rt, _blitMaterialDve);
+                    Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[0].uid].texture, rt, _blitMaterialDve);
                 }
                 else
                 {
@@ -173,12 +172,12 @@ namespace VirtualStudio3.Dve3
                     // here.
                     if (clipType == CompositionClipType3.Actor)
                     {
-                        Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[index].uid].texture, _rtTmp, _keyerMaterial);
+                        Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[0].uid].texture, _rtTmp, _keyerMaterial);
                         Graphics.Blit(_rtTmp, _rtTmp2 , _maskMaterial);
                         Graphics.Blit(_rtTmp2, rt, _blitMaterialFlipV);
                         return;
                     }
-                    _blitMaterialDve.SetTexture(_foreground, MediaPlayerHandler3.mediaPlayers[clips[index].uid].texture);
+                    _blitMaterialDve.SetTexture(_foreground, MediaPlayerHandler3.mediaPlayers[clips[0].uid].texture);
                     Graphics.Blit(MediaPlayerHandler3.mediaPlayers[clips[1].uid].texture, rt, _blitMaterialDve);
                 }
             }

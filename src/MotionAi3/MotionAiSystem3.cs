@@ -101,8 +101,7 @@ namespace VirtualStudio3.MotionAi3
 			_motionAiRig.dollyZ = foi.z;
 
 			_motionAiRig.lift = goc.y;
-			var d = foi.z - goc.z;
-			_motionAiRig.boomLength = d;
+			_motionAiRig.boomLength = foi.z - goc.z;
 			_motionAiRig.turn = _directions[motionAiParams.viewSetting.viewDirection];
 		}
 

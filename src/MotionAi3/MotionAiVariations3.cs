@@ -124,9 +124,7 @@ namespace VirtualStudio3.MotionAi3
 		private static float SeedRandom(int seed, float min = -1, float max = 1)
 		{
 			var random = new System.Random(seed);
-			var value = (float)random.NextDouble() * (max - min) + min;
-			
-			return value;
+			return (float)random.NextDouble() * (max - min) + min;
 		}
 	}
 }

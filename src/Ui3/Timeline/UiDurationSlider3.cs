@@ -65,9 +65,8 @@ namespace VirtualStudio3.Ui3.Timeline
                 _frame = 0;
             
             _textInfo.text = _frame.ToString();
-            float pp = _frame * UiTimeline3.pixelsPerFrame;
             Vector2 p = _rect.anchoredPosition;
-            p.x = pp;
+            p.x = _frame * UiTimeline3.pixelsPerFrame;
             _rect.anchoredPosition = p;
         }
 

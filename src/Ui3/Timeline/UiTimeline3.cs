@@ -133,8 +133,7 @@ namespace VirtualStudio3.Ui3.Timeline
                     GameObject go = Instantiate(template, template.transform.parent);
                     go.SetActive(true);
 
-                    UiTimelineClip3 uiTimelineClip = go.GetComponent<UiTimelineClip3>();
-                    timelineClips[clip.uid] = uiTimelineClip;
+                    timelineClips[clip.uid] = go.GetComponent<UiTimelineClip3>();
                     timelineClips[clip.uid].Initialize(clip);
 
                     _items.Add(go);
