@@ -138,7 +138,7 @@ namespace VirtualStudio3.Media3
 
         public static int GetCurrentFrame()
         {
-            return _mediaPlayer.Control.GetCurrentTimeFrames((float) TimeBase3.frameRate);
+            return _mediaPlayer.Control.GetCurrentTimeFrames(TimeBase3.frameRate);
         }
 
         public static void OffsetFrame(int frameOffset)
