@@ -2,10 +2,8 @@
 // Texture2D's pixels with StbImageSharp and encodes them back with StbImageWriteSharp, for real.
 using System;
 using System.IO;
-using Decoded = StbImageSharp.ImageResult;
-using ReadComponents = StbImageSharp.ColorComponents;
-using WriteComponents = StbImageWriteSharp.ColorComponents;
-using Writer = StbImageWriteSharp.ImageWriter;
+using StbImageSharp;
+using StbImageWriteSharp;
 
 namespace UnityEngine
 {
@@ -27,7 +25,7 @@ namespace UnityEngine
             byte[] topFirst = FlipRows(tex.pixels, tex.width, tex.height);
             using (var stream = new MemoryStream())
             {
-                new Writer().WritePng(topFirst, tex.width, tex.height, WriteComponents.RedGreenBlueAlpha, stream);
+                new ImageWriter().WritePng(topFirst, tex.width, tex.height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
                 return stream.ToArray();
             }
         }
@@ -45,7 +43,7 @@ namespace UnityEngine
             }
             using (var stream = new MemoryStream())
             {
-                new Writer().WriteJpg(rgb, tex.width, tex.height, WriteComponents.RedGreenBlue, stream, quality);
+                new ImageWriter().WriteJpg(rgb, tex.width, tex.height, StbImageWriteSharp.ColorComponents.RedGreenBlue, stream, quality);
                 return stream.ToArray();
             }
         }
@@ -61,10 +59,10 @@ namespace UnityEngine
             rgba = null;
             if (data == null || !(IsPng(data) || IsJpg(data))) return false;
 
-            Decoded image;
+            ImageResult image;
             try
             {
-                image = Decoded.FromMemory(data, ReadComponents.RedGreenBlueAlpha);
+                image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
             }
             catch (Exception)
             {
