@@ -66,8 +66,7 @@ public class AudioImporter : MonoBehaviour
 
     private static AudioClip FromMpeg(string name, MpegFile mpeg)
     {
-        float[] data = ReadAll(buffer => mpeg.ReadSamples(buffer));
-        return new AudioClip(name, data, mpeg.Channels, mpeg.SampleRate);
+        return new AudioClip(name, ReadAll(buffer => mpeg.ReadSamples(buffer)), mpeg.Channels, mpeg.SampleRate);
     }
 
     private delegate int SampleReader(Span<float> buffer);
