@@ -58,10 +58,10 @@ namespace VirtualStudio3.Ui3.Inspector
 				_cgInOutEditor.gameObject.SetActive(false);
 			}
 
-			var o = _clip.overlayParams;
-			_cgOpacity.Configure(o.opacity, 0f, 1f, 1f, 100f, " %", "f1",f=>{Api3.Set_OverlayClip_Opacity(f); });
-			_cgKeyActive.Configure(o.keyActive, isOn => { Api3.Set_OverlayClip_KeyActive(isOn); });
-			_cgRemoveBlack.Configure(o.removeBlack, 0f, 1f, 0f, 100f, " %", "f1", f => { Api3.Set_OverlayClip_RemoveBlack(f); });
+			var overlayParams = _clip.overlayParams;
+			_cgOpacity.Configure(overlayParams.opacity, 0f, 1f, 1f, 100f, " %", "f1",f=>{Api3.Set_OverlayClip_Opacity(f); });
+			_cgKeyActive.Configure(overlayParams.keyActive, isOn => { Api3.Set_OverlayClip_KeyActive(isOn); });
+			_cgRemoveBlack.Configure(overlayParams.removeBlack, 0f, 1f, 0f, 100f, " %", "f1", f => { Api3.Set_OverlayClip_RemoveBlack(f); });
 		}
 	}
 }
