@@ -55,7 +55,7 @@ namespace VirtualStudio3.Ui3.Cg3
             _toggleUseImage.Configure(use, onUseChange.Invoke);
         }
 
-        private void OnOpenImageComplete(bool b, string path, string[] paths)
+        private void OnOpenImageComplete(bool selected, string path, string[] paths)
         {
             Singleton<Crosstales.FB.FileBrowser>.Instance.OnOpenFilesComplete -= OnOpenImageComplete;
             
