@@ -72,10 +72,9 @@ namespace VirtualStudio3.Ui3.Overlays
                 var systemText = Serializer.Serialize(typeof(SystemInfo3), systemInfo, true);
                 mailbody += "\n\n" + systemText.Replace("{", "-----------").Replace("}", "-----------");
             }
-            var email = _email;
             var subject = System.Uri.EscapeDataString("User Feedback - " + feedbackType);
             var body = System.Uri.EscapeDataString(mailbody);
-            Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
+            Application.OpenURL("mailto:" + _email + "?subject=" + subject + "&body=" + body);
             UiDialog3.Open("<b>Thank you for sharing your thoughts!</b>\n\n" +
                                " We appreciate your valuable input in enhancing our app. If necessary, we'll get in touch.\n\n"+
                                "<b>Continue enjoying the app!</b>", "Ok");
