@@ -42,7 +42,7 @@ namespace VirtualStudio3.Ui3.Cg3
 
         private void OnReset()
         {
-            Set_MotionClip_MotionSetting_Curve(1);
+            Set_MotionClip_MotionSetting_Curve((int)MotionCurveType3.SmoothInOut);
             InitializeControls();
         }
     }
