@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Net.Http;
 using UnityEngine;
 using UnityEngine.Events;
@@ -33,6 +34,11 @@ namespace VirtualStudio3.Base3
             PlayerPrefs.SetString(prefsKey, directory);
         }
         
+        public static void OpenInFileBrowser(string path)
+        {
+            Process.Start(new ProcessStartInfo(Application.platform == RuntimePlatform.WindowsPlayer ? "explorer.exe" : "open") { ArgumentList = { path } });
+        }
+
         public static string FormatTime(int mFrame, float fps)
         {
             // input frame counter @ framerate -> output timecode

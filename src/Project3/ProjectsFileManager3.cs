@@ -353,7 +353,7 @@ namespace VirtualStudio3.Project3
                 {
                     UiDialog3.Open($"Finished archiving project:\n{_archiveProjectName}", "Show in Finder", () =>
                     {
-                        Process.Start(new ProcessStartInfo(Application.platform == RuntimePlatform.WindowsPlayer ? "explorer.exe" : "open") { ArgumentList = { userArchivesPath } });
+                        Helpers3.OpenInFileBrowser(userArchivesPath);
                     }, () => {});
                 }
             }

@@ -4,6 +4,7 @@ using Crosstales.Common.Util;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using VirtualStudio3.Base3;
 using VirtualStudio3.Project3;
 using static VirtualStudio3.Base3.Api3;
 
@@ -48,7 +49,7 @@ namespace VirtualStudio3.Ui3.Cg3
             _buttonOpenInPreview.onClick.AddListener(() =>
             {
                 var openPath = Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, _mediaFileName);
-                Process.Start(new ProcessStartInfo(Application.platform == RuntimePlatform.WindowsPlayer ? "explorer.exe" : "open") { ArgumentList = { openPath } });
+                Helpers3.OpenInFileBrowser(openPath);
                 UnityEngine.Debug.Log("Open Preview: " + openPath);
             });
 

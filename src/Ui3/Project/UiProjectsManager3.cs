@@ -25,7 +25,7 @@ namespace VirtualStudio3.Ui3.Project {
             });
 
             _buttonShowInFinder.onClick.AddListener(() => {
-                Process.Start(new ProcessStartInfo(Application.platform == RuntimePlatform.WindowsPlayer ? "explorer.exe" : "open") { ArgumentList = { ProjectsFileManager3.userProjectsPath } });
+                Helpers3.OpenInFileBrowser(ProjectsFileManager3.userProjectsPath);
             });
 
             _buttonImportArchive.onClick.AddListener(() => {
